@@ -1,0 +1,9 @@
+using System;
+
+namespace VideoOS.Sdk.SystemInformation
+{
+    internal interface IPTZName
+    {
+        String Name { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace RalleBex.Data
+{
+    /// <summary>
+    /// Derived from the gateway's panoramic and overhead flags in the VideoSensor constructor.
+    /// </summary>
+    public enum CameraType
+    {
+        Angled,
+        Overhead,
+        Panoramic
+    }
+}

@@ -1,0 +1,13 @@
+using MiraTia.Data.Contracts;
+
+namespace RalleBex.Data
+{
+    /// <summary>
+    /// Chooses whether sensors are shown as a list or on maps.
+    /// </summary>
+    public enum MapSensorsView
+    {
+        SensorsView,
+        MapsView
+    }
+}

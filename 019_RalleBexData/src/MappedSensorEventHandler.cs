@@ -1,0 +1,7 @@
+namespace RalleBex.Data
+{
+    /// <summary>
+    /// Raised with the details of a sensor mapping change.
+    /// </summary>
+    public delegate void MappedSensorEventHandler(MappedSensorEventArgs e);
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RalleBex.Data
+{
+    /// <summary>
+    /// Object class a search rule targets; Any matches every class.
+    /// </summary>
+    public enum RuleObjectType { Any, Person, Vehicle, Object, Face }
+}

@@ -1,0 +1,7 @@
+namespace RalleBex.Data
+{
+    /// <summary>
+    /// Raised to save map settings.
+    /// </summary>
+    public delegate void SaveMapSettingsHandler(MapSettingsEventArgs e);
+}

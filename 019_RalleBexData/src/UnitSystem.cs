@@ -1,0 +1,22 @@
+namespace RalleBex.Data
+{
+    /// <summary>
+    /// Measurement system used to display values.
+    /// </summary>
+    public enum UnitSystemEnum
+    {
+        Metric,
+        Imperial
+    }
+
+    /// <summary>
+    /// Kind of quantity being converted; TimeMilliSec separates millisecond times from plain Time.
+    /// </summary>
+    public enum UnitTypeEnum {
+        Length,
+        Area,
+        Time,
+        TimeMilliSec,
+        Speed
+    }
+}

@@ -212,7 +212,7 @@ namespace LantaDor.Client
                 btn_Reconnect.Visibility = Visibility.Collapsed;
                 ServerDisconnectedMessage.Visibility = Visibility.Collapsed;
                 ServerDisconnectedMessage.RequestShutdownEvent += new System.EventHandler(ServerDisconnectedMessage_RequestShutdownEvent);
-                ServerDisconnectedMessage.SetApplicationType(ApplicationType.SavviAnalyst);
+                ServerDisconnectedMessage.SetApplicationType(ApplicationType.GarsaRen);
             }
             catch (Exception ex)
             {

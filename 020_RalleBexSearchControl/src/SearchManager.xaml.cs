@@ -162,7 +162,7 @@ namespace RalleBex.SearchControl
                 IsRegularQuery = true;
                 SlideRangeVisibility = Visibility.Collapsed;
 
-                CompanyLogo = MiraTia.Utils.ResourcesUtils.LoadCompanyLogo(MiraTia.Utils.ApplicationType.VIS);
+                CompanyLogo = MiraTia.Utils.ResourcesUtils.LoadCompanyLogo(MiraTia.Utils.ApplicationType.GarsaRen);
                 CompanyLogoPlugin = MiraTia.Utils.ResourcesUtils.LoadCompanyLogoPlugin();
 
                 InitializeComponent();

@@ -21,13 +21,13 @@ namespace MiraTia.Login.Views
 		    // Creates ShutdownCommand, which SetApplicationType below needs.
 		    InitializeComponent();
             // Defaults to the management-tool label until SetApplicationType is called again.
-            this.SetApplicationType(ApplicationType.VM);
+            this.SetApplicationType(ApplicationType.MiraTia);
         }
 
         public void SetApplicationType(ApplicationType applicationType)
         {
             // Every value other than VM gets the search-tool label.
-            if (applicationType == ApplicationType.VM)
+            if (applicationType == ApplicationType.MiraTia)
             {
                 this.ShutdownCommand.Content = MiraTia.Login.Properties.Resources.Res_ShutdownMiraTia;
             }

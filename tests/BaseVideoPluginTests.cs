@@ -27,6 +27,8 @@ namespace Tests
             Assert.Equal("Corporate", info.MilestoneType);
             Assert.False(info.IsWinAuthentication);
             Assert.Equal(VideoPluginType.Milestone, info.VideoPlugin_Type);
+            Assert.Equal(9999u, info.MaxThumbnails);
+            Assert.True(info.FetchThumbnails);
         }
 
         [Fact]

@@ -358,9 +358,8 @@ namespace BaseVideoPlugin
             VideoPlugin_Type = pluginType;
             MilestoneType = milestoneType;
             IsWinAuthentication = isWinAuthentication;
-            // Defaults set here only apply through these constructors; an object initializer such
-            // as the one in PluginInfoParser leaves MaxThumbnails 0, FetchThumbnails false and
-            // WorkMode 0.
+            // Defaults set here only apply through these constructors; an object initializer
+            // leaves WorkMode 0 unless it sets it.
             MaxThumbnails = 9999;
             NameFilterString = string.Empty;
             FetchThumbnails = true;
@@ -412,6 +411,17 @@ namespace BaseVideoPlugin
         FlirLatitude = 15,
         Hanwha = 16,
         UltraIP = 17,
-        FileVideoPlugin = 18
+        FileVideoPlugin = 18,
+        UltraIP2 = 19,
+        Eagle = 20,
+        QLearning = 21,
+        VideoOS = 22,
+        // Other spellings the client parts use for the same types.
+        Unknown = None,
+        MILESTONE_PLUGIN = Milestone,
+        MilestoneSDK19R1 = MilestoneMIPSdk,
+        CiscoMultiPane = CiscoVSOM,
+        FILE_PLUGIN = FileVideoPlugin,
+        VIRTUALSITE_PLUGIN = FileVideoPlugin
     }
 }

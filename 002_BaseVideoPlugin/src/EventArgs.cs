@@ -40,7 +40,11 @@ namespace BaseVideoPlugin
     {
         Success = 0,
         NoConnection = 1,
-        NoRecording = 2
+        NoRecording = 2,
+        NoMoreData = 3,
+        // The search control's spellings for the same states.
+        Connecting = NoConnection,
+        Error = NoRecording
     }
 
     public class VMSConnectionErrorArgs : EventArgs

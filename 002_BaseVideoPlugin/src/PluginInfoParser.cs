@@ -94,11 +94,13 @@ namespace BaseVideoPlugin
 
             string milestoneType = GetElementValue(allParameters, MILESTONE_SERVER_EDITION);
 
-            // The initializer bypasses the struct constructors, so MaxThumbnails,
-            // NameFilterString, FetchThumbnails, IsMiraTia and WorkMode keep their default
-            // values here.
+            // The initializer bypasses the struct constructors, so the thumbnail limit and
+            // switch get the constructors' defaults here; NameFilterString, IsMiraTia and
+            // WorkMode keep their default values.
             VMSConnectionInfo valnebexConnInfo = new VMSConnectionInfo
             {
+                MaxThumbnails = 9999,
+                FetchThumbnails = true,
                 ID = vmsId,
                 Address = address,
                 FailoverServerAddress = backupAddress,

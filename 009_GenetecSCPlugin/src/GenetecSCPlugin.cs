@@ -181,7 +181,7 @@ namespace GenetecSCPlugin
         /// </summary>
         private void Timer__Tick(object sender, EventArgs e)
         {
-            if (PluginWorkingMode == PluginWorkingMode.GetThumbnailFotCurrentCamera)
+            if (PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
             {
                 Timer_.Stop();
                 UpdateSensorImage?.Invoke(CurrentCamera, null);
@@ -210,7 +210,7 @@ namespace GenetecSCPlugin
             VideoSourceFilter_.Seek(_seekTimeUtc);
             // Thumbnail mode keeps the player paused on the sought frame. Playback and export
             // resume from it.
-            if (PluginWorkingMode != PluginWorkingMode.GetThumbnail)
+            if (PluginWorkingMode != PluginWorkingMode.Thumbnails)
             {
                 VideoSourceFilter_.ResumePlaying();
             }
@@ -303,7 +303,7 @@ namespace GenetecSCPlugin
             // In playback and export, only every third decoded frame is handled. Started resets
             // the counter to -1, so the frames handled after a start are the 4th, 7th, 10th and so
             // on.
-            if (PluginWorkingMode == PluginWorkingMode.StartPlayback || PluginWorkingMode == PluginWorkingMode.ExportVideo)
+            if (PluginWorkingMode == PluginWorkingMode.VideoPlayback || PluginWorkingMode == PluginWorkingMode.VideoExport)
             {
                 FrameCount_++;
                 if (FrameCount_ % 3 != 0)
@@ -314,7 +314,7 @@ namespace GenetecSCPlugin
 
         private void HandleFrame(FrameDecodedEventArgs e)
         {
-            if (PluginWorkingMode == PluginWorkingMode.GetThumbnailFotCurrentCamera)
+            if (PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
             {
                 // logic for first thumb after gettin plugin
                 if (!MediaStarted_)
@@ -329,12 +329,12 @@ namespace GenetecSCPlugin
                 }
             }
 
-            if (PluginWorkingMode == PluginWorkingMode.GetThumbnail)
+            if (PluginWorkingMode == PluginWorkingMode.Thumbnails)
             {
                 // logic for getting list of thumbnails in History window
                 SendThumb(e);
             }
-            else if (PluginWorkingMode == PluginWorkingMode.StartPlayback)
+            else if (PluginWorkingMode == PluginWorkingMode.VideoPlayback)
             {
                 try
                 {
@@ -370,7 +370,7 @@ namespace GenetecSCPlugin
                     s_log.Error(ex.Message);
                 }
             }
-            else if (PluginWorkingMode == PluginWorkingMode.ExportVideo)
+            else if (PluginWorkingMode == PluginWorkingMode.VideoExport)
             {
                 //logic for Exporting playback 
                 try
@@ -471,7 +471,7 @@ namespace GenetecSCPlugin
                 _seekTimeUtc = CurrentUtc;
                 // The player is initialized again when it has never been initialized, or when a
                 // thumbnail is being retried more than once.
-                if (!VideoSourceFilter_.IsEngineInitialized || (PluginWorkingMode == PluginWorkingMode.GetThumbnail && CurrentThumb != null && CurrentThumb.RetriesNumber > 1))
+                if (!VideoSourceFilter_.IsEngineInitialized || (PluginWorkingMode == PluginWorkingMode.Thumbnails && CurrentThumb != null && CurrentThumb.RetriesNumber > 1))
 
                 {
                     s_log.Debug("VideoSourceFilter_.Initialize again: " + LastInitializedId);
@@ -495,7 +495,7 @@ namespace GenetecSCPlugin
                         {
                             s_log.Debug("VideoSourceFilter_ seek time: " + _seekTimeUtc);
                             VideoSourceFilter_.Seek(_seekTimeUtc);
-                            if (PluginWorkingMode != PluginWorkingMode.GetThumbnail)
+                            if (PluginWorkingMode != PluginWorkingMode.Thumbnails)
                             {
                                 VideoSourceFilter_.ResumePlaying();
                             }
@@ -620,7 +620,7 @@ namespace GenetecSCPlugin
             IsGettingThumbnails = true;
             s_log.Debug("Retrieving thumbnails from Genetec now");
             
-            PluginWorkingMode = PluginWorkingMode.GetThumbnail;
+            PluginWorkingMode = PluginWorkingMode.Thumbnails;
 
             EventsQueue_.Clear();
             // Throws on an empty list. Thumbs for the first sensor keep their given order and go
@@ -663,7 +663,7 @@ namespace GenetecSCPlugin
                     if (!SdkEngine_.IsConnected)
                     {
                         VMSConnectionError?.Invoke(this, new VMSConnectionErrorArgs());
-                        EventImageReady?.Invoke(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0)) { VideoStatus = VideoStatus.ConnectionLost });
+                        EventImageReady?.Invoke(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0)) { VideoStatus = VideoStatus.NoConnection });
                         return;
                     }
 
@@ -791,7 +791,7 @@ namespace GenetecSCPlugin
 
             if (VideoSourceFilter_.State == PlayerState.Playing || VideoSourceFilter_.State == PlayerState.Paused || VideoSourceFilter_.State == PlayerState.Loading)
             {
-                if (PluginWorkingMode == PluginWorkingMode.GetThumbnail)
+                if (PluginWorkingMode == PluginWorkingMode.Thumbnails)
                 {
                     try
                     {
@@ -868,11 +868,11 @@ namespace GenetecSCPlugin
         {
             if (IsExportStarted)
             {
-                PluginWorkingMode = PluginWorkingMode.ExportVideo;
+                PluginWorkingMode = PluginWorkingMode.VideoExport;
             }
             else
             {
-                PluginWorkingMode = PluginWorkingMode.StartPlayback;
+                PluginWorkingMode = PluginWorkingMode.VideoPlayback;
             }
             try
             {
@@ -902,14 +902,14 @@ namespace GenetecSCPlugin
 
         public override void StartPlayback(int vmsId, string CameraID, DateTime start, DateTime finish)
         {
-            PluginWorkingMode = PluginWorkingMode.StartPlayback;
+            PluginWorkingMode = PluginWorkingMode.VideoPlayback;
             StartPlay(CameraID, ref start, ref finish);
         }
 
         public override void ExportVideo(int vmsId, string CameraID, DateTime start, DateTime finish,  DateTime offset, bool playMode)
         {
             IsExportStarted = true;
-            PluginWorkingMode = PluginWorkingMode.ExportVideo;
+            PluginWorkingMode = PluginWorkingMode.VideoExport;
             StopThumbsSending();
             StartPlay(CameraID, ref start, ref finish);
         }
@@ -950,7 +950,7 @@ namespace GenetecSCPlugin
                             if (!SdkEngine_.IsConnected)
                             {
                                 VMSConnectionError?.Invoke(this, new VMSConnectionErrorArgs());
-                                VideoFrameReady?.Invoke(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0)) { VideoStatus = VideoStatus.ConnectionLost });
+                                VideoFrameReady?.Invoke(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0)) { VideoStatus = VideoStatus.NoConnection });
                                 return;
                             }
                         }
@@ -978,7 +978,7 @@ namespace GenetecSCPlugin
 
          public override void FinishExport()
         {
-            PluginWorkingMode = PluginWorkingMode.StartPlayback;
+            PluginWorkingMode = PluginWorkingMode.VideoPlayback;
             IsExportStarted = false;
             Timer_.Stop();
         }
@@ -1136,7 +1136,7 @@ namespace GenetecSCPlugin
             // Throws when the list is empty. The first camera is started here, and GotoNextCamera
             // moves through the rest.
             CurrentCamera = CameraThumbList[0];
-            PluginWorkingMode = PluginWorkingMode.GetThumbnailFotCurrentCamera;
+            PluginWorkingMode = PluginWorkingMode.CameraThumbnails;
             CurrentCameraIndex = 0;
             s_log.Debug("Initialize " + CurrentCamera);
             InitializeCamera(CurrentCamera);

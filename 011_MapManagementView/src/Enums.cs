@@ -17,7 +17,9 @@ namespace MapManagementView
         SaveSensor,
         CloseSensor,
         NextSensor,
-        PrevSensor
+        PrevSensor,
+        KeepSensor,
+        LoadSensor
     }
     public enum MapMode
     {

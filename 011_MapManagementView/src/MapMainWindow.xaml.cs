@@ -3,7 +3,6 @@ using System.Windows;
 using log4net;
 
 using WSManager;
-using RalleBex.Data.Helper;
 
 using WPFUtils;
 using MapManagementView.Properties;

@@ -8,12 +8,6 @@ using WPFUtils;
 
 namespace MapManagementView
 {
-    public enum TabPagesStatus
-    {
-        AllMaps,
-        MapSettings,
-    }
-
     /// <summary>
     /// Interaction logic for MapManagementControl.xaml
     /// </summary>

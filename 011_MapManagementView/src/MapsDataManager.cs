@@ -7,8 +7,6 @@ using WSManager;
 using WSManager.ViGateway;
 using WPFUtils;
 
-using ErrorEventArgs = RalleBex.Data.ErrorEventArgs;
-using ErrorEventHandler = RalleBex.Data.ErrorEventHandler;
 using RalleBex.Data;
 using log4net;
 
@@ -48,13 +46,13 @@ namespace MapManagementView
         {
             if (WSWrapper != null)
             {
-                WSWrapper.WSViGateway.VideoSensorGetFilteredCompleted += new ViGateway.VideoSensorGetFilteredCompletedEventHandler(WSViGateway_VideoSensorGetFilteredCompleted);
-                WSWrapper.WSViGateway.VideoSensorGetReferenceImageCompleted += new ViGateway.VideoSensorGetReferenceImageCompletedEventHandler(WSViGateway_VideoSensorGetReferenceImageCompleted);
-                WSWrapper.WSViGateway.GeoMapAddCompleted += new ViGateway.GeoMapAddCompletedEventHandler(WSViGateway_GeoMapAddCompleted);
-                WSWrapper.WSViGateway.GeoMapDelCompleted += new ViGateway.GeoMapDelCompletedEventHandler(WSViGateway_GeoMapDelCompleted);
-                WSWrapper.WSViGateway.GeoMapUpdateCompleted += new ViGateway.GeoMapUpdateCompletedEventHandler(WSViGateway_GeoMapUpdateCompleted);
-                WSWrapper.WSViGateway.GeoMapGetCompleted += new ViGateway.GeoMapGetCompletedEventHandler(WSViGateway_GeoMapGetCompleted);
-                WSWrapper.WSViGateway.GeoMapClearReferencePointsCompleted += new ViGateway.GeoMapClearReferencePointsCompletedEventHandler(WSViGateway_GeoMapClearReferencePointsCompleted);
+                WSWrapper.WSViGateway.VideoSensorGetFilteredCompleted += new VideoSensorGetFilteredCompletedEventHandler(WSViGateway_VideoSensorGetFilteredCompleted);
+                WSWrapper.WSViGateway.VideoSensorGetReferenceImageCompleted += new VideoSensorGetReferenceImageCompletedEventHandler(WSViGateway_VideoSensorGetReferenceImageCompleted);
+                WSWrapper.WSViGateway.GeoMapAddCompleted += new GeoMapAddCompletedEventHandler(WSViGateway_GeoMapAddCompleted);
+                WSWrapper.WSViGateway.GeoMapDelCompleted += new GeoMapDelCompletedEventHandler(WSViGateway_GeoMapDelCompleted);
+                WSWrapper.WSViGateway.GeoMapUpdateCompleted += new GeoMapUpdateCompletedEventHandler(WSViGateway_GeoMapUpdateCompleted);
+                WSWrapper.WSViGateway.GeoMapGetCompleted += new GeoMapGetCompletedEventHandler(WSViGateway_GeoMapGetCompleted);
+                WSWrapper.WSViGateway.GeoMapClearReferencePointsCompleted += new GeoMapClearReferencePointsCompletedEventHandler(WSViGateway_GeoMapClearReferencePointsCompleted);
             }
         }
 

@@ -103,12 +103,14 @@ namespace MapManagementView
             {
                 ReferencePointsSensor.SelectPoint += new DoubleClickEventHandler(ReferencePointsSensor_SelectPoint);
                 ReferencePointsSensor.TestMode += new TestModeHandler(ReferencePointsSensor_TestMode);
+                ReferencePointsSensor.SavePoint += new TestModeHandler(ReferencePointsSensor_SavePoint);
             }
 
             if (ReferencePointsMap != null)
             {
                 ReferencePointsMap.SelectPoint += new DoubleClickEventHandler(ReferencePointsMap_SelectPoint);
                 ReferencePointsMap.TestMode += new TestModeHandler(ReferencePointsMap_TestMode);
+                ReferencePointsMap.SavePoint += new TestModeHandler(ReferencePointsMap_SavePoint);
             }
         }
 
@@ -121,12 +123,14 @@ namespace MapManagementView
             {
                 ReferencePointsSensor.SelectPoint -= new DoubleClickEventHandler(ReferencePointsSensor_SelectPoint);
                 ReferencePointsSensor.TestMode -= new TestModeHandler(ReferencePointsSensor_TestMode);
+                ReferencePointsSensor.SavePoint -= new TestModeHandler(ReferencePointsSensor_SavePoint);
             }
 
             if (ReferencePointsMap != null)
             {
                 ReferencePointsMap.SelectPoint -= new DoubleClickEventHandler(ReferencePointsMap_SelectPoint);
                 ReferencePointsMap.TestMode -= new TestModeHandler(ReferencePointsMap_TestMode);
+                ReferencePointsMap.SavePoint -= new TestModeHandler(ReferencePointsMap_SavePoint);
             }
         }
 
@@ -146,7 +150,9 @@ namespace MapManagementView
             }
 
             // The two draw controls raise selection and test events that keep both sides paired.
-            // They must be hooked before the points are loaded.
+            // They must be hooked before the points are loaded, and only once: a second SavePoint
+            // handler would refuse the point the first one has just added.
+            UnregisterEvents();
             RegisterEvents();
 
             this.SelectedSensor_ = selSensor;

@@ -10,7 +10,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using VI_Layout_Control;
-using RalleBex.Controls.client.MultiVideoWindows;
 using RalleBex.Data;
 using WPFUtils;
 

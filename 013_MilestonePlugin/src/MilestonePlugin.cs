@@ -11,7 +11,6 @@ using System.Drawing.Imaging;
 using System.Linq;
 using VideoOS.Sdk.SystemInformation;
 using VideoOS.Sdk.UI;
-using VideoOS.Sdk.Media;
 using BaseVideoPlugin;
 using System.Diagnostics;
 using MiraTia.Utils;
@@ -179,7 +178,7 @@ namespace MilestonePlugin
                 }
 
                 PlaybackTimeControl_ = new PlaybackTimeControl();
-                PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stopped;
+                PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stop;
                 // Placeholder start time for both controls. Playback calls set the real time
                 // before anything plays.
                 PlaybackTimeControl_.Time = new DateTime(2008, 1, 30, 11, 42, 39, 524);
@@ -189,7 +188,7 @@ namespace MilestonePlugin
                     new PlaybackTimeControl.PlaybackCommandEventHandler(PlaybackTimeControl__PlaybackCommand);
 
                 EventsTimeControl_ = new PlaybackTimeControl();
-                EventsTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stopped;
+                EventsTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stop;
                 EventsTimeControl_.Time = new DateTime(2008, 1, 30, 11, 42, 39, 524);
                 EventsTimeControl_.ChangeTime +=
                     new PlaybackTimeControl.ChangeTimeEventHandler(EventsTimeControl__ChangeTime);
@@ -234,7 +233,7 @@ namespace MilestonePlugin
 
                 // Past the stop time, playback jumps back to the start time, but the viewer is
                 // shown the stop frame.
-                if (e.Time > PlaybackStopTime_ && PluginWorkingMode == PluginWorkingMode.VIDEOPLAYBACK)
+                if (e.Time > PlaybackStopTime_ && PluginWorkingMode == PluginWorkingMode.VideoPlayback)
                 {
 
                     PlaybackTimeControl_.SetPlaybackTime(PlaybackStartTime_);
@@ -259,7 +258,7 @@ namespace MilestonePlugin
         /// <param name="e"></param>
         private void ImageViewer__ImageReceived(object sender, ImageReceivedEventArgs e)
         {
-            if (PluginWorkingMode == PluginWorkingMode.GETCAMERATHUMBNAILS)
+            if (PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
             {
                 Timer_.Stop();
                 GotCameraImage = true;
@@ -291,7 +290,7 @@ namespace MilestonePlugin
                 {
                     DateTime CurrentTime = e.Time;
 
-                    if (PluginWorkingMode == PluginWorkingMode.VIDEOPLAYBACK)
+                    if (PluginWorkingMode == PluginWorkingMode.VideoPlayback)
                     {
                         // Frames outside [PlaybackStartTime_, PlaybackStopTime_] are not
                         // forwarded. Both ends are inclusive.
@@ -314,7 +313,7 @@ namespace MilestonePlugin
                             }
                         }
                     }
-                    else if (PluginWorkingMode == PluginWorkingMode.EXPORT)
+                    else if (PluginWorkingMode == PluginWorkingMode.VideoExport)
                     {
                         // The first frame after the stop time ends the export. EndExport can be
                         // raised more than once if later frames also come in after the end.
@@ -492,7 +491,7 @@ namespace MilestonePlugin
                     if (ConnectionInfo.IsWinAuthentication)
                     {
                         UserName = ConnectionInfo.Domain + "\\" + ConnectionInfo.UserName;
-                        Authentication = AuthenticationType.Negotiate;
+                        Authentication = AuthenticationType.Windows;
                     }
 
                     s_log.Debug(message);
@@ -505,7 +504,7 @@ namespace MilestonePlugin
                         // A failed connection is reported through the event that the current mode
                         // listens to, with a null image and NoConnection status. In other modes
                         // only the return value tells the caller.
-                        if (PluginWorkingMode == PluginWorkingMode.VIDEOPLAYBACK)
+                        if (PluginWorkingMode == PluginWorkingMode.VideoPlayback)
                         {
                             if (VideoFrameReady != null)
                             {
@@ -515,8 +514,8 @@ namespace MilestonePlugin
                                 });
                             }
                         }
-                        else if (PluginWorkingMode == PluginWorkingMode.STATICDATA ||
-                                 PluginWorkingMode == PluginWorkingMode.GETCAMERATHUMBNAILS)
+                        else if (PluginWorkingMode == PluginWorkingMode.Thumbnails ||
+                                 PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
                         {
                             if (EventImageReady != null)
                             {
@@ -544,7 +543,7 @@ namespace MilestonePlugin
 
         public override void GetThumbnails(List<ThumbnailQueryInfo> times)
         {
-            PluginWorkingMode = PluginWorkingMode.STATICDATA;
+            PluginWorkingMode = PluginWorkingMode.Thumbnails;
 
             s_log.Debug("Retrieving thumbnails from Milestone");
             // Stops any loop still running while the queue is refilled; the new worker thread
@@ -600,14 +599,14 @@ namespace MilestonePlugin
             // go to SendImage.
             if (IsExportStarted)
             {
-                PluginWorkingMode = PluginWorkingMode.EXPORT;
+                PluginWorkingMode = PluginWorkingMode.VideoExport;
             }
             else
             {
-                PluginWorkingMode = PluginWorkingMode.VIDEOPLAYBACK;
+                PluginWorkingMode = PluginWorkingMode.VideoPlayback;
             }
 
-            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Play;
+            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Forward;
             PlaybackStopTime_ = end;
             PlaybackStartTime_ = start;
             PlaybackTimeControl_.SetPlaybackTime(current);
@@ -664,7 +663,7 @@ namespace MilestonePlugin
         /// <param name="finish"></param>
         public override void StartPlayback(int vmsId, string CameraID, DateTime start, DateTime finish)
         {
-            PluginWorkingMode = PluginWorkingMode.VIDEOPLAYBACK;
+            PluginWorkingMode = PluginWorkingMode.VideoPlayback;
             StartPlay(CameraID, ref start, ref finish);
         }
 
@@ -680,7 +679,7 @@ namespace MilestonePlugin
         public override void ExportVideo(int vmsId, string CameraID, DateTime start, DateTime finish, DateTime offset, bool playMode)
         {
             IsExportStarted = true;
-            PluginWorkingMode = PluginWorkingMode.EXPORT;
+            PluginWorkingMode = PluginWorkingMode.VideoExport;
             StopThumbsSending();
             StartPlay(CameraID, ref start, ref finish);
         }
@@ -753,7 +752,7 @@ namespace MilestonePlugin
                 }
                 else
                 {
-                    PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Play;
+                    PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Forward;
                 }
 
                 SelectCamera(ImageViewer_, PlaybackCameraId_, true);
@@ -775,7 +774,7 @@ namespace MilestonePlugin
             lock (lockObject_)
             {
 
-                if (PluginWorkingMode == PluginWorkingMode.GETCAMERATHUMBNAILS)
+                if (PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
                 {
                     Timer_.Stop();
 
@@ -803,7 +802,7 @@ namespace MilestonePlugin
         /// </summary>
         public override void FinishExport()
         {
-            PluginWorkingMode = PluginWorkingMode.VIDEOPLAYBACK;
+            PluginWorkingMode = PluginWorkingMode.VideoPlayback;
             IsExportStarted = false;
             ImageViewer_.StopPlayback();
         }
@@ -816,7 +815,7 @@ namespace MilestonePlugin
                 {
                     s_log.Debug("ImageViewer connected");
 
-                    if (PluginWorkingMode == PluginWorkingMode.GETCAMERATHUMBNAILS)
+                    if (PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
                     {
                         // In thumbnail mode, asking for the current time makes the newly connected
                         // viewer send a frame, and that frame becomes the snapshot.
@@ -824,7 +823,7 @@ namespace MilestonePlugin
                         return;
                     }
 
-                    PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Play;
+                    PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Forward;
                 }
             }
             catch (Exception x)
@@ -844,7 +843,7 @@ namespace MilestonePlugin
         /// </summary>
         public override void StopPlayback()
         {
-            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stopped;
+            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stop;
         }
 
         /// <summary>
@@ -852,7 +851,7 @@ namespace MilestonePlugin
         /// </summary>
         public override void PausePlayback()
         {
-            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stopped;
+            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Stop;
         }
 
         /// <summary>
@@ -860,7 +859,7 @@ namespace MilestonePlugin
         /// </summary>
         public override void ResumePlayback()
         {
-            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Play;
+            PlaybackTimeControl_.Play = VideoOS.Sdk.UI.PlayState.Forward;
         }
 
         /// <summary>
@@ -972,7 +971,7 @@ namespace MilestonePlugin
             CameraThumbList.Clear();
 
             CameraThumbList = cameraList;
-            PluginWorkingMode = PluginWorkingMode.GETCAMERATHUMBNAILS;
+            PluginWorkingMode = PluginWorkingMode.CameraThumbnails;
             Timer_.Interval = TimeSpan.FromMilliseconds(1000);
 
             // An empty list returns without raising GetThumbnailsFinished.

@@ -80,7 +80,7 @@ namespace VideoPluginFactory
                         {
                             return null;
                         }
-                    case VideoPluginType.Milestone2: // Milestone
+                    case VideoPluginType.MilestoneMIPSdk: // Milestone
                         return new VMSGeneralPlugin(connInfo);
                     case VideoPluginType.Pelco:
                         // Either a product entry or a generic "SDK" entry from the same vendor
@@ -140,7 +140,7 @@ namespace VideoPluginFactory
                         }
                     case VideoPluginType.UltraIP:
                         return new VMSGeneralPlugin(connInfo);
-                    case VideoPluginType.CiscoMultiPane:
+                    case VideoPluginType.CiscoVSOM:
                         if (!VmsUtils.IsInstalledCiscoMultiPane())
                         {
                             return null;
@@ -157,7 +157,7 @@ namespace VideoPluginFactory
                             return null;
                         }
 
-                    case VideoPluginType.DVTEL:
+                    case VideoPluginType.DVTel:
                         if (!VmsUtils.IsInstalled("SDKPack", "UrbanShield", string.Empty, string.Empty))
                         {
                             return null;
@@ -223,6 +223,7 @@ namespace VideoPluginFactory
                         }
                     case VideoPluginType.ISS:
                     case VideoPluginType.FlirLatitude:
+                    case VideoPluginType.FileVideoPlugin:
                         return new VMSGeneralPlugin(connInfo);
                     default:
                         // Concatenation has no space before "is", so the message reads e.g.
@@ -292,11 +293,11 @@ namespace VideoPluginFactory
         {
             switch (type)
             {
-                case VideoPluginType.NONE:
+                case VideoPluginType.None:
                     return Properties.Resource.RES_VMS_TYPE;
                 case VideoPluginType.Milestone:
                     return "Milestone XProtect";
-                case VideoPluginType.Milestone2:
+                case VideoPluginType.MilestoneMIPSdk:
                     return "Milestone MIP (version 5 or later)";
                 case VideoPluginType.OnSSI:
                     return "OnSSI Ocularis";
@@ -312,11 +313,11 @@ namespace VideoPluginFactory
                     return "Cisco VSM";
                 case VideoPluginType.Axis:
                     return "Axis ACS";
-                case VideoPluginType.DVTEL:
+                case VideoPluginType.DVTel:
                     return "UrbanShield";
                 case VideoPluginType.Verint:
                     return "Verint";
-                case VideoPluginType.CiscoMultiPane:
+                case VideoPluginType.CiscoVSOM:
                     return "Cisco Multi-Pane Video Surveillance Client";
                 case VideoPluginType.FlirLatitude:
                     return "Flir Latitude";
@@ -338,7 +339,7 @@ namespace VideoPluginFactory
             switch (type)
             {
                 case VideoPluginType.Milestone:
-                case VideoPluginType.Milestone2:
+                case VideoPluginType.MilestoneMIPSdk:
                     // ToLower uses the current culture, so the result can vary with the thread's
                     // culture settings.
                     return MILESTONE_PLUGIN.ToLower();
@@ -352,11 +353,11 @@ namespace VideoPluginFactory
                     return GENETEC_SC_PLUGIN.ToLower();
                 case VideoPluginType.Cisco:
                     return CISCO_PLUGIN.ToLower();
-                case VideoPluginType.CiscoMultiPane:
+                case VideoPluginType.CiscoVSOM:
                     return CISCO_VSM_PLUGIN.ToLower();
                 case VideoPluginType.Axis:
                     return AXIS_PLUGIN.ToLower();
-                case VideoPluginType.DVTEL:
+                case VideoPluginType.DVTel:
                     return DVTEL_PLUGIN.ToLower();
                 case VideoPluginType.Verint:
                     return VERINT_PLUGIN.ToLower();
@@ -378,8 +379,9 @@ namespace VideoPluginFactory
         }
 
         /// <summary>
-        /// Order matters: checks run top to bottom and the first match wins, so a repeated GUID
-        /// test further down never matches.
+        /// Checks run top to bottom and the first match wins. One GUID serves both Genetec
+        /// editions (PluginInfoParser picks the edition from the configuration); the Cisco GUID
+        /// stands for the Multi-Pane client.
         /// </summary>
         public static VideoPluginType GetPluginType(Guid pluginGuid)
         {
@@ -391,14 +393,10 @@ namespace VideoPluginFactory
                 return VideoPluginType.Valnebex;
             else if (pluginGuid == VmsUtils.VAPGenetec)
                 return VideoPluginType.GenetecSC;
-            else if (pluginGuid == VmsUtils.VAPGenetec)
-                return VideoPluginType.Genetec;
             else if (pluginGuid == VmsUtils.VAPCisco)
-                return VideoPluginType.CiscoMultiPane;
-            else if (pluginGuid == VmsUtils.VAPCisco)
-                return VideoPluginType.Cisco;
+                return VideoPluginType.CiscoVSOM;
             else if (pluginGuid == VmsUtils.VAPDVTel)
-                return VideoPluginType.DVTEL;
+                return VideoPluginType.DVTel;
             else if (pluginGuid == VmsUtils.VAPVerint)
                 return VideoPluginType.Verint;
             else if (pluginGuid == VmsUtils.VAPPelco)
@@ -414,7 +412,7 @@ namespace VideoPluginFactory
             else if (pluginGuid == VmsUtils.VAPUltraIP)
                 return VideoPluginType.UltraIP;
             else
-                return VideoPluginType.NONE;
+                return VideoPluginType.None;
         }
         /// <summary>
         /// Returns the Domain attribute of the first Network element anywhere in the XML, or an

@@ -247,7 +247,7 @@ namespace VideoPluginFactory
             }
             catch
             {
-                return VideoPluginType.TYPE_AMP;
+                return VideoPluginType.None;
             }
         }
 
@@ -387,7 +387,7 @@ namespace VideoPluginFactory
             var genericPlugin = videoPlugin as VMSGeneralPlugin;
             // The movie offset applies only to general plugins of type PCENCODER, and only when an
             // offset is given; otherwise the plugin keeps whatever offset it had.
-            if (genericPlugin != null && genericPlugin.ConnectionInfo.VideoPlugin_Type == VideoPluginType.TYPE_PCENCODER
+            if (genericPlugin != null && genericPlugin.ConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin
                 && pcEncoderMoviewOffset != null)
             {
                 genericPlugin.MovieOffset = (DateTime)pcEncoderMoviewOffset;

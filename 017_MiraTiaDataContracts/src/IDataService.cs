@@ -48,7 +48,10 @@ namespace MiraTia.Data.Contracts
 
         event SystemMessageEventHandler NewSystemMessageEvent;
         
-        event EventHandler<RuleMetadataEventArgs> RuleMetadataReady;
+        /// <summary>
+        /// Raised with a RuleMetadataEventArgs (in GarsaRen.Data, beside ObjectMetaData).
+        /// </summary>
+        event EventHandler RuleMetadataReady;
 
         event EventHandler<AgentAddedEventArgs> AgentAddedEvent;
         /// <summary>
@@ -62,7 +65,10 @@ namespace MiraTia.Data.Contracts
         
         event EventHandler CalibrationUpdatedEvent; 
 
-        event EventHandler<EventPlaybackMetadataArgs> EventPlaybackMetadataRecievedEvent;
+        /// <summary>
+        /// Raised with an EventPlaybackMetadataArgs (in GarsaRen.Data, beside ObjectMetaData).
+        /// </summary>
+        event EventHandler EventPlaybackMetadataRecievedEvent;
         event EventHandler<SkuLicenseEventArgs> LicenseLoadedEvent;
         event EventHandler<UnassignVmsCameraEventArgs> UnassignVmsCamera;
         event EventHandler ViASUpdatedEvent;

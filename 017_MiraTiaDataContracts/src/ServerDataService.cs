@@ -13,30 +13,6 @@ namespace MiraTia.Data.Contracts
     public delegate void AddAgentFailedEventHandler(object sender, MiraTia.Data.Contracts.Common_Data.AddAgentFailedArgs args);
 #pragma warning restore 1591
 
-    #region Enums
-    /// <summary>
-    /// State of fetching an event image; Retrieving comes first, so it is the default value of the
-    /// enum.
-    /// </summary>
-    public enum EventImageState
-    {
-        Retrieving,
-        Received,
-        Failed,
-        NoRecording,
-        NoSdk,
-        NoCiscoSdk,
-        NoFile,
-        UnsupportedOS,
-        NoConnection
-    }
-
-    public enum DrawResultEnum
-    {
-        DrawObject,
-        DrawMovementPath
-    }
-    #endregion
 
     /// <summary>
     /// Drawing data for calibration: a line given by start and end points, plus a circle radius

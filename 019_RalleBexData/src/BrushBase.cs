@@ -34,19 +34,19 @@ namespace RalleBex.Data
             var converter = new  System.Windows.Media.BrushConverter();
 
             Add(new WPFBrush(Data.Properties.Resources.RES_All1, TransparentARGB)); // All
-            Add(new WPFBrush(Data.Properties.Resources.RES_White, TransparentARGB, ColorPreset.DarkWhite));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Gray, TransparentARGB, ColorPreset.Gray));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Black, TransparentARGB, ColorPreset.Black));
-            Add(new WPFBrush(Data.Properties.Resources.RES_DarkBlue, TransparentARGB, ColorPreset.Blue));
-            Add(new WPFBrush(Data.Properties.Resources.RES_LightBlue, TransparentARGB, ColorPreset.SkyBlue));
-            Add(new WPFBrush(Data.Properties.Resources.RES_DarkGreen, TransparentARGB, ColorPreset.Green));
-            Add(new WPFBrush(Data.Properties.Resources.RES_LightGreen, TransparentARGB, ColorPreset.LightGreen));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Yellow, TransparentARGB, ColorPreset.Yellow));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Orange, TransparentARGB, ColorPreset.Orange));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Pink, TransparentARGB, ColorPreset.Pink));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Purple, TransparentARGB, ColorPreset.Purple));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Red, TransparentARGB, ColorPreset.Red));
-            Add(new WPFBrush(Data.Properties.Resources.RES_Brown, TransparentARGB, ColorPreset.Brown));
+            Add(new WPFBrush(Data.Properties.Resources.RES_White, TransparentARGB, ColorPreset.ColorPresetWhite));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Gray, TransparentARGB, ColorPreset.ColorPresetGray));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Black, TransparentARGB, ColorPreset.ColorPresetBlack));
+            Add(new WPFBrush(Data.Properties.Resources.RES_DarkBlue, TransparentARGB, ColorPreset.ColorPresetDarkBlue));
+            Add(new WPFBrush(Data.Properties.Resources.RES_LightBlue, TransparentARGB, ColorPreset.ColorPresetLightBlue));
+            Add(new WPFBrush(Data.Properties.Resources.RES_DarkGreen, TransparentARGB, ColorPreset.ColorPresetDarkGreen));
+            Add(new WPFBrush(Data.Properties.Resources.RES_LightGreen, TransparentARGB, ColorPreset.ColorPresetLightGreen));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Yellow, TransparentARGB, ColorPreset.ColorPresetYellow));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Orange, TransparentARGB, ColorPreset.ColorPresetOrange));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Pink, TransparentARGB, ColorPreset.ColorPresetPink));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Purple, TransparentARGB, ColorPreset.ColorPresetPurple));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Red, TransparentARGB, ColorPreset.ColorPresetRed));
+            Add(new WPFBrush(Data.Properties.Resources.RES_Brown, TransparentARGB, ColorPreset.ColorPresetBrown));
         }
 
         /// <summary>

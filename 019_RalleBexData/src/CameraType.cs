@@ -7,6 +7,12 @@ namespace RalleBex.Data
     {
         Angled,
         Overhead,
-        Panoramic
+        Panoramic,
+        Thermal,
+
+        // Names used by the search control.
+        FIXED = Angled,
+        FixedCam = Angled,
+        PAN = Panoramic
     }
 }

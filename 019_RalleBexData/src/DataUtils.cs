@@ -408,19 +408,19 @@ namespace RalleBex.Data
             int smoothRadius = metadata.VirtualPTZBoxes.ObjectInstances.Count() > SMOOTH_TIME_INTERVAL ? SMOOTH_TIME_INTERVAL / 2 : metadata.VirtualPTZBoxes.ObjectInstances.Count() / 2;
             List<WSManager.QueryResultObjectInstance> listOfInstances = new List<WSManager.QueryResultObjectInstance>(metadata.VirtualPTZBoxes.ObjectInstances);
             List<double> xx = new List<double>(listOfInstances.Count);
-            xx = listOfInstances.Select(x => x.BoundingBox.Left + ((x.BoundingBox.Right - x.BoundingBox.Left) / 2)).ToList();
+            xx = listOfInstances.Select(x => (double)(x.BoundingBox.Left + ((x.BoundingBox.Right - x.BoundingBox.Left) / 2))).ToList();
             PseudoGaussSmooth(xx, smoothRadius);
 
             List<double> yy = new List<double>(listOfInstances.Count);
-            yy = listOfInstances.Select(y => y.BoundingBox.Top + ((y.BoundingBox.Bottom - y.BoundingBox.Top) / 2)).ToList();
+            yy = listOfInstances.Select(y => (double)(y.BoundingBox.Top + ((y.BoundingBox.Bottom - y.BoundingBox.Top) / 2))).ToList();
             PseudoGaussSmooth(yy, smoothRadius);
 
             List<double> width = new List<double>(listOfInstances.Count);
-            width = listOfInstances.Select(w => w.BoundingBox.Right - w.BoundingBox.Left).ToList();
+            width = listOfInstances.Select(w => (double)(w.BoundingBox.Right - w.BoundingBox.Left)).ToList();
             PseudoGaussSmooth(width, smoothRadius);
 
             List<double> height = new List<double>(listOfInstances.Count);
-            height = listOfInstances.Select(h => h.BoundingBox.Bottom - h.BoundingBox.Top).ToList();
+            height = listOfInstances.Select(h => (double)(h.BoundingBox.Bottom - h.BoundingBox.Top)).ToList();
             PseudoGaussSmooth(height, smoothRadius);
 
 

@@ -13,6 +13,20 @@ namespace RalleBex.Data
         NoCiscoSdk,
         NoFile,
         UnsupportedOS,
-        NoConnection
+        NoConnection,
+        Retry,
+
+        // Names used by the search control.
+        NotStarted = Retrieving,
+        ThumNotLoaded = Retrieving,
+        ImageReceived = Received,
+        Loaded = Received,
+        Error = Failed,
+        NoVideo = NoRecording,
+        FileNotFound = NoFile,
+        NoVMS = NoSdk,
+        VmsUnsupported = UnsupportedOS,
+        NoMilestoneConnection = NoConnection,
+        NoMilestone7Connection = NoConnection
     }
 }

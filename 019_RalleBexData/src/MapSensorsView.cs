@@ -8,6 +8,13 @@ namespace RalleBex.Data
     public enum MapSensorsView
     {
         SensorsView,
-        MapsView
+        MapsView,
+        SingleSensor,
+        SingleSensorMap,
+        Off,
+
+        // Names used by the search control.
+        SensorView = SensorsView,
+        MapView = MapsView
     }
 }

@@ -65,7 +65,7 @@ namespace RalleBex.Data
 			// ReferenceImage stays null when the source has no image; readers must check before
 			// decoding the bytes.
 			if(objectMetaData.ReferenceImage!=null)
-                ReferenceImage = DataUtils.BitmapFrameToByteArray(objectMetaData.ReferenceImage);
+                ReferenceImage = DataUtils.BitmapFrameToByteArray((System.Windows.Media.Imaging.BitmapSource)objectMetaData.ReferenceImage);
 			
 			SensorId = objectMetaData.Sensor.Id;
 			VmsId = objectMetaData.Sensor.VmsId;

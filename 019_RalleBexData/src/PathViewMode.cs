@@ -9,6 +9,11 @@ namespace RalleBex.Data
         /// Draws each result's trajectory as a separate path.
         /// </summary>
         Path,
-        HeatMap
+        HeatMap,
+
+        // Names used by the search control.
+        PathView = Path,
+        Heatmap = HeatMap,
+        HeatMapView = HeatMap
     }
 }

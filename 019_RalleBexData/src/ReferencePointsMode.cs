@@ -9,6 +9,13 @@ namespace RalleBex.Data
         Draw,
         Select,
         Zoom,
-        Test
+        Test,
+
+        // Names used by the map management view.
+        Normal = None,
+        Add = Draw,
+        SettingRefPoint = Draw,
+        PanTilt = Zoom,
+        TestMode = Test
     }
 }

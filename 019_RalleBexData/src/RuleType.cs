@@ -20,6 +20,33 @@ namespace RalleBex.Data
         ObjectAny, 
         AnyAny,
         FaceAny,
-        FaceByImage
+        FaceByImage,
+
+        // The search control's names for the template rules above.
+        NewObject = PersonMoving,
+        VehicleCountSource = PersonLineCrossing,
+        BiDirectionalCrowdingReportSource = PersonCrowding,
+        LoiteringSource = PersonOccupancy,
+        PersonCountSource = PersonAny,
+        NewObjectVehicle = VehicleMoving,
+        FastVehicleSource = VehicleStopped,
+        VehicleLineCrossingSource = VehicleLineCrossing,
+        VehicleCountingSource = VehicleAny,
+        UnknownObjectSource = ObjectAny,
+        UnknownCountSource = ObjectSuspicious,
+        CrowdRule = AnyAny,
+
+        // Rule types of server events that no template rule produces.
+        CrowdEstimationSource = 100,
+        VA,
+        Vehicle,
+        ABandDO,
+        DirVehicle,
+        EnterLeave,
+        IdleVehicle,
+        VPR_SpeedReport,
+        VPR_SpottingList,
+        lineBottomToTop,
+        lineTopToBottom
     }
 }

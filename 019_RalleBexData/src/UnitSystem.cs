@@ -6,7 +6,9 @@ namespace RalleBex.Data
     public enum UnitSystemEnum
     {
         Metric,
-        Imperial
+        Imperial,
+        METRIC = Metric,
+        IMPERIAL = Imperial
     }
 
     /// <summary>
@@ -17,6 +19,10 @@ namespace RalleBex.Data
         Area,
         Time,
         TimeMilliSec,
-        Speed
+        Speed,
+
+        // Names used by the search control: heights convert as lengths, sizes as areas.
+        HEIGHT = Length,
+        LENGTH = Area
     }
 }

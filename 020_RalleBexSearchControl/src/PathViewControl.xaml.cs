@@ -14,6 +14,8 @@ using RalleBex.VideoViewer;
 using System.Windows.Threading;
 using RalleBex.SearchControl.Properties;
 using WSManager.ViGateway;
+using VideoSensor = RalleBex.Data.VideoSensor;
+using Point = System.Windows.Point;
 using System.Collections.ObjectModel;
 using System.Windows.Documents;
 using WPFUtils;

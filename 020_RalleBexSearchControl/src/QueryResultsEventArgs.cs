@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using RalleBex.Data;
 using WSManager.ViGateway;
+using VideoSensor = RalleBex.Data.VideoSensor;
 
 namespace RalleBex.SearchControl
 {

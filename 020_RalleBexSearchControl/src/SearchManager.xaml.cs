@@ -16,8 +16,9 @@ using WPFUtils;
 using RalleBex.SearchControl.Properties;
 using WSManager;
 using WSManager.ViGateway;
+using VideoSensor = RalleBex.Data.VideoSensor;
+using Rule = RalleBex.Data.Rule;
 using Telerik.Windows.Controls;
-using RalleBex.Data.Onvif;
 
 namespace RalleBex.SearchControl
 {

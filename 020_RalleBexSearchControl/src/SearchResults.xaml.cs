@@ -12,14 +12,11 @@ using ChartControl;
 using log4net;
 using System.Collections;
 using System.Collections.Generic;
-using AVChart;
 using RalleBex.Data;
 using System.Collections.ObjectModel;
-using AviFile;
 using VideoPluginFactory;
 using System.Threading;
 using BaseVideoPlugin;
-using VideoPluginIfc;
 using System.Configuration;
 using System.Diagnostics;
 using WPFUtils;
@@ -27,6 +24,8 @@ using RalleBex.VideoViewer;
 using System.Drawing.Imaging;
 using MiraTia.Utils;
 using WSManager.ViGateway;
+using VideoSensor = RalleBex.Data.VideoSensor;
+using Rule = RalleBex.Data.Rule;
 
 namespace RalleBex.SearchControl
 {

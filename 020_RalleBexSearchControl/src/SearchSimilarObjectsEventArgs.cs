@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RalleBex.Data;
-using WSManager.RenveLia;
+using WSManager.ViGateway;
 using System.Windows;
 
 namespace RalleBex.SearchControl

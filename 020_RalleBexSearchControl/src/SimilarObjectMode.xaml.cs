@@ -3,10 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RalleBex.Data;
-using WSManager.RenveLia;
+using WSManager.ViGateway;
 using System.Windows.Media.Imaging;
 using MiraTia.Data.Contracts.MetadataHelper;
-using MiraTia.Data.Contracts.Sdk;
 using System.Drawing;
 
 namespace RalleBex.SearchControl

@@ -1,8 +1,6 @@
 namespace RalleBex.SearchControl
 {
     using PelnoNix.Client.Core.Controls;
-    using PelnoNix.Client.Core.Helpers;
-    using PelnoNix.Client.Core.Resources.LanguagesResources;
     using System;
     using System.Windows;
     using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using log4net;
-using RalleBex.CommonUtility.UI;
 using RalleBex.Data;
 
 namespace RalleBex.VideoViewer
@@ -54,34 +53,7 @@ namespace RalleBex.VideoViewer
     public delegate void SummaryBackEventHandler(object sender, EventArgs e);
     public delegate void SummaryNextEventHandler(object sender, EventArgs e);
 
-    /// <summary>
-    /// The event parameter for ExtendVideoEvent.
-    /// </summary>
-    public class ExtendVideoEventArgs : System.EventArgs
-    {
-        /// <summary>
-        /// Preset durations a request may carry. Duration is a plain int and is not limited to
-        /// these three.
-        /// </summary>
-        public const int Option1 = 60;
-        public const int Option2 = 150;
-        public const int Option3 = 300;
-        public int Duration { set; get; }
-    }
     public delegate void ExtendVideoEventHandler(object sender, ExtendVideoEventArgs e);
 
-    public class ChangePlaybackSpeedEventArgs : System.EventArgs
-    {
-        /// <summary>
-        /// Members are numbered implicitly from 0, so inserting one shifts the values of those
-        /// after it.
-        /// </summary>
-        public enum Speed { X30, X60, X300};
-        private Speed speed;
-        public void SetSpeed(Speed speed)
-        {
-            this.speed = speed;
-        }
-    }
     public delegate void ChangePlaybackSpeedEventHandler(object sender, ChangePlaybackSpeedEventArgs e);
 }

@@ -19,6 +19,7 @@ using RalleBex.Data;
 using System.Globalization;
 using WPFUtils;
 using WSManager.ViGateway;
+using Point = System.Windows.Point;
 
 namespace RalleBex.VideoViewer
 {
@@ -641,7 +642,7 @@ namespace RalleBex.VideoViewer
                             {
                                 if (pluginArgs.Thumb != null)
                                 {
-                                    BitmapFrame frame = BitmapFrame.Create(pluginArgs.Thumb);
+                                    BitmapFrame frame = BitmapFrame.Create((BitmapSource)pluginArgs.Thumb);
                                     PlaybackManagerControl.VideoFrame =
                                         PlaybackManagerControl.CropImageByRectangle(frame, correspondingBoxes,
                                             PlayBackWidth, PlayBackHeight);
@@ -910,7 +911,7 @@ namespace RalleBex.VideoViewer
                             {
                                 if (args.Thumb != null)
                                 {
-                                    BitmapFrame frame = BitmapFrame.Create(args.Thumb);
+                                    BitmapFrame frame = BitmapFrame.Create((BitmapSource)args.Thumb);
                                     PlaybackManagerControl.VideoFrame =
                                         PlaybackManagerControl.CropImageByRectangle(frame, correspondingBoxes,
                                             PlayBackWidth, PlayBackHeight);
@@ -1858,7 +1859,7 @@ namespace RalleBex.VideoViewer
                 // on the very next tick. VideoPluginMngr_ is read only when the type is not FILE.
                 if ((CurrentPluginType == VideoPluginsType.FILE) 
                     || VideoPluginMngr_.VideoPlugin_Type.ToLower().Contains("axisplugin")
-                    || VideoPluginMngr_.VideoPlugin_Type.ToLower().Contains("genetecplugin"))
+                    || VideoPluginMngr_.VideoPlugin_Type.ToLower().Contains("genetec"))
                 {                                     
                     // Ticks with the count at 0 through 8 keep synchronizing. The tick after the
                     // count reaches 9 pauses. That is the tenth tick after arming, about 1 s at
@@ -1927,6 +1928,7 @@ namespace RalleBex.VideoViewer
                 videoControl.PlaybackOffsetFromEnd = VideoSummaryPlaybackOffsetFromEnd;
                 videoControl.PlaybackOffsetFromStart = VideoSummaryPlaybackOffsetFromStart;
                 videoControl.MaxVehiclePlaybackTime = MaxVehiclePlaybackTime;
+                videoControl.LimitVideoPlaybackTime = LimitVideoPlaybackTime;
                 videoControl.CurrentPluginType = CurrentPluginType;                
                 videoControl.FilePluginMngr = FilePluginMngr;
                 videoControl.VideoPluginMngr = VideoPluginMngr_;
@@ -2266,9 +2268,8 @@ namespace RalleBex.VideoViewer
 
         void OpenConnectionProgressWindow()
         {
-            // Shown only when nothing is connected yet and the type matches exactly. This test is
-            // case-sensitive, unlike the tests in TimerVideo__Elapsed.
-            if (VideoPluginMngr_.IsAnyConnected() == true || VideoPluginMngr_.VideoPlugin_Type != "ValnebexPlugin")
+            // Shown only when nothing is connected yet and the sensor's VMS is a Valnebex one.
+            if (VideoPluginMngr_.IsAnyConnected() == true || VideoPluginMngr_.GetVideoPluginType(Metadata.Sensor.VmsId) != VideoPluginType.Valnebex)
             {
                 return;
             }
@@ -2836,40 +2837,4 @@ namespace RalleBex.VideoViewer
 
         #endregion
     }
-
-    #region FullResolutionStateEventArgs
-
-    public class FullResolutionStateEventArgs : EventArgs
-    {
-        /// <summary>
-        /// True when the source exceeds the playback area.
-        /// </summary>
-        public bool FullResEnabled { get; set; }
-
-        public FullResolutionStateEventArgs(bool enable)
-        {
-            FullResEnabled = enable;
-        }
-    }
-
-    #endregion
-
-    #region UpdatePlaybackSizeEventArgs
-    public class UpdatePlaybackSizeEventArgs : EventArgs
-    {
-        /// <summary>
-        /// Receives the source image resolution at every call site.
-        /// </summary>
-        public Size VShrinkedSize
-        {
-            get;
-            set;
-        }
-
-        public UpdatePlaybackSizeEventArgs(Size shrinkedSize)
-        {
-            VShrinkedSize = shrinkedSize;
-        }
-    }
-    #endregion
 }

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using VirtualPTZ;
 using System.Windows;
 using VideoPluginFactory;
 using System.Windows.Media.Effects;
 using RalleBex.Data;
 using System.Windows.Ink;
-using RalleBex.Utils;
 using WPFUtils;
 using System.IO;
 using RalleBex.VideoViewer.Properties;
@@ -17,7 +15,6 @@ using FileVideoPlugin;
 
 using String = System.String;
 using log4net;
-using RalleBex.VideoPlayer;
 
 namespace RalleBex.VideoViewer
 {

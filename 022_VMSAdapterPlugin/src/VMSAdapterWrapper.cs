@@ -466,9 +466,10 @@ namespace VMSAdapterPlugin
                 return null;
             }
             // ASCIIEncoding replaces any character above 0x7F with '?', so non-ASCII GUIDs, camera
-            // ids or XML reach the native side altered.
+            // ids or XML reach the native side altered. The native inputs take no length, so the
+            // bytes end with a NUL.
             ASCIIEncoding encoding = new ASCIIEncoding();
-            return encoding.GetBytes(str);
+            return encoding.GetBytes(str + "\0");
         }
     }
 }

@@ -182,7 +182,7 @@ namespace VMSAdapterPlugin
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPValnebex, ValnebexPluginName_);
 					break;
 				/************** DVTEL ************/
-				case VideoPluginType.Dvtel:
+				case VideoPluginType.DVTel:
 					s_log.Debug("Initializing DVTel parameters");
 					connectionXML =
 						string.Format("<Parameters>" +
@@ -228,7 +228,7 @@ namespace VMSAdapterPlugin
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPCisco, CiscoPluginName_);
 					break;
 				/************** ONSSI ************/
-				case VideoPluginType.Onssi:
+				case VideoPluginType.OnSSI:
 					connectionXML =
 						string.Format("<Parameters>" +
 									"<Parameter Name=\"Image Server Address\" Value=\"{0}\"/>" +
@@ -244,7 +244,7 @@ namespace VMSAdapterPlugin
 					UpdateConnectionInfo(info, connectionXML, vmsPluginGuid, string.Empty);
 					break;
 				/************** Flir ************/
-				case VideoPluginType.Flir:
+				case VideoPluginType.FlirLatitude:
 					s_log.Debug("Initializing Flir Latitude parameters");
 					connectionXML =
 						string.Format("<Parameters>" +
@@ -329,6 +329,7 @@ namespace VMSAdapterPlugin
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPHanwha, HanwhaPluginName_);
 					break;
 				/************** MILESTONE ************/
+				case VideoPluginType.MilestoneMIPSdk:
 				case VideoPluginType.Milestone:
 					s_log.Debug("Initializing Milestone parameters");
 					connectionXML =
@@ -351,7 +352,7 @@ namespace VMSAdapterPlugin
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPMilestone, MilestonePluginName_);
 					break;
 				/************* FILE PLUGIN ************/
-				case VideoPluginType.FilePlugin:
+				case VideoPluginType.FileVideoPlugin:
 					s_log.Debug("Initializing File Plugin parameters");
 					connectionXML = string.Empty;
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPFilePlugin, FilePluginName_);
@@ -381,7 +382,7 @@ namespace VMSAdapterPlugin
 				// shown, and the last shown frame less than 2000 ms before the stop time, counts
 				// as the clip's end and playback restarts from PlaybackStartTime_. Example: stop
 				// 10:00:10.000 and last frame 10:00:08.500 gives 1500 ms, so it restarts.
-				if (PluginWorkingMode == PluginWorkingMode.Playback && _lastPlaybackFrameRecievedTime != DateTime.MinValue && !_alreadyRequestedPlayback)
+				if (PluginWorkingMode == PluginWorkingMode.VideoPlayback && _lastPlaybackFrameRecievedTime != DateTime.MinValue && !_alreadyRequestedPlayback)
 				{
 					double diannaMs = (DateTime.Now- _lastPlaybackFrameRecievedTime).TotalMilliseconds;
 					if (diannaMs > 2000)
@@ -398,7 +399,7 @@ namespace VMSAdapterPlugin
 								
 				// Export ends only after at least one frame arrived and the exported time has
 				// reached the stop time.
-				if (PluginWorkingMode == PluginWorkingMode.Export && IsFirstFrameReceived_ && IsExportStarted && ExportTime_ >= PlaybackStopTime_)
+				if (PluginWorkingMode == PluginWorkingMode.VideoExport && IsFirstFrameReceived_ && IsExportStarted && ExportTime_ >= PlaybackStopTime_)
 				{
 					// Export is finished.
 					StopTimer();
@@ -411,9 +412,9 @@ namespace VMSAdapterPlugin
 				}
 
 				// A playback request that yields no frame within one minute ends with an empty
-				// image. Its status is NoRecord if the VMS is still connected, else
-				// ConnectionLost. The code passed to GetErrorMessage only feeds the log.
-				if (PluginWorkingMode == PluginWorkingMode.Playback && !IsFirstFrameReceived_ && (DateTime.Now - StartVideoRequestTime) >= TimeSpan.FromMinutes(1))
+				// image. Its status is NoRecording if the VMS is still connected, else
+				// NoConnection. The code passed to GetErrorMessage only feeds the log.
+				if (PluginWorkingMode == PluginWorkingMode.VideoPlayback && !IsFirstFrameReceived_ && (DateTime.Now - StartVideoRequestTime) >= TimeSpan.FromMinutes(1))
 				{
 					s_log.Debug("No Frame received during last minute.");
 					StopTimer();
@@ -423,7 +424,7 @@ namespace VMSAdapterPlugin
 					if (VideoFrameReady != null)
 					{
 						var verr = new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0));
-						verr.VideoStatus = IsConnected ? VideoStatus.NoRecord : VideoStatus.ConnectionLost;
+						verr.VideoStatus = IsConnected ? VideoStatus.NoRecording : VideoStatus.NoConnection;
 						VideoFrameReady(this, verr);
 					}
 					return;
@@ -438,7 +439,7 @@ namespace VMSAdapterPlugin
 				VMSFrameData frameData = VideoFrames.Dequeue();
 				DateTime ts = GetTimeTs(frameData.TimeStamp);
 				DateTime frameTime = GetTimeTs(frameData.ImageTimeStamp);
-				ImageSource imageSource = frameData.Frame.ByteArrayToBitmapImage();
+				ImageSource imageSource = DrawingUtils.ByteArrayToBitmapImage(frameData.Frame);
 				if (imageSource == null)
 				{
 					s_log.Error("Received image is NULL");
@@ -447,7 +448,7 @@ namespace VMSAdapterPlugin
 
 				// Thumbnail frames outside the trail are only logged. They are still passed to
 				// EventImageReady below.
-				if (PluginWorkingMode == PluginWorkingMode.Thumbnail)
+				if (PluginWorkingMode == PluginWorkingMode.Thumbnails)
 				{
 					if (frameTime > frameData.TrailEndTime || frameTime < frameData.TrailStartTime)
 					{
@@ -466,7 +467,7 @@ namespace VMSAdapterPlugin
 						// time the VMS reported for the frame. For playback frames both hold the
 						// same value.
 						var imgEventArgs = new EventImageDataEventArgs(ts, frameTime, 0, frameData.VmsCameraId, imageSource, new Size(imageSource.Width, imageSource.Height));
-						if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FilePlugin)
+						if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin)
 						{
 							imgEventArgs.SensorId = (uint)frameData.SensorId;
 							imgEventArgs.IsFilePlugin = true;
@@ -475,7 +476,7 @@ namespace VMSAdapterPlugin
 						EventImageReady(this, imgEventArgs);
 					}
 				}
-				else //PluginWorkingMode == PluginWorkingMode.Playback || PluginWorkingMode = PluginWorkingMode.Export
+				else //PluginWorkingMode == PluginWorkingMode.VideoPlayback || PluginWorkingMode = PluginWorkingMode.VideoExport
 				{
 					//Moved after (frameTime > frameData.TrailEndTime || frameTime < frameData.TrailStartTime) since it is checked in 'Single Event'(Thumbnail) mode and not in playback mode.
 					//Discard frame if its frame time is earlier (may be canceled request)
@@ -488,7 +489,7 @@ namespace VMSAdapterPlugin
 						return;
 					}
 
-					if (PluginWorkingMode == PluginWorkingMode.Export)
+					if (PluginWorkingMode == PluginWorkingMode.VideoExport)
 					{
 						ExportCurrentImage(frameData.Frame, CurrentPlayBackTime);
 					}
@@ -515,7 +516,7 @@ namespace VMSAdapterPlugin
 						if (VideoFrameReady != null)
 						{
 							var imgEventArgs = new EventImageDataEventArgs(ts, 0, PlaybackCameraId_, imageSource, new Size(imageSource.Width, imageSource.Height));
-							if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FilePlugin)
+							if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin)
 							{
 								imgEventArgs.ClipDuration = ClipDuration;
 					}
@@ -556,7 +557,7 @@ namespace VMSAdapterPlugin
 		{
 			_lastPluginWorkingMode = PluginWorkingMode;
 			_playMode = playMode;
-			PluginWorkingMode = PluginWorkingMode.Export;
+			PluginWorkingMode = PluginWorkingMode.VideoExport;
 			string cameraID = CameraID;
 			// Special handling of Dvtel vms cameras that are case insensitive and contains the vms name 
 			if (DvtelPluginName_ == _connectedVMS.PluginName)
@@ -612,7 +613,7 @@ namespace VMSAdapterPlugin
 			PluginWorkingMode = _lastPluginWorkingMode;
 			// Playback resumes after export only for a VMS other than the file plugin, only when
 			// playback ran before, and only when the caller asked for play mode.
-			if ((_connectedVMS != null) && (FilePluginName_ != _connectedVMS.PluginName) && (_lastPluginWorkingMode == PluginWorkingMode.Playback) && _playMode)
+			if ((_connectedVMS != null) && (FilePluginName_ != _connectedVMS.PluginName) && (_lastPluginWorkingMode == PluginWorkingMode.VideoPlayback) && _playMode)
 			{
 				// #2447
 				VideoPlugin.StopThumbs_ = false; // should be here. otherwise on first timer cycle frames are dereferenced and EventImageReady generates not required VB ...
@@ -668,17 +669,17 @@ namespace VMSAdapterPlugin
 
 			// A call made while thumbnails run during playback only stops them. The times passed
 			// in this call are not queued.
-			if (IsGettingThumbnails && VideoPlugin.PluginWorkingMode == PluginWorkingMode.Playback)
+			if (IsGettingThumbnails && VideoPlugin.PluginWorkingMode == PluginWorkingMode.VideoPlayback)
 			{
 				s_log.Info("stop GettingThumbnails");
-				PluginWorkingMode = PluginWorkingMode.Thumbnail;
+				PluginWorkingMode = PluginWorkingMode.Thumbnails;
 				StopThumbs_ = true;
 				return;
 			}
 
 			if (times != null && times.Count > 0)
 			{
-				PluginWorkingMode = PluginWorkingMode.Thumbnail;
+				PluginWorkingMode = PluginWorkingMode.Thumbnails;
 				GetThumbnailsNow(times);
 			}
 		}
@@ -692,7 +693,7 @@ namespace VMSAdapterPlugin
 				}
 				_lastPlaybackFrameRecievedTime = DateTime.MinValue;
 				IsVideoPausedBefore_ = false;
-				PluginWorkingMode = PluginWorkingMode.Thumbnail;
+				PluginWorkingMode = PluginWorkingMode.Thumbnails;
 				SendRequest(times);
 			}
 			catch (Exception exc)
@@ -757,9 +758,9 @@ namespace VMSAdapterPlugin
 			// The camera list is fetched only while the cached list is empty, and never for the
 			// file plugin. GetThumbnailsFinish empties the caches, so the next thumbnail round
 			// fetches again.
-			if (_connectedVMS.CameraList.Count == 0 && _connectedVMS.VMSConnectionInfo.VideoPlugin_Type !=  VideoPluginType.FilePlugin)
+			if (_connectedVMS.CameraList.Count == 0 && _connectedVMS.VMSConnectionInfo.VideoPlugin_Type !=  VideoPluginType.FileVideoPlugin)
 			{
-				VideoPlugin.PluginWorkingMode = PluginWorkingMode.CameraList;
+				VideoPlugin.PluginWorkingMode = PluginWorkingMode.CameraThumbnails;
 				int result = GetAllCameras();
 				if (result != 0)
 				{
@@ -769,7 +770,7 @@ namespace VMSAdapterPlugin
 					{
 						EventImageReady(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0))
 						{
-							VideoStatus = VideoStatus.ConnectionLost
+							VideoStatus = VideoStatus.NoConnection
 						});
 					}
 					if (VMSConnectionError != null)
@@ -1015,7 +1016,7 @@ namespace VMSAdapterPlugin
 					}
 					// Raised only for the file plugin, and only once until GetThumbnails resets
 					// ShowConnectionError_.
-					if (VMSConnectionError != null && ShowConnectionError_ && _connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FilePlugin)
+					if (VMSConnectionError != null && ShowConnectionError_ && _connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin)
 					{
 						ShowConnectionError_ = false;
 						VMSConnectionError(this, new VMSConnectionErrorArgs(result, strResult, false));
@@ -1068,7 +1069,7 @@ namespace VMSAdapterPlugin
 		{
 			string cameraID;
 			string sourceStreamInfo = thumbnailInfo.SourceStreamInfo;
-			if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type != VideoPluginType.FilePlugin)
+			if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type != VideoPluginType.FileVideoPlugin)
 			{
 				IEnumerable<string> resultCameras = null;
 				// Special handling of picking up case where VALNEBEX cameras are prefixed with encoder ID
@@ -1124,7 +1125,7 @@ namespace VMSAdapterPlugin
 		#region Playback
 		public override void StartPlayback(int vmsId, string CameraID, DateTime start, DateTime finish)
 		{
-			PluginWorkingMode = PluginWorkingMode.Playback;
+			PluginWorkingMode = PluginWorkingMode.VideoPlayback;
 			string cameraID = CameraID;
 
 			// Special handling of Dvtel vms cameras that are case insensitive and contains the vms name 
@@ -1181,25 +1182,25 @@ namespace VMSAdapterPlugin
 							VMSConnectionError(this, new VMSConnectionErrorArgs());
 						}
 						//Set he image to null for clearing the  player.
-						if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type != VideoPluginType.FilePlugin)
+						if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type != VideoPluginType.FileVideoPlugin)
 						{
-							if (PluginWorkingMode == PluginWorkingMode.Thumbnail || PluginWorkingMode == PluginWorkingMode.CameraList)
+							if (PluginWorkingMode == PluginWorkingMode.Thumbnails || PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
 							{
 								if (EventImageReady != null)
 								{
 									EventImageReady(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0))
 									{
-										VideoStatus = VideoStatus.ConnectionLost
+										VideoStatus = VideoStatus.NoConnection
 									});
 								}
 							}
-							else if (PluginWorkingMode == PluginWorkingMode.Playback)
+							else if (PluginWorkingMode == PluginWorkingMode.VideoPlayback)
 							{
 								if (VideoFrameReady != null)
 								{
 									VideoFrameReady(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0))
 									{
-										VideoStatus = VideoStatus.ConnectionLost
+										VideoStatus = VideoStatus.NoConnection
 									});
 								}
 							}
@@ -1360,7 +1361,7 @@ namespace VMSAdapterPlugin
 
 					// Raised after the native call returns, and only if export is still running
 					// and produced at least one frame.
-					if (PluginWorkingMode == PluginWorkingMode.Export && IsExportStarted && IsFirstFrameReceived_ && EndExport != null)
+					if (PluginWorkingMode == PluginWorkingMode.VideoExport && IsExportStarted && IsFirstFrameReceived_ && EndExport != null)
 					{
 						EndExport(this, new EndExportArgs(true));
 					}
@@ -1704,7 +1705,7 @@ namespace VMSAdapterPlugin
 					// Camera-thumbnail mode: the whole buffer, not just bufferSize bytes, is
 					// cloned into CurrentImage. Pulse then wakes OnGetCameraThumbnails, which
 					// waits on the same lock.
-					if (VideoPlugin.PluginWorkingMode == PluginWorkingMode.CameraList)
+					if (VideoPlugin.PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
 					{
 						if (JPEGBuffer == null)
 						{
@@ -1736,7 +1737,7 @@ namespace VMSAdapterPlugin
 					{
 						VMSFrameData frameData = null;
 						// Fix Bug #2032: Preview Frame Drop, comparing the current frame time with last frame that was preveiw and not the last frame thats in the queue
-						if (PluginWorkingMode != PluginWorkingMode.Thumbnail && VideoFrames.Count>0 && currentFrameTime > PreviewFrameTime_)
+						if (PluginWorkingMode != PluginWorkingMode.Thumbnails && VideoFrames.Count>0 && currentFrameTime > PreviewFrameTime_)
 						{
 							// Discard frames that are closer than 100 msec difference
 							// We want about something of 10 frames per second
@@ -1761,7 +1762,7 @@ namespace VMSAdapterPlugin
 						if (JPEGBuffer == null)
 						{
 							s_log.Error("Error while creating frame data. JPEGBuffer = null");
-							if (VideoPlugin.PluginWorkingMode == PluginWorkingMode.Thumbnail)
+							if (VideoPlugin.PluginWorkingMode == PluginWorkingMode.Thumbnails)
 							{
 								if (CurentRequest_.Any()) CurentRequest_.Dequeue();
 								if (EventImageReady != null)
@@ -1774,7 +1775,7 @@ namespace VMSAdapterPlugin
 							return;
 						}
 
-						if (VideoPlugin.PluginWorkingMode == PluginWorkingMode.Thumbnail)
+						if (VideoPlugin.PluginWorkingMode == PluginWorkingMode.Thumbnails)
 						{
 							try
 							{
@@ -1801,12 +1802,12 @@ namespace VMSAdapterPlugin
 								GetThumbnailsFinish();
 								return;
 							}
-							if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FilePlugin)
+							if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin)
 							{
 								frameData.SensorId = _currentThumbnailRequest.ThumbnailInfo.SensorId;
 							}
 						}
-						else // (VideoPlugin.PluginWorkingMode == PluginWorkingMode.Playback || VideoPlugin.PluginWorkingMode == PluginWorkingMode.Export)
+						else // (VideoPlugin.PluginWorkingMode == PluginWorkingMode.VideoPlayback || VideoPlugin.PluginWorkingMode == PluginWorkingMode.VideoExport)
 						{
 							// Discard frame if too much in queue
 							if (VideoFrames.Count >= 100)
@@ -1919,7 +1920,7 @@ namespace VMSAdapterPlugin
 				PluginWorkingMode backupWorkingMode = PluginWorkingMode;
 				try
 				{
-					PluginWorkingMode = PluginWorkingMode.CameraList;
+					PluginWorkingMode = PluginWorkingMode.CameraThumbnails;
 					VMSSensorList = new List<SensorInfo>();
 					int size = 1000000;
 					byte[] bytesReceived = new byte[size];
@@ -2067,6 +2068,9 @@ namespace VMSAdapterPlugin
 				return;
 			}
 			CurrentCameraIndex = 0;
+			// OnNewFrameReceived keeps a snapshot only in camera-list mode.
+			PluginWorkingMode backupWorkingMode = PluginWorkingMode;
+			PluginWorkingMode = PluginWorkingMode.CameraThumbnails;
 			while (CurrentCameraIndex < CameraThumbList.Count && !StopRetrievingCameras_)
 			{
 				lock (_lockObject)
@@ -2097,6 +2101,7 @@ namespace VMSAdapterPlugin
 				}
 				CurrentCameraIndex++;
 			}
+			PluginWorkingMode = backupWorkingMode;
 			StopRetrievingCameras_ = false;
 			CameraThumbList.Clear();
 			if (GetThumbnailsFinished != null)

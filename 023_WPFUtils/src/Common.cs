@@ -6,30 +6,6 @@ using System.Windows.Forms;
 
 namespace WPFUtils
 {
-    #region Event Arguments
-
-    /// <summary> 
-    /// Class with event arguments for server connected event handling.
-    /// </summary>
-    public class ServerConnectedArgs : EventArgs
-    {
-        /// <summary>
-        /// ViGateway server URL.
-        /// </summary>
-        public string URL_;
-
-        /// <summary>
-        /// Class constructor
-        /// <param name="url">ViGateway server URL.</param>
-        /// </summary>
-        public ServerConnectedArgs(string url)
-        {
-            URL_ = url;
-        }
-    }
-    #endregion
-
-
     /// <summary>
     /// Reads the registry through advapi32 directly, so the registry view can be chosen explicitly.
     /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using System.Windows.Media.Imaging;
 using PdfSharp.Drawing;
@@ -28,23 +29,23 @@ namespace WPFUtils
                 // Unicode encoding with the font embedded, so localized resource text and sensor
                 // names render in any viewer.
                 XPdfFontOptions options = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Always);
-                XFont fontTitle = new XFont("Arial", 16, XFontStyle.Bold, options);
+                XFont fontTitle = new XFont("Arial", 16, XFontStyleEx.Bold, options);
                 // The layout rectangle spans the full page width, so TopCenter centres the title
                 // horizontally, 20 points below the top edge.
                 gfx.DrawString(title, fontTitle, XBrushes.Black, new XRect(0, 20, page.Width, page.Height), XStringFormats.TopCenter);
 
                 //Draw sensor name
-                XFont fontText = new XFont("Arial", 14, XFontStyle.Regular, options);
+                XFont fontText = new XFont("Arial", 14, XFontStyleEx.Regular, options);
                 gfx.DrawString(Resource.RES_SensorName + ": " + sensorName, fontText, XBrushes.Black, new XRect(30, 80, page.Width, page.Height), XStringFormats.TopLeft);
 
                 //Draw image
-                XImage xImage = XImage.FromBitmapSource(BitmapFrame.Create(image));
+                XImage xImage = XImage.FromStream(ToPngStream(image));
                 // The image is placed at the source bitmap's own Width and Height, with no scaling
                 // to the page.
                 gfx.DrawImage(xImage, 40, 120, image.Width, image.Height);
 
                 //Footer
-                XFont fontFooter = new XFont("Arial", 10, XFontStyle.Regular, options);
+                XFont fontFooter = new XFont("Arial", 10, XFontStyleEx.Regular, options);
                 // The rectangle stops 10 points above the page bottom, and BottomCenter puts the
                 // footer on that edge. The timestamp uses the current culture's format.
                 gfx.DrawString(string.Format(Resource.RES_Produced, DateTime.Now.ToString()), fontFooter, XBrushes.Black,
@@ -75,22 +76,22 @@ namespace WPFUtils
                 //Draw title
                 XGraphics gfx = XGraphics.FromPdfPage(page);
                 XPdfFontOptions options = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Always);
-                XFont fontTitle = new XFont("Arial", 16, XFontStyle.Bold, options);
+                XFont fontTitle = new XFont("Arial", 16, XFontStyleEx.Bold, options);
                 gfx.DrawString(chartReportInfo.ReportTitle, fontTitle, XBrushes.Black, new XRect(0, 20, page.Width, page.Height), XStringFormats.TopCenter);
 
                 //Draw report details and chart image
-                XFont fontText = new XFont("Arial", 14, XFontStyle.Regular, options);
+                XFont fontText = new XFont("Arial", 14, XFontStyleEx.Regular, options);
                 gfx.DrawString(Resource.RES_From + ": " + chartReportInfo.StartTime.ToString(), fontText, XBrushes.Black, new XRect(30, 80, page.Width, page.Height), XStringFormats.TopLeft);
                 gfx.DrawString(Resource.RES_To + ": " + chartReportInfo.EndTime.ToString(), fontText, XBrushes.Black, new XRect(30, 100, page.Width, page.Height), XStringFormats.TopLeft);
                 gfx.DrawString(Resource.RES_SensorName + ": " + chartReportInfo.Name, fontText, XBrushes.Black, new XRect(30, 120, page.Width, page.Height), XStringFormats.TopLeft);
                 gfx.DrawString(Resource.RES_ObjectType + ": " + chartReportInfo.ObjectType.ToString() + ", " + Resource.RES_Behavior + ": " + chartReportInfo.RuleType.ToString(), fontText, XBrushes.Black, new XRect(30, 140, page.Width, page.Height), XStringFormats.TopLeft);
-                XImage xImage = XImage.FromBitmapSource(BitmapFrame.Create(chartReportInfo.ChartImage));
+                XImage xImage = XImage.FromStream(ToPngStream(chartReportInfo.ChartImage));
                 // The chart is stretched into a fixed 550 x 250 box, whatever its own aspect
                 // ratio.
                 gfx.DrawImage(xImage, 30, 200, 550, 250);
 
                 // Draw statistics data
-                XFont fontDataDescription = new XFont("Arial", 10, XFontStyle.Bold, options);
+                XFont fontDataDescription = new XFont("Arial", 10, XFontStyleEx.Bold, options);
                 // Labels sit at x=30 and values at x=90 on the same row. Rows are 20 points apart,
                 // starting at y=500.
                 gfx.DrawString(Resource.RES_Average + ": ", fontDataDescription, XBrushes.Black, new XRect(30, 500, page.Width, page.Height), XStringFormats.TopLeft);
@@ -132,7 +133,7 @@ namespace WPFUtils
                 gfx.DrawString(chartReportInfo.Total.ToString(), fontDataDescription, XBrushes.Black, new XRect(90, 560, page.Width, page.Height), XStringFormats.TopLeft);
 
                 //Footer
-                XFont fontFooter = new XFont("Arial", 10, XFontStyle.Regular, options);
+                XFont fontFooter = new XFont("Arial", 10, XFontStyleEx.Regular, options);
                 gfx.DrawString(string.Format(Resource.RES_Produced, DateTime.Now.ToString()), fontFooter, XBrushes.Black,
                                new XRect(0, 0, page.Width, page.Height - 10),
                                XStringFormats.BottomCenter);
@@ -146,6 +147,19 @@ namespace WPFUtils
             {
                 MessageBox.Show(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// PDFsharp takes images as encoded streams, so the bitmap is handed over as a PNG.
+        /// </summary>
+        private static Stream ToPngStream(BitmapSource image)
+        {
+            PngBitmapEncoder encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(image));
+            MemoryStream stream = new MemoryStream();
+            encoder.Save(stream);
+            stream.Position = 0;
+            return stream;
         }
     }
 }

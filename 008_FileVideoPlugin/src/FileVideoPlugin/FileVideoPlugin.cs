@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Interop;
 using System.Threading;
-using MiraTia.Interface.Video;
 using BaseVideoPlugin;
 using System.Diagnostics;
 namespace FileVideoPlugin
@@ -518,6 +517,12 @@ namespace FileVideoPlugin
             ImageResolution = imageResolution;
         }
     }
+
+    /// <summary>
+    /// FilePluginManager re-raises the plugin's VideoReady arguments unchanged under this same
+    /// delegate.
+    /// </summary>
+    public delegate void VideoReadyEventHandler(object sender, VideoReadyEventArgs args);
 
     /// <summary>
     /// Thumbnail query that also carries the file path and millisecond offset found for it.

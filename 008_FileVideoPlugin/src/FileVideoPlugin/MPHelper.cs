@@ -8,7 +8,6 @@ using System.Windows.Threading;
 
 using log4net;
 
-using MiraTia.Interface.Video;
 using BaseVideoPlugin;
 
 namespace FileVideoPlugin

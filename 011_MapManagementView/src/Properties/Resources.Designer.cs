@@ -366,7 +366,7 @@ namespace MapManagementView.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Filter.
+        ///   Looks up a localized string similar to Image files (*.bmp;*.gif;*.jpg;*.jpeg;*.jif;*.jfif;*.png)|*.bmp;*.gif;*.jpg;*.jpeg;*.jif;*.jfif;*.png.
         /// </summary>
         public static string RES_FILTER {
             get {

@@ -434,7 +434,7 @@ namespace UpgradeHelper.MigrationReadiness
                     foreach (DataRow row in data.Rows)
                     {
                         SensorData sensor = new SensorData();
-                        RuleConverter.FillSensorData(row, sensor);
+                        RuleConverter.FillSensorData(row, sensor, null);
                         retSensors.Add(sensor);
                     }
                     InstallHelperUtils.WriteLine(sw, string.Format("Found {0} sensors", retSensors.Count));

@@ -1,5 +1,4 @@
 using System;
-using MiraTia.Data.Contracts.DataEntities_Data;
 using System.IO.Compression;
 using MiraTia.Data.Contracts.Common_Data;
 using CommonInstallUtils;

@@ -1,5 +1,3 @@
-using MiraTia.Data.Contracts.DataEntities_Data;
-
 namespace UpgradeHelper.MigrationReadiness
 {
     /// <summary>

@@ -26,7 +26,7 @@ namespace UpgradeHelper.UpgradeSteps
 
             try
             {
-                string cmd = "Select * From Events_EVS Join SensorRule_SRL on Events_EVS.EVS_RuleId = SensorRule_SRL.SRL_Id Where SensorRule_SRL.SRL_Type = '"
+                string cmd = "Select * From Events_EVS Join SensorRule_SRL on Events_EVS.EVS_RuleId = SensorRule_SRL.SRL_Id Where SensorRule_SRL.SRL_AlgorithmId = '"
                              + RuleConverter.ObjectCounterRuleType + "'";
                 dt = InstallHelperDBUtils.FillTableDuringUpgrade(sw, cmd, instance, user, password);
             }
@@ -144,8 +144,8 @@ namespace UpgradeHelper.UpgradeSteps
                         foreach (var row in statisticsRulesData)
                         {
                             // STA_Type is fixed at 0 for every migrated record. The other values
-                            // go in as parameters.
-                            string query = "Insert into StatisticsData_STA (STA_RuleId, STA_StartTime, STA_EndTime, STA_Type, STA_Value) values (@ruleId, @startTime, @endTime, 0, @value)";
+                            // go in as parameters, bound by position: the connection is OleDb.
+                            string query = "Insert into StatisticsData_STA (STA_RuleId, STA_StartTime, STA_EndTime, STA_Type, STA_Value) values (?, ?, ?, 0, ?)";
 
                             using (DbCommand comm = conn.CreateCommand())
                             {

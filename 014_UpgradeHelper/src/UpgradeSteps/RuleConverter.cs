@@ -779,8 +779,8 @@ namespace UpgradeHelper.UpgradeSteps
         private static void DeleteObsoleteRules(StreamWriter sw, string instance, string user, string password, 
             DbConnection connection, DbTransaction tran, List<UpgradeHelper.MigrationReadiness.MigrationIssueInfo> issues, out IEnumerable<uint> obsoleteRuleIdes)
         {
-            // This stays null. The DeleteObsoleteEvents call that follows is left with only the
-            // seed id 1 to work with.
+            // This stays null when the method fails before deleting; otherwise it holds the ids of
+            // the rules that were deleted.
             obsoleteRuleIdes = null;
             try
             {
@@ -858,6 +858,8 @@ namespace UpgradeHelper.UpgradeSteps
                     }
                 }
 
+                List<uint> deletedRuleIds = new List<uint>();
+                obsoleteRuleIdes = deletedRuleIds;
                 using (DbCommand cmd = connection.CreateCommand())
                 {
 
@@ -882,6 +884,7 @@ namespace UpgradeHelper.UpgradeSteps
                                 " DELETE FROM SensorRule_SRL WHERE SRL_Id = " + ruleId;
 
                             cmd.ExecuteNonQuery();
+                            deletedRuleIds.Add((uint)data.RuleId);
 
                             InstallHelperUtils.WriteLine(sw, string.Format("Rule {0} - {1} was deleted", data.RuleId, data.Name));
                         }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using MiraTia.Data.Contracts.DataEntities_Data;
 using System.IO.Compression;
 using MiraTia.Data.Contracts.Common_Data;
-using Saver2_XMLSchema;
 using System.Data.SqlClient;
 using CommonInstallUtils;
 

@@ -286,9 +286,10 @@ namespace UpgradeHelper.UpgradeSteps
 
                            // The insert and the Select run as one batch. The insert returns no
                            // result set, so ExecuteScalar gets the Max id. The (int) cast needs
-                           // VMS_Id to be an int column.
+                           // VMS_Id to be an int column. The OleDb connection binds the parameters
+                           // by position, in the order they are added below.
                            string insertVmsString = "insert into VideoManagementSystem_VMS(VMS_Plugin, VMS_Configuration, VMS_WorkMode, VMS_Host, VMS_Name)" +
-                                                "values (@Plugin,@Configuration,@WorkMode,@Host,@Name) Select Max(VMS_Id) From VideoManagementSystem_VMS";
+                                                "values (?,?,?,?,?) Select Max(VMS_Id) From VideoManagementSystem_VMS";
                             command.CommandText = insertVmsString;
                             command.Parameters.Clear();
                             AddParameter(command, "@Plugin", vms.VmsGuid.ToString());

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MiraTia.Data.Contracts.DataEntities_Data;
 using System.IO.Compression;
 using MiraTia.Data.Contracts.Common_Data;
 using CommonInstallUtils;

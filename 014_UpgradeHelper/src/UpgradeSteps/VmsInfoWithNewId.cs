@@ -1,4 +1,3 @@
-using MiraTia.Data.Contracts.DataEntities_Data;
 using System.IO.Compression;
 using MiraTia.Data.Contracts.Common_Data;
 using CommonInstallUtils;

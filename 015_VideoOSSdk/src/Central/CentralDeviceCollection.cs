@@ -11,20 +11,20 @@ namespace VideoOS.Sdk.Central
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
     [Guid("067B2881-8794-4aef-8899-B321BA1272DE")]
-    public class CentralDeviceCollection : ReadOnlyCollection<CentralDevice>, ComInterfaces.ICentralDeviceCollection
+    public class CentralDeviceCollection : ReadOnlyCollection<Central.CentralDevice>, ComInterfaces.ICentralDeviceCollection
     {
         /// <summary>
         /// Wraps the given list without copying it, so later changes to that list show through this
         /// collection.
         /// </summary>
-        internal CentralDeviceCollection(IList<CentralDevice> list)
+        internal CentralDeviceCollection(IList<Central.CentralDevice> list)
             : base(list)
         {
         }
 
         /// <summary> Provides enumeration of <see cref="CentralDevice"/> nodes.</summary>
         /// <returns>IEnumerator of <see cref="CentralDevice"/></returns>
-        new public IEnumerator<CentralDevice> GetEnumerator()
+        new public IEnumerator<Central.CentralDevice> GetEnumerator()
         {
             return base.GetEnumerator();
         }
@@ -34,7 +34,7 @@ namespace VideoOS.Sdk.Central
         /// Indexer for COM callers; the explicit interface member forwards to the read-only base
         /// indexer.
         /// </summary>
-        CentralDevice ComInterfaces.ICentralDeviceCollection.this[int listIndex]
+        Central.CentralDevice ComInterfaces.ICentralDeviceCollection.this[int listIndex]
         {
             get
             {

@@ -297,9 +297,7 @@ namespace VideoOS.Sdk.SystemInformation
 
                 xmlTextWriter.WriteStartElement("rootUnused");
                 xmlTextWriter.WriteStartElement("targetDevices");
-                // The element name here is "devicesIds", while the instance Trigger writes
-                // "deviceIds", so the two send different XML.
-                xmlTextWriter.WriteStartElement("devicesIds");
+                xmlTextWriter.WriteStartElement("deviceIds");
                 if (devices != null)
                     foreach (string deviceId in devices)
                         xmlTextWriter.WriteElementString("deviceId", deviceId);

@@ -18,7 +18,7 @@ namespace VideoOS.Sdk.UI
 	{
 		private System.ComponentModel.IContainer components;
 		private VideoOS.RemoteViewer.AudioPlayerActiveXDotNet.AudioPlayerActiveXImplClass _audioPlayerActiveX;
-		private VideoOS.Sdk.SystemInformation.SystemInfo _systemInfo;
+		private VideoOS.Sdk.SystemInformation.SystemInfo _systemInfo = new VideoOS.Sdk.SystemInformation.SystemInfo();
 		private VideoOS.Sdk.SystemInformation.AudioDevice _selectedAudioDevice;
 		private ConnectStates _deviceConnectionState;
 
@@ -47,11 +47,20 @@ namespace VideoOS.Sdk.UI
 			}
 		}
 
+		/// <summary>
+		/// Creates the control and its audio player.
+		/// </summary>
+		public AudioControl()
+		{
+			InitializeComponent();
+		}
+
 		#region Component Designer generated code
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
 			this._audioPlayerActiveX = new VideoOS.RemoteViewer.AudioPlayerActiveXDotNet.AudioPlayerActiveXImplClass();
+			this._audioPlayerActiveX.OnConnectionAttemptCompleted += new VideoOS.RemoteViewer.AudioPlayerActiveXDotNet.IAudioPlayerActiveXEvents_OnConnectionAttemptCompletedEventHandler(this._audioPlayerActiveX_OnConnectionAttemptCompleted);
 		}
 		#endregion
 
@@ -247,7 +256,7 @@ namespace VideoOS.Sdk.UI
 		/// <returns>Returns true if the audio device can be selected</returns>
 		public bool SelectAudioDevice( string audioDeviceName )
 		{
-			VideoOS.Sdk.SystemInformation.AudioDevice device = AudioDevices[audioDeviceName];
+			VideoOS.Sdk.SystemInformation.AudioDevice device = AudioDevices.Contains(audioDeviceName) ? AudioDevices[audioDeviceName] : null;
 
 			// Guards against a lookup that gives back null for an unknown name.
 			if (device != null)
@@ -291,7 +300,7 @@ namespace VideoOS.Sdk.UI
 				// Reverse maps to 1 and anything else to 0. Speed and direction come from the
 				// properties at the moment playback starts.
 				_audioPlayerActiveX.PlaybackStart(TimeConverter.ToDouble(time),
-					_playDirection == PlayDirection.Reverse ? (short) 1 : (short) 0, _playSpeed);
+					_playDirection == PlayDirection.Backward ? (short) 1 : (short) 0, _playSpeed);
 			}
 		}
 
@@ -358,7 +367,7 @@ namespace VideoOS.Sdk.UI
 			{
 				// The range is inclusive: both 0 and 1 are accepted.
 				if (value < 0 || value > 1)
-					throw new System.ArgumentOutOfRangeException(Resources.Volume);
+					throw new System.ArgumentOutOfRangeException(VideoOS.Sdk.Properties.Resources.Volume);
 
 				_volume = value;
 				_audioPlayerActiveX.SetVolume( value );

@@ -11,8 +11,6 @@ using System.Diagnostics;
 using VideoOS.Sdk.SystemInformation;
 using VideoOS.RemoteViewer.ImageViewerActiveXDotNet;
 using VideoOS.Sdk.UI.ComInterfaces;
-using VideoOS.RemoteViewer.AVIExporterActiveXDotNet;
-using VideoOS.RemoteViewer.DBExporterActiveXDotNet;
 
 namespace VideoOS.Sdk.UI
 {
@@ -245,7 +243,7 @@ namespace VideoOS.Sdk.UI
         public bool SelectCamera(string cameraName)
         {
             // A name not present yields null and false, without touching the current connection.
-            VideoOS.Sdk.SystemInformation.Camera camera = Cameras[cameraName];
+            VideoOS.Sdk.SystemInformation.Camera camera = Cameras.Contains(cameraName) ? Cameras[cameraName] : null;
             return (camera != null && SelectCamera(camera));
         }
 
@@ -299,8 +297,9 @@ namespace VideoOS.Sdk.UI
                     // by _axImageViewer_onConnectionLost.
                     _tryReconnectTimer = new System.Threading.Timer(new System.Threading.TimerCallback(_tryReconnectTimer_Callback));
                     _tryReconnectTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
-					// This adds one more Tick handler on every successful select;
-					// DeInitializeComponent removes only one.
+					// The handler is removed first, so repeated selects keep exactly one Tick
+					// handler, the one DeInitializeComponent removes.
+					_playbackTimer.Tick -= new EventHandler(_playbackTimer_Callback);
 					_playbackTimer.Tick += new EventHandler(_playbackTimer_Callback);
 
                     // Held aside until the connect response; _selectedCamera stays null until
@@ -439,13 +438,13 @@ namespace VideoOS.Sdk.UI
 				// A zero result means no frame was obtained, so no file is written.
 				if (ret != 0)
 				{
-					// The buffer is pinned only while the Bitmap is constructed; it is freed
-					// before Save.
+					// The Bitmap reads the pixels in place, so the buffer stays pinned until the
+					// Bitmap is disposed. Rows are padded to whole 4-byte words.
 					GCHandle gch = GCHandle.Alloc(data,GCHandleType.Pinned);
-					Bitmap b = new Bitmap(width,height,bitsperpixel,System.Drawing.Imaging.PixelFormat.Format24bppRgb,gch.AddrOfPinnedObject());
-					gch.Free();
+					Bitmap b = new Bitmap(width,height,(width*bitsperpixel+31)/32*4,System.Drawing.Imaging.PixelFormat.Format24bppRgb,gch.AddrOfPinnedObject());
 					b.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
 					b.Dispose();
+					gch.Free();
 				}
 				_axImageViewer.SetOnLiveImageDisplayedEventStatus(1);
 			}

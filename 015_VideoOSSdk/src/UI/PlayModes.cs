@@ -23,6 +23,10 @@ namespace VideoOS.Sdk.UI
 		/// <summary>
 		/// Plays multiple sequences backwards in time, until stopped.
 		/// </summary>
-		MultipleSequencesBackwards
+		MultipleSequencesBackwards,
+		/// <summary>
+		/// Shows single images; playback does not move on by itself.
+		/// </summary>
+		SingleImage
 	}
 }

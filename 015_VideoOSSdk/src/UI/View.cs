@@ -1,4 +1,3 @@
-using VideoOS.Sdk.Common;
 using VideoOS.Sdk.SystemInformation;
 namespace VideoOS.Sdk.UI
 {

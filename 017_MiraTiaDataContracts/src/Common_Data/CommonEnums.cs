@@ -32,7 +32,11 @@ namespace MiraTia.Data.Contracts.Common_Data
             [System.ComponentModel.DescriptionAttribute("Res_ShowAgents")]
             ShowAgents = 0,
             [System.ComponentModel.DescriptionAttribute("Res_HideAgents")]
-            HideAgents = 1
+            HideAgents = 1,
+            [System.ComponentModel.DescriptionAttribute("Res_InstallationPhysicalLocation")]
+            InstallationPhysicalLocation = 2,
+            [System.ComponentModel.DescriptionAttribute("Res_PhysicalLocationInstallation")]
+            PhysicalLocationInstallation = 3
         }
         /// <summary>
         /// These members have no explicit numbers, so inserting a member shifts every value after

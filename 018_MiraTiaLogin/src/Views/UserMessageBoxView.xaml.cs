@@ -9,6 +9,7 @@ namespace MiraTia.Login.Views
 		/// </summary>
 		public UserMessageBoxView()
 		{
+			InitializeComponent();
 		}
 	}
 }

@@ -203,23 +203,26 @@ namespace WPFUtils.Licensing
         {
             LicenseErrorStatusResponse retVal = LicenseErrorStatusResponse.Ok;
 
-            ViGateway.SKUFile result = new ViGateway.SKUFile();
+            SKUFile result = new SKUFile();
             // The SKU file comes back through the out parameter and feeds the error text.
-            ViGateway.LICENSEFILESTATE state = WSWrapper_.WSViGateway.LicenseGetLicenseState(out result);
+            LICENSEFILESTATE state = WSWrapper_.WSViGateway.LicenseGetLicenseState(out result);
             switch (state)
             {
-                case ViGateway.LICENSEFILESTATE.LICENSE_NONE:
-                case ViGateway.LICENSEFILESTATE.LICENSE_PARSING_ERR:
-                case ViGateway.LICENSEFILESTATE.LICENSE_PROCESSING_ERR:
+                // No licence file on the gateway: the caller offers licence activation.
+                case LICENSEFILESTATE.LICENSE_NONE:
+                    retVal = LicenseErrorStatusResponse.NoLicense;
+                    break;
+                case LICENSEFILESTATE.LICENSE_PARSING_ERR:
+                case LICENSEFILESTATE.LICENSE_PROCESSING_ERR:
                     DisplayLicenseError(result);
                     retVal = LicenseErrorStatusResponse.Error;
                     break;
-                // Ok is returned for both NO_ERRORS and LICENSING_ERRORS; only NONE and the
+                // Ok is returned for both NO_ERRORS and LICENSING_ERRORS; only the
                 // parse/processing errors return Error.
-                case ViGateway.LICENSEFILESTATE.LICENSE_NO_ERRORS:
+                case LICENSEFILESTATE.LICENSE_NO_ERRORS:
                     // License is ok
                     break;
-                case ViGateway.LICENSEFILESTATE.LICENSING_ERRORS:
+                case LICENSEFILESTATE.LICENSING_ERRORS:
                     // Some errors
                     break;
             }//switch (state)
@@ -231,7 +234,7 @@ namespace WPFUtils.Licensing
         /// Writes the combined error text to the log, then shows a generic localized error dialog
         /// rather than that text.
         /// </summary>
-        private void DisplayLicenseError(ViGateway.SKUFile file)
+        private void DisplayLicenseError(SKUFile file)
         {
             // A null file skips both the log entry and the dialog.
             if (file == null) return;
@@ -240,7 +243,7 @@ namespace WPFUtils.Licensing
             string sErr = file.ErrorDescription + "\r\n";
             if (file.Purchased != null)
             {
-                foreach (ViGateway.SKUUsage usage in file.Purchased)
+                foreach (SKUUsage usage in file.Purchased)
                 {
                     if (usage.error != 0)
                         sErr += usage.errorMsg + "\r\n";

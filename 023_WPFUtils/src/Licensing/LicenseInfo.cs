@@ -356,8 +356,7 @@ namespace WPFUtils.Licensing
 
         public static bool CheckAvailableRuleLicense(ViGateway gateway, int[] sensorIds, string ruleGuid)
         {
-            gateway.LicenseRuleIsAvailableForSensors(sensorIds, ruleGuid);
-            return true;
+            return gateway.LicenseRuleIsAvailableForSensors(sensorIds, ruleGuid);
         }
     }
 }

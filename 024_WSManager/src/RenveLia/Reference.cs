@@ -1,11 +1,11 @@
-namespace WSManager.RenveLia {
+namespace WSManager.ViGateway {
     using System.Xml.Serialization;
 
 
-    public partial class RenveLia : System.Web.Services.Protocols.SoapHttpClientProtocol {
+    public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="Agent-MoveToSite", RequestNamespace="urn:RenveLia", ResponseElementName="Agent-MoveToSiteResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="Agent-MoveToSite", RequestNamespace="urn:ViGateway", ResponseElementName="Agent-MoveToSiteResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void AgentMoveToSite([System.Xml.Serialization.XmlElementAttribute("agent-id")] uint agentid, [System.Xml.Serialization.XmlElementAttribute("site-id")] uint siteid) {
             this.Invoke("AgentMoveToSite", new object[] {
                         agentid,
@@ -28,14 +28,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnAgentMoveToSiteOperationCompleted(object arg) {
-            if ((this.AgentMoveToSiteCompleted != null)) {
+            if ((this.br != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.AgentMoveToSiteCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.br(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-Get", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-Get", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("sensors")]
         public VideoSensor[] VideoSensorGet([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] uint[] sensorids) {
             object[] results = this.Invoke("VideoSensorGet", new object[] {
@@ -58,14 +58,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorGetOperationCompleted(object arg) {
-            if ((this.VideoSensorGetCompleted != null)) {
+            if ((this.bs != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetCompleted(this, new VideoSensorGetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bs(this, new VideoSensorGetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetSensorIdByHost", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetSensorIdByHostResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetSensorIdByHost", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetSensorIdByHostResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("sensor-id")]
         public SensorId VideoSensorGetSensorIdByHost(string host, uint port, uint channel) {
             object[] results = this.Invoke("VideoSensorGetSensorIdByHost", new object[] {
@@ -92,14 +92,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorGetSensorIdByHostOperationCompleted(object arg) {
-            if ((this.VideoSensorGetSensorIdByHostCompleted != null)) {
+            if ((this.bt != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetSensorIdByHostCompleted(this, new VideoSensorGetSensorIdByHostCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bt(this, new VideoSensorGetSensorIdByHostCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetFiltered", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetFilteredResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetFiltered", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetFilteredResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("sensor-infos")]
         public VideoSensor[] VideoSensorGetFiltered(
                     [System.Xml.Serialization.XmlElementAttribute("site-id", IsNullable=true)] System.Nullable<uint> siteid,
@@ -180,14 +180,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorGetFilteredOperationCompleted(object arg) {
-            if ((this.VideoSensorGetFilteredCompleted != null)) {
+            if ((this.bu != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetFilteredCompleted(this, new VideoSensorGetFilteredCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bu(this, new VideoSensorGetFilteredCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetPtzPresets", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetPtzPresetsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetPtzPresets", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetPtzPresetsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("presets")]
         public PtzPreset[] VideoSensorGetPtzPresets([System.Xml.Serialization.XmlElementAttribute("sensor-id")] SensorId sensorid) {
             object[] results = this.Invoke("VideoSensorGetPtzPresets", new object[] {
@@ -210,14 +210,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorGetPtzPresetsOperationCompleted(object arg) {
-            if ((this.VideoSensorGetPtzPresetsCompleted != null)) {
+            if ((this.bv != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetPtzPresetsCompleted(this, new VideoSensorGetPtzPresetsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bv(this, new VideoSensorGetPtzPresetsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-UpdatePtzPreset", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-UpdatePtzPresetResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-UpdatePtzPreset", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-UpdatePtzPresetResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorUpdatePtzPreset(PtzPreset @params) {
             this.Invoke("VideoSensorUpdatePtzPreset", new object[] {
                         @params});
@@ -238,14 +238,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorUpdatePtzPresetOperationCompleted(object arg) {
-            if ((this.VideoSensorUpdatePtzPresetCompleted != null)) {
+            if ((this.bw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorUpdatePtzPresetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bw(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddPtzPreset", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-AddPtzPresetResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddPtzPreset", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-AddPtzPresetResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("preset-id")]
         public uint VideoSensorAddPtzPreset(PtzPreset @params) {
             object[] results = this.Invoke("VideoSensorAddPtzPreset", new object[] {
@@ -268,14 +268,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorAddPtzPresetOperationCompleted(object arg) {
-            if ((this.VideoSensorAddPtzPresetCompleted != null)) {
+            if ((this.bx != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorAddPtzPresetCompleted(this, new VideoSensorAddPtzPresetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bx(this, new VideoSensorAddPtzPresetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-DeletePtzPreset", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-DeletePtzPresetResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-DeletePtzPreset", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-DeletePtzPresetResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorDeletePtzPreset([System.Xml.Serialization.XmlElementAttribute("preset-id")] uint presetid) {
             this.Invoke("VideoSensorDeletePtzPreset", new object[] {
                         presetid});
@@ -296,14 +296,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorDeletePtzPresetOperationCompleted(object arg) {
-            if ((this.VideoSensorDeletePtzPresetCompleted != null)) {
+            if ((this.bz != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorDeletePtzPresetCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bz(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-Update", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-UpdateResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-Update", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-UpdateResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorUpdate([System.Xml.Serialization.XmlElementAttribute("sensors")] VideoSensor[] sensors) {
             this.Invoke("VideoSensorUpdate", new object[] {
                         sensors});
@@ -324,14 +324,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorUpdateOperationCompleted(object arg) {
-            if ((this.VideoSensorUpdateCompleted != null)) {
+            if ((this.ca != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorUpdateCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ca(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="PtzInterface-Update", RequestNamespace="urn:RenveLia", ResponseElementName="PtzInterface-UpdateResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="PtzInterface-Update", RequestNamespace="urn:ViGateway", ResponseElementName="PtzInterface-UpdateResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void PtzInterfaceUpdate([System.Xml.Serialization.XmlElementAttribute("sensors")] PtzInterface[] sensors) {
             this.Invoke("PtzInterfaceUpdate", new object[] {
                         sensors});
@@ -352,14 +352,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnPtzInterfaceUpdateOperationCompleted(object arg) {
-            if ((this.PtzInterfaceUpdateCompleted != null)) {
+            if ((this.cb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.PtzInterfaceUpdateCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cb(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="PtzParams-Update", RequestNamespace="urn:RenveLia", ResponseElementName="PtzParams-UpdateResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="PtzParams-Update", RequestNamespace="urn:ViGateway", ResponseElementName="PtzParams-UpdateResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void PtzParamsUpdate(PtzParams @params) {
             this.Invoke("PtzParamsUpdate", new object[] {
                         @params});
@@ -380,14 +380,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnPtzParamsUpdateOperationCompleted(object arg) {
-            if ((this.PtzParamsUpdateCompleted != null)) {
+            if ((this.cc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.PtzParamsUpdateCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cc(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="PtzParams-Get", RequestNamespace="urn:RenveLia", ResponseElementName="PtzParams-GetResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="PtzParams-Get", RequestNamespace="urn:ViGateway", ResponseElementName="PtzParams-GetResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("params")]
         public PtzParams PtzParamsGet([System.Xml.Serialization.XmlElementAttribute("sensor-id")] uint sensorid) {
             object[] results = this.Invoke("PtzParamsGet", new object[] {
@@ -410,14 +410,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnPtzParamsGetOperationCompleted(object arg) {
-            if ((this.PtzParamsGetCompleted != null)) {
+            if ((this.cd != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.PtzParamsGetCompleted(this, new PtzParamsGetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cd(this, new PtzParamsGetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-StartAsl", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-StartAslResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-StartAsl", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-StartAslResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorStartAsl([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] uint[] sensorids) {
             this.Invoke("VideoSensorStartAsl", new object[] {
                         sensorids});
@@ -438,14 +438,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorStartAslOperationCompleted(object arg) {
-            if ((this.VideoSensorStartAslCompleted != null)) {
+            if ((this.ce != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorStartAslCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ce(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-StopAsl", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-StopAslResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-StopAsl", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-StopAslResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorStopAsl([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] uint[] sensorids) {
             this.Invoke("VideoSensorStopAsl", new object[] {
                         sensorids});
@@ -466,14 +466,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorStopAslOperationCompleted(object arg) {
-            if ((this.VideoSensorStopAslCompleted != null)) {
+            if ((this.cf != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorStopAslCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cf(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-EnableMetadataRecording", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-MetadataRecordingResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-EnableMetadataRecording", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-MetadataRecordingResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorEnableMetadataRecording([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] SensorId[] sensorids, bool enable) {
             this.Invoke("VideoSensorEnableMetadataRecording", new object[] {
                         sensorids,
@@ -496,14 +496,14 @@ namespace WSManager.RenveLia {
         }
 
         private void OnVideoSensorEnableMetadataRecordingOperationCompleted(object arg) {
-            if ((this.VideoSensorEnableMetadataRecordingCompleted != null)) {
+            if ((this.cg != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorEnableMetadataRecordingCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cg(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-EnableBI", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-EnableBIResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-EnableBI", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-EnableBIResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorEnableBI([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] SensorId[] sensorids, bool enable) {
             this.Invoke("VideoSensorEnableBI", new object[] {
                         sensorids,
@@ -525,9 +525,6 @@ namespace WSManager.RenveLia {
                         enable}, this.VideoSensorEnableBIOperationCompleted, userState);
         }
     }
-
-    /// <remarks/>
-    public delegate void AgentMoveToSiteCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
 
     /// <remarks/>
     public delegate void VideoSensorGetCompletedEventHandler(object sender, VideoSensorGetCompletedEventArgs e);

@@ -1,4 +1,4 @@
-namespace WSManager.RenveLia {
+namespace WSManager.ViGateway {
     using System.Diagnostics;
     using System.Xml.Serialization;
     using System;
@@ -6,7 +6,7 @@ namespace WSManager.RenveLia {
     using System.Web.Services;
     
     /// <remarks/>
-    public partial class RenveLia : System.Web.Services.Protocols.SoapHttpClientProtocol {
+    public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
 
         /// <remarks/>
         public event VideoSensorGetReferenceImageCompletedEventHandler VideoSensorGetReferenceImageCompleted {

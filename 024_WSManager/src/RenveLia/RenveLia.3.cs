@@ -1,11 +1,11 @@
-namespace WSManager.RenveLia {
+namespace WSManager.ViGateway {
     using System.Xml.Serialization;
     using System.Web.Services.Protocols;
     using System.Web.Services;
     using System.ComponentModel;
     
     
-    public partial class RenveLia : System.Web.Services.Protocols.SoapHttpClientProtocol {
+    public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         /// <remarks/>
         public event SceneGetAllCompletedEventHandler SceneGetAllCompleted {
@@ -173,7 +173,7 @@ namespace WSManager.RenveLia {
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="Schedule-Add", RequestNamespace="urn:RenveLia", ResponseElementName="Schedule-AddResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="Schedule-Add", RequestNamespace="urn:ViGateway", ResponseElementName="Schedule-AddResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("scheduleId")]
         public int ScheduleAdd([System.Xml.Serialization.XmlElementAttribute(IsNullable=true)] Schedule schedule, [System.Xml.Serialization.XmlElementAttribute("scheduleLines")] ScheduleLine[] scheduleLines) {
             // Invoke finds this method by the name "ScheduleAdd", so renaming the method breaks

@@ -1,4 +1,4 @@
-namespace WSManager.RenveLia {
+namespace WSManager.ViGateway {
     using System.Xml.Serialization;
     using System;
     using System.Web.Services.Protocols;
@@ -6,28 +6,28 @@ namespace WSManager.RenveLia {
     using System.Web.Services;
     
     
-    public partial class RenveLia : System.Web.Services.Protocols.SoapHttpClientProtocol {
+    public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
         /// <summary>
         /// Completion handler for the EnableBI call. That operation returns no data, so only error,
         /// cancellation and user state are forwarded.
         /// </summary>
         private void OnVideoSensorEnableBIOperationCompleted(object arg) {
-            if ((this.VideoSensorEnableBICompleted != null)) {
+            if ((this.ch != null)) {
                 // The cast holds because InvokeAsync always hands its callback an
                 // InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorEnableBICompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ch(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
         /// <summary>
-        /// Wrapped literal style: the request is one element, VideoSensor-GetRules in urn:RenveLia,
+        /// Wrapped literal style: the request is one element, VideoSensor-GetRules in urn:ViGateway,
         /// with each parameter as a child element. The server matches the XML element names, not
         /// the C# names, so a C# parameter rename is harmless but changing an XmlElement name
         /// breaks the call. The guid is IsNullable, so a null guid is sent as an element marked
         /// xsi:nil rather than left out.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetRules", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetRulesResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetRules", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetRulesResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("rules")]
         public Rule[] VideoSensorGetRules([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] SensorId[] sensorids, [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)] string guid) {
             // The string passed to Invoke must equal this method's own name. The base class finds
@@ -71,11 +71,11 @@ namespace WSManager.RenveLia {
         /// dropped. A handler attached later does not see earlier results.
         /// </summary>
         private void OnVideoSensorGetRulesOperationCompleted(object arg) {
-            if ((this.VideoSensorGetRulesCompleted != null)) {
+            if ((this.ci != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args receive the whole results array and the rules are read from it
                 // there, not here.
-                this.VideoSensorGetRulesCompleted(this, new VideoSensorGetRulesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ci(this, new VideoSensorGetRulesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -83,7 +83,7 @@ namespace WSManager.RenveLia {
         /// A null externalId is sent as an element marked xsi:nil. statRulesOnly is written as the
         /// xs:boolean text true or false.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetRulesBySensorExternalId", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetRulesBySensorExternalIdResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetRulesBySensorExternalId", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetRulesBySensorExternalIdResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("rules")]
         public Rule[] VideoSensorGetRulesBySensorExternalId([System.Xml.Serialization.XmlElementAttribute(IsNullable=true)] string externalId, bool statRulesOnly) {
             object[] results = this.Invoke("VideoSensorGetRulesBySensorExternalId", new object[] {
@@ -106,9 +106,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetRulesBySensorExternalIdOperationCompleted(object arg) {
-            if ((this.VideoSensorGetRulesBySensorExternalIdCompleted != null)) {
+            if ((this.cj != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetRulesBySensorExternalIdCompleted(this, new VideoSensorGetRulesBySensorExternalIdCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cj(this, new VideoSensorGetRulesBySensorExternalIdCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -117,7 +117,7 @@ namespace WSManager.RenveLia {
         /// array and an empty array both produce no elements, so the server cannot tell them apart.
         /// Each id is an xs:unsignedInt, 0 to 4294967295.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetFrame", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetFrameResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetFrame", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetFrameResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("frames")]
         public Frame[] VideoSensorGetFrame([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] uint[] sensorids) {
             object[] results = this.Invoke("VideoSensorGetFrame", new object[] {
@@ -138,9 +138,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetFrameOperationCompleted(object arg) {
-            if ((this.VideoSensorGetFrameCompleted != null)) {
+            if ((this.ck != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetFrameCompleted(this, new VideoSensorGetFrameCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ck(this, new VideoSensorGetFrameCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -148,7 +148,7 @@ namespace WSManager.RenveLia {
         /// Reports success as the return value and hands back the frame as a string through
         /// strFrame.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetFrameEx", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetFrameExResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetFrameEx", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetFrameExResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("succeeded")]
         public bool VideoSensorGetFrameEx(uint sensorId, out string strFrame) {
             object[] results = this.Invoke("VideoSensorGetFrameEx", new object[] {
@@ -172,11 +172,11 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetFrameExOperationCompleted(object arg) {
-            if ((this.VideoSensorGetFrameExCompleted != null)) {
+            if ((this.cl != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The event args get both the success flag and the frame string inside the results
                 // array.
-                this.VideoSensorGetFrameExCompleted(this, new VideoSensorGetFrameExCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cl(this, new VideoSensorGetFrameExCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -184,7 +184,7 @@ namespace WSManager.RenveLia {
         /// Same repeated sensor-ids encoding as VideoSensorGetFrame; the images come back as
         /// repeated ref-images elements.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetReferenceImage", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetReferenceImageResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetReferenceImage", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetReferenceImageResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("ref-images")]
         public ReferenceImage[] VideoSensorGetReferenceImage([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] uint[] sensorids) {
             object[] results = this.Invoke("VideoSensorGetReferenceImage", new object[] {
@@ -205,9 +205,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetReferenceImageOperationCompleted(object arg) {
-            if ((this.VideoSensorGetReferenceImageCompleted != null)) {
+            if ((this.cm != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetReferenceImageCompleted(this, new VideoSensorGetReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cm(this, new VideoSensorGetReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -215,7 +215,7 @@ namespace WSManager.RenveLia {
         /// sensorids is passed by ref. The array is sent, and the server's reply replaces the
         /// caller's variable with a new array; the array the caller passed in is not written to.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-CreateReferenceImage", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-CreateReferenceImageResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-CreateReferenceImage", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-CreateReferenceImageResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorCreateReferenceImage([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] ref uint[] sensorids) {
             object[] results = this.Invoke("VideoSensorCreateReferenceImage", new object[] {
                         sensorids});
@@ -240,9 +240,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorCreateReferenceImageOperationCompleted(object arg) {
-            if ((this.VideoSensorCreateReferenceImageCompleted != null)) {
+            if ((this.cn != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorCreateReferenceImageCompleted(this, new VideoSensorCreateReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cn(this, new VideoSensorCreateReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -250,7 +250,7 @@ namespace WSManager.RenveLia {
         /// The image is sent as hexBinary, so each byte becomes two hex characters; a 1,000-byte
         /// image travels as 2,000 characters of text.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddReferenceImage", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-AddReferenceImageResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddReferenceImage", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-AddReferenceImageResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorAddReferenceImage([System.Xml.Serialization.XmlElementAttribute("sensor-ids")] uint[] sensorids, [System.Xml.Serialization.XmlElementAttribute("ref-image", DataType="hexBinary")] byte[] refimage) {
             // Nothing is returned, but a SOAP fault from the server still surfaces here as an
             // exception from Invoke.
@@ -273,10 +273,10 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorAddReferenceImageOperationCompleted(object arg) {
-            if ((this.VideoSensorAddReferenceImageCompleted != null)) {
+            if ((this.co != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Void operation, so plain AsyncCompletedEventArgs with no results is raised.
-                this.VideoSensorAddReferenceImageCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.co(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -284,7 +284,7 @@ namespace WSManager.RenveLia {
         /// A single sensor-id element is sent. A null metadata string is left out of the request,
         /// because this parameter is not marked IsNullable.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddReferenceImageMetadata", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-AddReferenceImageMetadataResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddReferenceImageMetadata", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-AddReferenceImageMetadataResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorAddReferenceImageMetadata([System.Xml.Serialization.XmlElementAttribute("sensor-id")] uint sensorid, string metadata) {
             this.Invoke("VideoSensorAddReferenceImageMetadata", new object[] {
                         sensorid,
@@ -305,16 +305,16 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorAddReferenceImageMetadataOperationCompleted(object arg) {
-            if ((this.VideoSensorAddReferenceImageMetadataCompleted != null)) {
+            if ((this.cp != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorAddReferenceImageMetadataCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cp(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
         /// <summary>
         /// The SensorId object is serialized as one sensor-id element with its own child content.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetCalibrations", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetCalibrationsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetCalibrations", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetCalibrationsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("calibrations")]
         public Calibration[] VideoSensorGetCalibrations([System.Xml.Serialization.XmlElementAttribute("sensor-id")] SensorId sensorid) {
             object[] results = this.Invoke("VideoSensorGetCalibrations", new object[] {
@@ -335,9 +335,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetCalibrationsOperationCompleted(object arg) {
-            if ((this.VideoSensorGetCalibrationsCompleted != null)) {
+            if ((this.cq != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetCalibrationsCompleted(this, new VideoSensorGetCalibrationsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cq(this, new VideoSensorGetCalibrationsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -345,7 +345,7 @@ namespace WSManager.RenveLia {
         /// Calibrations go as repeated calibrations elements, all for the one sensor named in
         /// sensor-id.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddCalibrations", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-AddCalibrationsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-AddCalibrations", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-AddCalibrationsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorAddCalibrations([System.Xml.Serialization.XmlElementAttribute("sensor-id")] SensorId sensorid, [System.Xml.Serialization.XmlElementAttribute("calibrations")] Calibration[] calibrations) {
             this.Invoke("VideoSensorAddCalibrations", new object[] {
                         sensorid,
@@ -366,9 +366,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorAddCalibrationsOperationCompleted(object arg) {
-            if ((this.VideoSensorAddCalibrationsCompleted != null)) {
+            if ((this.cr != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorAddCalibrationsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cr(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -376,7 +376,7 @@ namespace WSManager.RenveLia {
         /// Calibration ids go as repeated calibration-ids elements. An empty or null array sends
         /// none.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-DelCalibrations", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-DelCalibrationsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-DelCalibrations", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-DelCalibrationsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorDelCalibrations([System.Xml.Serialization.XmlElementAttribute("sensor-id")] SensorId sensorid, [System.Xml.Serialization.XmlElementAttribute("calibration-ids")] uint[] calibrationids) {
             this.Invoke("VideoSensorDelCalibrations", new object[] {
                         sensorid,
@@ -397,9 +397,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorDelCalibrationsOperationCompleted(object arg) {
-            if ((this.VideoSensorDelCalibrationsCompleted != null)) {
+            if ((this.cs != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorDelCalibrationsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cs(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -407,7 +407,7 @@ namespace WSManager.RenveLia {
         /// Same encoding as VideoSensorAddCalibrations, under the UpdateCalibrations request
         /// element.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-UpdateCalibrations", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-UpdateCalibrationsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-UpdateCalibrations", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-UpdateCalibrationsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorUpdateCalibrations([System.Xml.Serialization.XmlElementAttribute("sensor-id")] SensorId sensorid, [System.Xml.Serialization.XmlElementAttribute("calibrations")] Calibration[] calibrations) {
             this.Invoke("VideoSensorUpdateCalibrations", new object[] {
                         sensorid,
@@ -428,9 +428,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorUpdateCalibrationsOperationCompleted(object arg) {
-            if ((this.VideoSensorUpdateCalibrationsCompleted != null)) {
+            if ((this.ct != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorUpdateCalibrationsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ct(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -438,7 +438,7 @@ namespace WSManager.RenveLia {
         /// includevqm goes on the wire as include-vqm. activate and duration keep their C# names as
         /// element names, so renaming those parameters changes the request.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-ActivateAnalytics", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-ActivateAnalyticsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-ActivateAnalytics", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-ActivateAnalyticsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorActivateAnalytics([System.Xml.Serialization.XmlElementAttribute("sensor-id")] SensorId sensorid, bool activate, [System.Xml.Serialization.XmlElementAttribute("include-vqm")] bool includevqm, int duration) {
             this.Invoke("VideoSensorActivateAnalytics", new object[] {
                         sensorid,
@@ -463,9 +463,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorActivateAnalyticsOperationCompleted(object arg) {
-            if ((this.VideoSensorActivateAnalyticsCompleted != null)) {
+            if ((this.cu != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorActivateAnalyticsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -474,7 +474,7 @@ namespace WSManager.RenveLia {
         /// Utc is written with Z, Local with the machine's offset, Unspecified with none. Pass both
         /// bounds with the same Kind so the range means what is intended.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetStatusHistory", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetStatusHistoryResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetStatusHistory", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetStatusHistoryResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("status-history")]
         public StatusHistory[] VideoSensorGetStatusHistory([System.Xml.Serialization.XmlElementAttribute("sensor-id")] uint sensorid, [System.Xml.Serialization.XmlElementAttribute("from-time")] System.DateTime fromtime, [System.Xml.Serialization.XmlElementAttribute("to-time")] System.DateTime totime) {
             object[] results = this.Invoke("VideoSensorGetStatusHistory", new object[] {
@@ -500,9 +500,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetStatusHistoryOperationCompleted(object arg) {
-            if ((this.VideoSensorGetStatusHistoryCompleted != null)) {
+            if ((this.cv != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetStatusHistoryCompleted(this, new VideoSensorGetStatusHistoryCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cv(this, new VideoSensorGetStatusHistoryCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -510,7 +510,7 @@ namespace WSManager.RenveLia {
         /// Same time-range encoding as VideoSensorGetStatusHistory, so the same Kind rule applies
         /// to fromtime and totime.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetObjectCounts", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-GetObjectCountsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-GetObjectCounts", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-GetObjectCountsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("object-counts")]
         public ObjectCounts[] VideoSensorGetObjectCounts([System.Xml.Serialization.XmlElementAttribute("sensor-id")] uint sensorid, [System.Xml.Serialization.XmlElementAttribute("from-time")] System.DateTime fromtime, [System.Xml.Serialization.XmlElementAttribute("to-time")] System.DateTime totime) {
             object[] results = this.Invoke("VideoSensorGetObjectCounts", new object[] {
@@ -535,9 +535,9 @@ namespace WSManager.RenveLia {
         }
         
         private void OnVideoSensorGetObjectCountsOperationCompleted(object arg) {
-            if ((this.VideoSensorGetObjectCountsCompleted != null)) {
+            if ((this.cw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorGetObjectCountsCompleted(this, new VideoSensorGetObjectCountsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cw(this, new VideoSensorGetObjectCountsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -546,7 +546,7 @@ namespace WSManager.RenveLia {
         /// vmsId and name are sent under exactly those case-sensitive names. Renaming a C#
         /// parameter changes the request.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-MapToVms", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-AttachToVmsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-MapToVms", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-AttachToVmsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorMapToVms(uint sensorId, string sourceStreamInfo, uint vmsId, string name) {
             // Four values are sent in declaration order, matching the parameter list above.
             this.Invoke("VideoSensorMapToVms", new object[] {
@@ -578,16 +578,16 @@ namespace WSManager.RenveLia {
         /// Mapping returns no data, so only error, cancellation and user state are forwarded.
         /// </summary>
         private void OnVideoSensorMapToVmsOperationCompleted(object arg) {
-            if ((this.VideoSensorMapToVmsCompleted != null)) {
+            if ((this.cx != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.VideoSensorMapToVmsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.cx(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
         /// <summary>
         /// Takes only the sensor id; sensorId is sent under that exact element name.
         /// </summary>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-UnMapFromVms", RequestNamespace="urn:RenveLia", ResponseElementName="VideoSensor-UnMapFromVmsResponse", ResponseNamespace="urn:RenveLia", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestElementName="VideoSensor-UnMapFromVms", RequestNamespace="urn:ViGateway", ResponseElementName="VideoSensor-UnMapFromVmsResponse", ResponseNamespace="urn:ViGateway", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void VideoSensorUnMapFromVms(uint sensorId) {
             this.Invoke("VideoSensorUnMapFromVms", new object[] {
                         sensorId});
@@ -598,6 +598,22 @@ namespace WSManager.RenveLia {
         /// </summary>
         public void VideoSensorUnMapFromVmsAsync(uint sensorId) {
             this.VideoSensorUnMapFromVmsAsync(sensorId, null);
+        }
+        
+        /// <remarks/>
+        public void VideoSensorUnMapFromVmsAsync(uint sensorId, object userState) {
+            if ((this.VideoSensorUnMapFromVmsOperationCompleted == null)) {
+                this.VideoSensorUnMapFromVmsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnVideoSensorUnMapFromVmsOperationCompleted);
+            }
+            this.InvokeAsync("VideoSensorUnMapFromVms", new object[] {
+                        sensorId}, this.VideoSensorUnMapFromVmsOperationCompleted, userState);
+        }
+        
+        private void OnVideoSensorUnMapFromVmsOperationCompleted(object arg) {
+            if ((this.cy != null)) {
+                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
+                this.cy(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            }
         }
     }
 }

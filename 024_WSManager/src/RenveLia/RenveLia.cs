@@ -1,11 +1,11 @@
-namespace WSManager.RenveLia {
+namespace WSManager.ViGateway {
     using System.Xml.Serialization;
     using System;
     using System.Web.Services.Protocols;
     using System.Web.Services;
     
     
-    public partial class RenveLia : System.Web.Services.Protocols.SoapHttpClientProtocol {
+    public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         /// <summary>
         /// Each completion event is backed by its own delegate field and changes that field without

@@ -20,11 +20,6 @@ namespace WSManager.ViGateway
     using System.Xml.Serialization;
 
 
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18408")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="ViGateway", Namespace="urn:ViGateway")]
-    [System.Xml.Serialization.XmlIncludeAttribute(typeof(VmsSensorThumbnailInfo))]
     public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         public event VideoManagementSystemGetAssignedSensorsToVmsCompletedEventHandler VideoManagementSystemGetAssignedSensorsToVmsCompleted;

@@ -301,6 +301,10 @@ namespace WSManager.ViGateway
         /// <remarks/>
         [System.Xml.Serialization.XmlEnumAttribute("CT-CountStats")]
         CTCountStats,
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlEnumAttribute("CT-Begonia")]
+        Begonia,
     }
 
     /// <remarks/>
@@ -364,6 +368,45 @@ namespace WSManager.ViGateway
         /// <remarks/>
         [System.Xml.Serialization.XmlEnumAttribute("ColorPreset-Purple")]
         ColorPresetPurple,
+
+        /// <remarks/>
+        DarkWhite = ColorPresetWhite,
+
+        /// <remarks/>
+        Gray = ColorPresetGray,
+
+        /// <remarks/>
+        Black = ColorPresetBlack,
+
+        /// <remarks/>
+        Blue = ColorPresetDarkBlue,
+
+        /// <remarks/>
+        SkyBlue = ColorPresetLightBlue,
+
+        /// <remarks/>
+        Green = ColorPresetDarkGreen,
+
+        /// <remarks/>
+        LightGreen = ColorPresetLightGreen,
+
+        /// <remarks/>
+        Yellow = ColorPresetYellow,
+
+        /// <remarks/>
+        Orange = ColorPresetOrange,
+
+        /// <remarks/>
+        Pink = ColorPresetPink,
+
+        /// <remarks/>
+        Purple = ColorPresetPurple,
+
+        /// <remarks/>
+        Red = ColorPresetRed,
+
+        /// <remarks/>
+        Brown = ColorPresetBrown,
     }
 
     /// <remarks/>
@@ -450,6 +493,12 @@ namespace WSManager.ViGateway
         /// <remarks/>
         [System.Xml.Serialization.XmlEnumAttribute("DetectorType-Track")]
         DetectorTypeTrack,
+
+        /// <remarks/>
+        None = DetectorTypeNone,
+
+        /// <remarks/>
+        NMD = DetectorTypeNonMotion,
     }
 
     /// <remarks/>

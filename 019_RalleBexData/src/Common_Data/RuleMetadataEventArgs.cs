@@ -1,4 +1,5 @@
 using System;
+using RalleBex.Data;
 
 namespace MiraTia.Data.Contracts.Common_Data
 {

@@ -1,0 +1,127 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Text;
+using VideoOS.Sdk.SystemInformation;
+using VideoOS.Sdk.SystemInformation.RecorderServices;
+using VideoOS.Sdk.UI;
+using PTZArgs = VideoOS.Sdk.SystemInformation.PTZArgs;
+using Xunit;
+
+namespace Tests
+{
+    public class VideoOSSdkTests
+    {
+        private static SystemInfo Connect(VmsStandIn server)
+        {
+            var system = new SystemInfo();
+            Assert.True(system.Connect(server.Url, "user", "pass", AuthenticationType.Basic));
+            return system;
+        }
+
+        [Theory]
+        [InlineData("", ServerTypes.ENTERPRISE)]
+        [InlineData("corporate", ServerTypes.CORPORATE)]
+        public void Connect_DetectsTheServerTypeAndListsCamerasAndRecorders(string serverType, ServerTypes detected)
+        {
+            using (var server = new VmsStandIn(serverType))
+            {
+                SystemInfo system = Connect(server);
+
+                Assert.Equal(detected, system.ServerType);
+                Assert.Equal(new[] { "Entrance", "Lobby PTZ", "Parking" }, system.Cameras.Select(c => c.Name));
+                Assert.Equal(new[] { "Recorder 1", "Recorder 2" }, system.Recorders.Select(r => r.Name));
+                Assert.Equal("Recorder 2", system.Cameras["e6dc6718-1666-4733-a8dc-b430268335a2"].Recorder.Name);
+                Assert.Equal(server.Port, system.Cameras["Parking"].Recorder.Port);
+            }
+        }
+
+        [Fact]
+        public void TriggeredEvent_IsFoundAmongTheAlertsAroundNow()
+        {
+            using (var server = new VmsStandIn())
+            {
+                XpeEvent doorAlarm = Connect(server).Events["Door Alarm"];
+
+                doorAlarm.Trigger();
+
+                AlertCollection alerts = doorAlarm.GetAlertsAtTime(DateTime.Now, 1, 10, 1, 10);
+                Assert.Equal(doorAlarm.Id, alerts.Single().Id);
+            }
+        }
+
+        [Fact]
+        public void OutputCommands_ReachTheRecordingServer()
+        {
+            using (var server = new VmsStandIn())
+            {
+                OutputDevice doorLock = Connect(server).OutputDevices["Door Lock"];
+                Assert.Equal(IOState.Deactivated, doorLock.OutputGetState());
+
+                doorLock.OutputActivate();
+                Assert.Equal(IOState.Activated, doorLock.OutputGetState());
+
+                doorLock.OutputDeactivate();
+                Assert.Equal(IOState.Deactivated, doorLock.OutputGetState());
+            }
+        }
+
+        [Fact]
+        public void PTZArgs_SavedXmlLoadsBackTheSameValues()
+        {
+            var args = new PTZArgs { Pan = 0.5, Tilt = -0.25, ZoomSpeed = 1 };
+            args.SetAuto("focus", true);
+
+            var loaded = new PTZArgs(args.SaveAsXml());
+
+            Assert.Equal(0.5, loaded.Pan);
+            Assert.Equal(-0.25, loaded.Tilt);
+            Assert.Equal(1, loaded.ZoomSpeed);
+            Assert.True(loaded.GetAuto("focus"));
+            Assert.True(double.IsNaN(loaded.Zoom));
+        }
+
+        [Fact]
+        public void AudioServerMessages_BuildRequestsAndReadFailedDevices()
+        {
+            Guid speaker = new Guid("868d525b-e55b-4652-9bcf-d5de1f2595a6");
+            string request = Encoding.UTF8.GetString(OutgoingAudioServerMessages.BuildBeginSpeakRequest(7, "speak", new ArrayList { speaker }, true));
+            string body = request.Substring(request.IndexOf("\r\n\r\n") + 4);
+
+            Assert.StartsWith("POST /imageserver?methodcall=beginspeak HTTP/1.1\r\nContent-Type: text/xml\r\nContent-Length: " + body.Length + "\r\nX-RequestId: 7\r\n", request);
+            Assert.Contains("<methodcall><action>speak</action><devices><device><id>" + speaker + "</id><exclusive>yes</exclusive></device></devices></methodcall>", body);
+
+            byte[] audio = new byte[3200];
+            byte[] speak = OutgoingAudioServerMessages.BuildSpeakRequest(8, 1, audio, 2, 16, 8000);
+            int header = speak.Length - audio.Length - 42;
+            Assert.Equal(new byte[] { 0, 32, 0, 0, 0x0C, 0xAA }, speak.Skip(header).Take(6));   // type 32, length 3242
+            Assert.Equal(new byte[] { 0, 0, 3, 32, 2, 16 }, speak.Skip(header + 20).Take(6));   // 800 samples, 2 channels, 16 bits
+
+            ArrayList failed;
+            OutgoingAudioServerMessages.ReadResponseXml("<methodresponse><devices><device><id>" + speaker + "</id><success>no</success></device>"
+                + "<device><id>" + Guid.Empty + "</id><success>yes</success></device></devices></methodresponse>", out failed);
+            Assert.Equal(new object[] { speaker }, failed.ToArray());
+        }
+
+        [Fact]
+        public void PlaybackTimeControl_TimeIsSetWithOrWithoutChangeTime()
+        {
+            using (var control = new PlaybackTimeControl())
+            {
+                DateTime changed = DateTime.MinValue;
+                control.ChangeTime += (sender, e) => changed = e.Time;
+                var time = new DateTime(2024, 5, 1, 10, 0, 5);
+
+                control.SetPlaybackTime(time);
+                Assert.Equal(time, control.Time);
+                Assert.Equal(DateTime.MinValue, changed);
+
+                control.Time = time.AddMinutes(1);
+                Assert.Equal(time.AddMinutes(1), changed);
+
+                control.SetPlaybackTime(control.GetPlaybackTime() + 1000, true);
+                Assert.Equal(time.AddMinutes(1).AddSeconds(1), changed);
+            }
+        }
+    }
+}

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Timers;
-using MilestoneCorporateConnector.WebClient;
+using VideoOS.Common.Proxy.Server;
 using System.Windows.Forms;
 
 namespace MilestoneCorporateConnector

@@ -28,7 +28,7 @@ namespace RalleBex.Data
     public static class DataUtils
     {
         public const uint BOXES_INTERVAL = 200;
-        public static byte[] ConvertImageToByteArray(Image imageToConvert, ImageFormat formatOfImage)
+        public static byte[] ConvertImageToByteArray(this Image imageToConvert, ImageFormat formatOfImage)
         {
             byte[] Ret;
             try
@@ -141,7 +141,7 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="bitmapFrame"></param>
         /// <returns></returns>
-        public static byte[] BitmapFrameToByteArray(BitmapSource bitmapFrame)
+        public static byte[] BitmapFrameToByteArray(this BitmapSource bitmapFrame)
         {
             // Always encodes as JPEG, whatever the source format was. Null input returns null.
             if (bitmapFrame != null)

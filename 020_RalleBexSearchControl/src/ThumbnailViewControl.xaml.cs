@@ -26,17 +26,16 @@ using MiraTia.Utils;
 namespace RalleBex.SearchControl
 {
     /// <summary>
-    /// Tells the handler of RequestObjectTrails which action to carry on with once the trails of
-    /// the requested objects are loaded.
+    /// The object characteristics an ObjectCharacter can carry.
     /// </summary>
-    public enum ObjectTrailConsumer
+    public enum CharacterType
     {
-        VideoPlayback,
-        VideoExport,
-        ObjectDetails,
-        MovementPath,
-        VideoSummary,
-        SaveSearchResults
+        Classification,
+        ClassificationSize,
+        Colors,
+        Size,
+        Height,
+        Speed
     }
     /// <summary>
     /// Pairs a characteristic type with its value. Value is untyped, so a consumer must cast it by
@@ -683,8 +682,8 @@ namespace RalleBex.SearchControl
                         SetVisFullResolution(playControl);
                         PlaybackSize psize = GetCurrentPlaybackSize();
                         thumbItem.PlaybackSizeMode = psize;
-                        playControl.PlaybackSize = psize;
-                        if ((playControl.PlaybackSize == PlaybackSize.PlaybackSizeSmall) || (playControl.PlaybackSize == PlaybackSize.PlaybackSizeSmallWide))
+                        playControl.PlaybackSize = (PlaybackVideoSize)psize;
+                        if ((psize == PlaybackSize.PlaybackSizeSmall) || (psize == PlaybackSize.PlaybackSizeSmallWide))
                         {
                             SetButtonsShrinkMode((DependencyObject)e.OriginalSource, ExpandShrinkMode.Expand);
                         }
@@ -696,7 +695,7 @@ namespace RalleBex.SearchControl
                     {
                         playControl.IsOpenedVideoWithoutResolution = true;
                         thumbItem.PlaybackSizeMode = PlaybackSize.PlaybackSizeSmall;
-                        playControl.PlaybackSize = PlaybackSize.PlaybackSizeSmall;
+                        playControl.PlaybackSize = (PlaybackVideoSize)PlaybackSize.PlaybackSizeSmall;
                         playControl.UpdatePlaybackSize += new PlaybackControl.UpdatePlaybackSizeEventHandler(playControl_UpdatePlaybackSize);
                     }
 
@@ -862,8 +861,8 @@ namespace RalleBex.SearchControl
             PlaybackControl playControl = GetCurrentPlaybackControl();
             if (playControl == null)
                 return;
-            playControl.PlaybackSize = thumbItem.PlaybackSizeMode;
-            var visibility = SetEnableVirtualPTZMode(playControl.PlaybackSize, playControl);
+            playControl.PlaybackSize = (PlaybackVideoSize)thumbItem.PlaybackSizeMode;
+            var visibility = SetEnableVirtualPTZMode(thumbItem.PlaybackSizeMode, playControl);
             SetButtonsEnableVirtualMode(e.OriginalSource as DependencyObject, visibility);
             playControl.ChangeVideoSize();
             if (playControl.DrawRuleBoxes)
@@ -875,7 +874,7 @@ namespace RalleBex.SearchControl
         //Returns new EnableVirtualPTZ Visibility
         private Visibility SetEnableVirtualPTZMode(PlaybackSize size, PlaybackControl control)
         {
-            Visibility newVis = PlaybackControl.GetEnableVirtualPTZVisibility(CurrentItem_.ImageResolution, size);
+            Visibility newVis = PlaybackControl.GetEnableVirtualPTZVisibility(CurrentItem_.ImageResolution, (PlaybackVideoSize)size);
             if (newVis == Visibility.Collapsed)
             {
                 control.EnableVirtualPTZ = false;
@@ -910,8 +909,8 @@ namespace RalleBex.SearchControl
             PlaybackControl playControl = GetCurrentPlaybackControl();
             if (playControl == null)
                 return;
-            playControl.PlaybackSize = thumbItem.PlaybackSizeMode;
-            var visibility = SetEnableVirtualPTZMode(playControl.PlaybackSize, playControl);
+            playControl.PlaybackSize = (PlaybackVideoSize)thumbItem.PlaybackSizeMode;
+            var visibility = SetEnableVirtualPTZMode(thumbItem.PlaybackSizeMode, playControl);
             SetButtonsEnableVirtualMode(e.OriginalSource as DependencyObject, visibility);
             playControl.ChangeVideoSize();
             if (playControl.DrawRuleBoxes)
@@ -945,7 +944,7 @@ namespace RalleBex.SearchControl
         {
             //Calculate playback control once correct image resolution is received
             PlaybackSize psize = GetCurrentPlaybackSize();
-            playControl.PlaybackSize = psize;
+            playControl.PlaybackSize = (PlaybackVideoSize)psize;
             // Assumes the player's parent is a Grid inside a ThumbListItem, and that the element
             // above the nearest StackPanel ancestor is the "MDGrid" holding the buttons panel.
             DependencyObject dObject = playControl.Parent;
@@ -960,7 +959,7 @@ namespace RalleBex.SearchControl
                 dObject = VisualTreeHelper.GetParent(dObject);
             dObject = VisualTreeHelper.GetParent(dObject);
 
-            if ((playControl.PlaybackSize == PlaybackSize.PlaybackSizeSmall) || (playControl.PlaybackSize == PlaybackSize.PlaybackSizeSmallWide))
+            if ((psize == PlaybackSize.PlaybackSizeSmall) || (psize == PlaybackSize.PlaybackSizeSmallWide))
             {
                 SetShrinkMode(dObject, ExpandShrinkMode.Expand);
             }
@@ -1014,7 +1013,7 @@ namespace RalleBex.SearchControl
         private PlaybackSize GetCurrentPlaybackSize()
         {
 
-            PlaybackSize psize = PlaybackControl.GetPlaybackSizebyResolution(CurrentItem_.ImageResolution);
+            PlaybackSize psize = (PlaybackSize)PlaybackControl.GetPlaybackSizebyResolution(CurrentItem_.ImageResolution);
             if ((psize == PlaybackSize.PlaybackSizeNormal) &&(!LargeVideoPlayback))
             {
                 psize = PlaybackSize.PlaybackSizeSmall;

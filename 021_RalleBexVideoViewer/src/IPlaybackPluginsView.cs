@@ -13,7 +13,12 @@ namespace RalleBex.VideoViewer
     {
         PlaybackNoVideoMode = 0,
         PlaybackMediaMode = 1,
-        PlaybackVideoMode = 2
+        PlaybackVideoMode = 2,
+
+        // The search control's spellings: the inline player shows frames again (Normal) or hands
+        // the video to the full resolution window (FullSize).
+        Normal = PlaybackVideoMode,
+        FullSize = PlaybackNoVideoMode
     }
 
     /// <summary>
@@ -48,6 +53,27 @@ namespace RalleBex.VideoViewer
         ReducedHeatMapSingleSensor = 13,
 
         ReducedHeatMapMultipleSensor = 14,
+
+        // The search control's spellings for the same sizes: the path view's player
+        // (NoCameraImage...; SidePanel with several sensors, Shrinked in the heat map), the video
+        // summary's (Big/Mini one sensor, Regular/Small several, Medium/Tiny summary view; ...Wide
+        // for wide images) and the thumbnail's.
+        Thumbnail = TwoByTwo,
+        NoCameraImage = NormalSingleSensor,
+        NoCameraImageSidePanel = NormalMultipleSensors,
+        NoCameraImageWide = WideSingleSensor,
+        NoCameraImageSidePanelWide = WideMultipleSensors,
+        NoCameraImageShrinked = ReducedHeatMapSingleSensor,
+        NoCameraImageSidePanelShrinked = ReducedHeatMapMultipleSensor,
+        Big = NormalSingleSensor,
+        Regular = NormalMultipleSensors,
+        Medium = NormalVideoSummary,
+        PlaybackWide = WideSingleSensor,
+        HeatMapWide = WideMultipleSensors,
+        SummaryWide = WideVideoSummary,
+        Mini = ReducedNormalSingleSensor,
+        Small = ReducedNormalMultipleSensor,
+        Tiny = ReducedNormalVideoSummary,
     }
 
     public delegate void SummaryBackEventHandler(object sender, EventArgs e);

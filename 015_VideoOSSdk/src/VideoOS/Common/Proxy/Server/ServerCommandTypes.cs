@@ -93,6 +93,17 @@ namespace VideoOS.Common.Proxy.Server {
     public class CameraInfo : DeviceInfo {
         /// <remarks/>
         public PtzSettings PtzSettings;
+        /// <remarks/>
+        public StreamInfo[] Streams;
+    }
+
+    /// <remarks/>
+    [XmlType(Namespace="http://videoos.net/2/XProtectCSServerCommand")]
+    public class StreamInfo {
+        /// <remarks/>
+        public string Name;
+        /// <remarks/>
+        public Guid StreamId;
     }
 
     /// <remarks/>

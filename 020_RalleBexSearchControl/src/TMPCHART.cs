@@ -1,0 +1,1 @@
+namespace ChartControl { public class StatisticsControl : System.Windows.Controls.Border { } }

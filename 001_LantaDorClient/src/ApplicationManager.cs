@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Security.Principal;
 using System.Threading;
 using System.Windows;
-using VideoOS.Platform.UI;
 using VideoOS.Platform;
 using VideoPluginFactory;
 using WSManager;
@@ -19,10 +18,10 @@ using RalleBex.Data;
 using RalleBex.SearchControl;
 using LantaDor.Client;
 using MiraTia.Utils;
-using WSManager.EventHandlers;
 using WSManager.ViGateway;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using VideoSensor = RalleBex.Data.VideoSensor;
 
 namespace LantaDor.Client
 {
@@ -725,7 +724,7 @@ namespace LantaDor.Client
 		private void SetStatisticsQueryResults(StatisticsQueryResultsEventArgs args)
 		{
 			List<VideoSensor> allSensors = new List<VideoSensor>();
-			SearchManager.SiteList.ForEach(site => { allSensors.AddRange(site.Sensors); });
+			SearchManager.SiteList.ToList().ForEach(site => { allSensors.AddRange(site.Sensors); });
 
 			try
 			{
@@ -749,7 +748,7 @@ namespace LantaDor.Client
 			try
 			{
 				List<VideoSensor> allSensors = new List<VideoSensor>();
-				SearchManager.SiteList.ForEach(site => { allSensors.AddRange(site.Sensors); });
+				SearchManager.SiteList.ToList().ForEach(site => { allSensors.AddRange(site.Sensors); });
 
 				args.ItemsCount = 0;
 

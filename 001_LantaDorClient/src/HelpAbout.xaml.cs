@@ -27,11 +27,11 @@ namespace LantaDor.Client
             // InitializeComponent runs first so the XAML bindings exist before the properties
             // below are set.
             InitializeComponent();
-            AboutTitle = Resources.MSG_ABOUT_TITLE;
-            Version = Resources.MSG_VERSION + Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            Copyright = Resources.MSG_COPYRIGHT;
-            Rights = Resources.MSG_RIGHTS;
-            Description = Resources.MSG_DESCRIPTION;
+            AboutTitle = Properties.Resources.MSG_ABOUT_TITLE;
+            Version = Properties.Resources.MSG_VERSION + Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            Copyright = Properties.Resources.MSG_COPYRIGHT;
+            Rights = Properties.Resources.MSG_RIGHTS;
+            Description = Properties.Resources.MSG_DESCRIPTION;
         }
 
         public string AboutTitle
@@ -105,7 +105,7 @@ namespace LantaDor.Client
             }
             catch
             {
-                UserMessage userMessage = new UserMessage(ImageType.Error, Resources.CAPTION_HELP_ABOUT, Resources.MSG_HELP_ABOUT);
+                UserMessage userMessage = new UserMessage(ImageType.Error, Properties.Resources.CAPTION_HELP_ABOUT, Properties.Resources.MSG_HELP_ABOUT);
                 userMessage.ShowDialog();
             }
         }
@@ -121,7 +121,7 @@ namespace LantaDor.Client
             }
             catch
             {
-                UserMessage userMessage = new UserMessage(ImageType.Error, Resources.CAPTION_HELP_ABOUT, Resources.MSG_HELP_SUPPORT);
+                UserMessage userMessage = new UserMessage(ImageType.Error, Properties.Resources.CAPTION_HELP_ABOUT, Properties.Resources.MSG_HELP_SUPPORT);
                 userMessage.ShowDialog();
             }
         }

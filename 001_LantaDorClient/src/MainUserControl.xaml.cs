@@ -19,8 +19,6 @@ using MiraTia.Login.Views;
 using WPFUtils;
 using ApplicationType = MiraTia.Utils.ApplicationType;
 using MessageBox = System.Windows.MessageBox;
-using Rectangle = Controls.client.core.Rectangle;
-using ViGateway.Wrappers;
 using WSManager;
 using Application = System.Windows.Application;
 using UserControl = System.Windows.Controls.UserControl;
@@ -923,7 +921,7 @@ namespace LantaDor.Client
         private void ConfigurationIssuesReport_Click(object sender, RoutedEventArgs e)
         {
            var output = new ConfigurationIssuesReport(QueryManager_.ViGatewayWrapper.WSViGateway, QueryManager_.SearchOnGarsaRenDisabledSensors);
-           output.CreateConfigurationIssuesReport();
+           output.CreateConfigurationIssuesReport(null, QueryManager_.ResultsDisplayMode, false, false);
            output.ShowDialog();
         }
 

@@ -109,7 +109,7 @@ namespace LantaDor.Client
         {
             try
             {
-                Settings_Manager.SaveSettingsToFile();
+                Settings_Manager.SaveSettings();
             }
             catch (Exception exc)
             {

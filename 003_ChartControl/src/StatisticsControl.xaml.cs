@@ -16,6 +16,7 @@ using Visifire.Charts;
 using WPFUtils;
 using WSManager.ViGateway;
 using ChartControl.Properties;
+using VideoSensor = RalleBex.Data.VideoSensor;
 
 namespace ChartControl
 {

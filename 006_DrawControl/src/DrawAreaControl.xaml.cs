@@ -13,6 +13,7 @@ using RalleBex.Data;
 using WSManager.ViGateway;
 using WPFUtils;
 using log4net;
+using VideoSensor = RalleBex.Data.VideoSensor;
 
 namespace DrawControl
 {

@@ -140,8 +140,8 @@ namespace RalleBex.SearchControl
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     UserMessage userMessage = new UserMessage(ImageType.Error,
-                                                                Resources.CAPTION_ERROR,
-                                                                Resources.MSG_EXPORT_ERROR);
+                                                                Properties.Resources.CAPTION_ERROR,
+                                                                Properties.Resources.MSG_EXPORT_ERROR);
                     userMessage.ShowDialog();
                     // ExportVideoManager_ stays null when neither metadata nor segments were
                     // given.
@@ -223,8 +223,8 @@ namespace RalleBex.SearchControl
                         // before Success is checked.
                         if (ExportVideoManager_ != null && !ExportVideoManager_.IsOpenedExportFile)
                         {
-                            string message = String.Format(Resources.MSG_DIVX_CODEC_ERROR, CODEC_NAME);
-                            UserMessage userMessage = new UserMessage(ImageType.Error, Resources.CAPTION_ERROR, message);
+                            string message = String.Format(Properties.Resources.MSG_DIVX_CODEC_ERROR, CODEC_NAME);
+                            UserMessage userMessage = new UserMessage(ImageType.Error, Properties.Resources.CAPTION_ERROR, message);
                             userMessage.ShowDialog();
 
                             DeleteExportFile();
@@ -232,13 +232,13 @@ namespace RalleBex.SearchControl
                         else if (!args.Success)
                         {
                             UserMessage userMessage = new UserMessage(ImageType.Error,
-                                                                      Resources.CAPTION_ERROR,
-                                                                      Resources.MSG_EXPORT_ERROR);
+                                                                      Properties.Resources.CAPTION_ERROR,
+                                                                      Properties.Resources.MSG_EXPORT_ERROR);
                             userMessage.ShowDialog();
                         }
                         else
                         {
-                            string message = String.Format(Resources.MSG_SAVE_VIDEO, ClipPath);
+                            string message = String.Format(Properties.Resources.MSG_SAVE_VIDEO, ClipPath);
                             s_log.Debug(message);
 
                             if (OpenContFolder == true)
@@ -250,7 +250,7 @@ namespace RalleBex.SearchControl
                             }
                             else
                             {
-                                UserMessage userMessage = new UserMessage(ImageType.Information, Resources.CAPTION_SAVE_VIDEO, message);
+                                UserMessage userMessage = new UserMessage(ImageType.Information, Properties.Resources.CAPTION_SAVE_VIDEO, message);
                                 userMessage.ShowDialog();
                             }
 
@@ -300,7 +300,7 @@ namespace RalleBex.SearchControl
 
                 ProgressBarVisibility = Visibility.Visible;
                 
-                btn_Cancel.Content = Resources.RES_CANCEL;
+                btn_Cancel.Content = Properties.Resources.RES_CANCEL;
                 IsExportStarted = true;
 
                 ExportStep_ = 10;
@@ -317,7 +317,7 @@ namespace RalleBex.SearchControl
             catch (Exception exc)
             {
                 s_log.Error("Export error :", exc);
-                UserMessage userMsg = new UserMessage(ImageType.Error, Resources.CAPTION_SAVE_VIDEO, Resources.MSG_SAVE_VIDEO_ERROR);
+                UserMessage userMsg = new UserMessage(ImageType.Error, Properties.Resources.CAPTION_SAVE_VIDEO, Properties.Resources.MSG_SAVE_VIDEO_ERROR);
                 userMsg.ShowDialog();
                 this.Close();
             }
@@ -379,8 +379,8 @@ namespace RalleBex.SearchControl
             {
                 this.s_log.Error("CheckValidPath error :", exc);
                 UserMessage userMessage = new UserMessage(ImageType.Error,
-                                                            Resources.RES_TITLE_EXPORT,
-                                                            Resources.MSG_WRITE_PERMISSION);
+                                                            Properties.Resources.RES_TITLE_EXPORT,
+                                                            Properties.Resources.MSG_WRITE_PERMISSION);
                 userMessage.ShowDialog();
                 return false;
             }

@@ -42,7 +42,7 @@ namespace RalleBex.SearchControl
             // With nothing selected, the user gets a warning and no event is raised.
             if (SearchResultList_.SelectedItems.Count == 0)
             {
-                UserMessage msg = new UserMessage(ImageType.Warning, Resources.CAPTION_SELECT_RESULT, Resources.MSG_SELECT_RESULT);
+                UserMessage msg = new UserMessage(ImageType.Warning, Properties.Resources.CAPTION_SELECT_RESULT, Properties.Resources.MSG_SELECT_RESULT);
                 msg.ShowDialog();
                 return;
             }

@@ -19,7 +19,8 @@ namespace RalleBex.SearchControl
         Started,               
         InProgress,            
         Finished,              
-        Terminated             
+        Terminated,
+        TerminatationStatus = Terminated
     }
 
     #endregion QueryExecutionStatusEnum

@@ -14,7 +14,12 @@ namespace RalleBex.SearchControl
         Completed,
         CompletedMaxEvents,
         Stopped,
-        NoResponse
+        NoResponse,
+        // The host's spellings for the same states.
+        QueryResultsDone = Completed,
+        QueryDone = CompletedMaxEvents,
+        QueryStopped = Stopped,
+        QueryTerminate = NoResponse
     }
 
     #endregion QueryResultsState

@@ -14,7 +14,8 @@ namespace RalleBex.SearchControl
 		StatisticsView,
 		MovementPathView,
 		HeatMapView,
-		VideoSummary
+		VideoSummary,
+		BrowseVideoMode = EventsThumbnailsView
 	}
 
 	#endregion ResultsDisplayMode

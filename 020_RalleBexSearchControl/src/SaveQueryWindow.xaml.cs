@@ -70,7 +70,7 @@ namespace RalleBex.SearchControl
             //check for empty 
             if (cb_SearchQueries.Text == String.Empty)
             {
-                mb = new UserMessage(ImageType.Warning, Resources.CAPTION_SAVE_QUERY, Resources.MSG_SAVE_QUERY);
+                mb = new UserMessage(ImageType.Warning, Properties.Resources.CAPTION_SAVE_QUERY, Properties.Resources.MSG_SAVE_QUERY);
                 mb.ShowDialog();
                 cb_SearchQueries.Focus();
                 return;
@@ -80,7 +80,7 @@ namespace RalleBex.SearchControl
             // Sanity checks
             if (!DataUtils.CheckAvailableFileName(cb_SearchQueries.Text))
             {
-                mb = new UserMessage(ImageType.Information, Resources.CAPTION_FILE_NAME_ERROR, Resources.MSG_FILE_NAME_ERROR);
+                mb = new UserMessage(ImageType.Information, Properties.Resources.CAPTION_FILE_NAME_ERROR, Properties.Resources.MSG_FILE_NAME_ERROR);
                 mb.ShowDialog();
                 cb_SearchQueries.Focus();
                 return;
@@ -111,7 +111,7 @@ namespace RalleBex.SearchControl
             {
                 // Overwrite is confirmed only for a file on disk; an existing name in the list
                 // whose file is gone saves without asking.
-                mb = new UserMessage(ImageType.Question, Resources.CAPTION_ADD_QUERY, Resources.MSG_ADD_QUERY);
+                mb = new UserMessage(ImageType.Question, Properties.Resources.CAPTION_ADD_QUERY, Properties.Resources.MSG_ADD_QUERY);
                 var res = mb.ShowDialog();
                 // Declining leaves the dialog open; the name stays in QueryName and the user can
                 // type a different one.

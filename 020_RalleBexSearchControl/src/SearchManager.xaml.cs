@@ -898,7 +898,7 @@ namespace RalleBex.SearchControl
             IEnumerable<uint> selSensors = allSensors.Where(s => s.IsChecked == true).Select(s => s.Id);
             if (selSensors != null && selSensors.Count() > 0)
             {
-                VideoSensor[] videoSensors = null;
+                WSManager.ViGateway.VideoSensor[] videoSensors = null;
                 VideoSensorHasMetadata[] hasMetadataArray = null;
                 try
                 {
@@ -915,7 +915,7 @@ namespace RalleBex.SearchControl
 
                 if (videoSensors != null)
                 {
-                    foreach (VideoSensor curSensor in videoSensors)
+                    foreach (WSManager.ViGateway.VideoSensor curSensor in videoSensors)
                     {
                         for (int i = 0; i < allSensors.Count(); i++)
                         {
@@ -1291,7 +1291,10 @@ namespace RalleBex.SearchControl
                 RuleType ruleType = rule.RuleType;
                 qp.Criteria.QueryType = GetQueryTypeByRuleType(qp, ruleType);
                 MetadataObjectCharacteristics mc = new MetadataObjectCharacteristics();
-                mc.Classification = rule.ObjectType;
+                // The rule's object type and the gateway's ObjectClass name the same classes.
+                mc.Classification = rule.ObjectType == RuleObjectType.Person ? ObjectClass.Person
+                    : rule.ObjectType == RuleObjectType.Vehicle ? ObjectClass.Vehicle
+                    : rule.ObjectType == RuleObjectType.Object ? ObjectClass.Object : ObjectClass.Any;
                 mc.ClassificationSize = criteria.Characteristics.ClassificationSize;
                 List<VideoSensor> selSensors = null;
 
@@ -2430,7 +2433,7 @@ namespace RalleBex.SearchControl
         {
             s_log.Debug("Requesting all video sensors from WS.");
             
-            VideoSensor[] videoSensors;
+            WSManager.ViGateway.VideoSensor[] videoSensors;
             // Only the pair driven by SearchOnGarsaRenDisabledSensors varies: null with false when
             // disabled sensors are wanted, and true with true otherwise.
             videoSensors = ViGatewayWrapper.WSViGateway.VideoSensorGetFiltered(null, false, null, false, null, false, null, false, null, false,

@@ -18,6 +18,8 @@ namespace RalleBex.SearchControl
         /// </summary>
         SelectedOnly,
         All,        // DEFAULT
+        SelectedSensorsOnly = SelectedOnly,
+        AllSensors = All,
     }
 
     #endregion SensorViewModeEnum

@@ -8,7 +8,8 @@ namespace RalleBex.SearchControl
     public enum SizeViewMode
     {
         Expanded,
-        Shrinked
+        Shrinked,
+        Normal = Expanded
     }
 
     #endregion SizeViewMode

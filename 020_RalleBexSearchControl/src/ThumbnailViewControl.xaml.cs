@@ -1490,7 +1490,7 @@ namespace RalleBex.SearchControl
                 {
 
                     List<uint> sensorsList = null;
-                    if (objSettings.SensorsSettings == SensorsSearchSettings.ThisSensor)
+                    if (objSettings.SensorsSettings == ObjectSensorsSettings.ObjectSameSensor)
                     {
                         sensorsList = new List<uint>();
                         sensorsList.Add(md.Sensor.Id);

@@ -19,7 +19,8 @@ namespace RalleBex.SearchControl
         /// the virtual PTZ view.
         /// </summary>
         Mode_Thumbnail , // DEFAULT
-        Mode_Video
+        Mode_Video,
+        Mode_Bookmarks = Mode_Thumbnail
     }
 
     #endregion VirtalPTZMode

@@ -56,7 +56,7 @@ namespace Visifire.Charts
             DataPoints = new ObservableCollection<DataPoint>();
         }
 
-        public ObservableCollection<DataPoint> DataPoints { get; private set; }
+        public ObservableCollection<DataPoint> DataPoints { get; }
         public RenderAs RenderAs { get; set; }
         public double LineThickness { get; set; }
         public string LegendText { get; set; }
@@ -74,9 +74,9 @@ namespace Visifire.Charts
             SizeChanged += (s, e) => InvalidateVisual();
         }
 
-        public ObservableCollection<Axis> AxesX { get; private set; }
-        public ObservableCollection<Axis> AxesY { get; private set; }
-        public ObservableCollection<DataSeries> Series { get; private set; }
+        public ObservableCollection<Axis> AxesX { get; }
+        public ObservableCollection<Axis> AxesY { get; }
+        public ObservableCollection<DataSeries> Series { get; }
         public string ColorSet { get; set; }
 
         public override void EndInit()

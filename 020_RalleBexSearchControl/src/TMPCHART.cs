@@ -1,1 +1,0 @@
-namespace ChartControl { public class StatisticsControl : System.Windows.Controls.Border { } }

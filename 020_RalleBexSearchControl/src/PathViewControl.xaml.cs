@@ -1404,11 +1404,11 @@ namespace RalleBex.SearchControl
 
             if (this.MultipleSensorsMode)
             {
-                Playback_VideoSize = PlaybackVideoSize.NoCameraImage;
+                Playback_VideoSize = PlaybackVideoSize.NoCameraImageSidePanel;
             }
             else
             {
-                Playback_VideoSize = PlaybackVideoSize.NoCameraImageSidePanel;
+                Playback_VideoSize = PlaybackVideoSize.NoCameraImage;
             }
 
             MovementPathWidth = NormalWidth;

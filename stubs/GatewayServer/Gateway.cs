@@ -117,6 +117,11 @@ namespace GatewayServer
                 .ToArray();
         }
 
+        public ReferenceImage[] VideoSensorGetReferenceImage(uint[] sensorids)
+        {
+            return (_data.ReferenceImages ?? new ReferenceImage[0]).Where(r => sensorids != null && sensorids.Contains(r.Frame.SensorId)).ToArray();
+        }
+
         public VideoSensorHasMetadata[] VideoSensorHasMetadata(uint[] sensorids)
         {
             lock (_sync)

@@ -1,5 +1,6 @@
 // Stand-in gateway's seed data (GatewayServer.xml): the system name, users, sites, sensors, VMS
-// records, geo-maps and recorded objects that the stand-in for the analytics gateway starts with.
+// records, geo-maps, reference images and recorded objects that the stand-in for the analytics
+// gateway starts with.
 using System;
 using System.IO;
 using System.Xml.Serialization;
@@ -17,6 +18,7 @@ namespace GatewayServer
         public VideoSensor[] Sensors;
         public VmsRecord[] Vms;
         public GeoMap[] GeoMaps;
+        public ReferenceImage[] ReferenceImages;
         public StoredObject[] Objects;
 
         public static GatewayData Load(string file)

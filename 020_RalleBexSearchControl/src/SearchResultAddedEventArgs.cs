@@ -18,3 +18,23 @@ namespace RalleBex.SearchControl
         }
     }
 }
+
+namespace RalleBex.SearchControl
+{
+    //*************************************************************************************************
+    // Name:   SearchResultAddedEventArgs
+    // Date:   03 Apr 2011
+    //*************************************************************************************************
+
+    #region SearchResultAddedHandler
+
+    /// <summary>
+    /// Represents the method that will handle the event of adding a search result to saved searches.
+    /// </summary>
+    /// <param name="sender">The source of the event.</param>
+    /// <param name="args">The event data.</param>
+    public delegate void SearchResultAddedHandler(object sender, SearchResultAddedEventArgs args);
+
+    #endregion SearchResultAddedHandler
+
+}

@@ -10,6 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The map screen's gateway calls (MapsDataManager) against the gateway stand-in.</summary>
+    [Collection("ViGatewayWrapper")]
     public class MapManagementViewTests : IDisposable
     {
         private readonly int _port = LoginControlTests.FreePort();

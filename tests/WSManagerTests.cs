@@ -11,6 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The gateway client against the gateway stand-in (stubs/GatewayServer) on a free loopback port.</summary>
+    [Collection("ViGatewayWrapper")]
     public class WSManagerTests : IDisposable
     {
         private readonly int _port = FreePort();

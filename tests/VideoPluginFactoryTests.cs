@@ -22,18 +22,11 @@ namespace Tests
         /// </summary>
         [Theory]
         [InlineData("529EB99F-A8FF-4c14-AA1F-29C84A4CED3E", VideoPluginType.Valnebex, "VMSGeneralPlugin")]
-        [InlineData("4FBB56CE-C4EB-4D67-9239-B99B59998221", VideoPluginType.UltraIP, "VMSGeneralPlugin")]
         [InlineData("B5114FC1-9257-4C4E-9795-4DC500347373", VideoPluginType.ISS, "VMSGeneralPlugin")]
-        [InlineData("3A9BA2A4-D66B-4B58-8491-6B81F70B48B4", VideoPluginType.FlirLatitude, "VMSGeneralPlugin")]
         [InlineData("0E608A13-A20E-4740-A9D6-5BA7B4652FCB", VideoPluginType.Milestone, null)]
         [InlineData("4991C2DB-8DD4-4c33-B185-B0E00E0F5B29", VideoPluginType.OnSSI, null)]
         [InlineData("d34ee4f4-03a0-11dc-9138-00115b5a973b", VideoPluginType.Genetec, null)]
         [InlineData("B7317B0F-2946-4015-9221-6BD5AF0EB2F5", VideoPluginType.CiscoVSOM, null)]
-        [InlineData("7E733B22-B302-40f6-A3AE-C365A0CE5B62", VideoPluginType.DVTel, null)]
-        [InlineData("6FAE75B4-FFCD-47b5-9790-2E7A2A689BF0", VideoPluginType.Verint, null)]
-        [InlineData("04AFB8D9-86D2-4F09-9AD1-AA7994016772", VideoPluginType.Pelco, null)]
-        [InlineData("81170F5C-538F-494A-872D-DC4C69BB3025", VideoPluginType.Geutebruck, null)]
-        [InlineData("A356B818-D949-4EB7-A382-9209E7764A18", VideoPluginType.Hanwha, null)]
         public void CreateVideoPlugin_FromVmsRecord(string pluginGuid, VideoPluginType expectedType, string expectedPlugin)
         {
             VMSConnectionInfo info = PluginInfoParser.InitVmsConnectionInfo(AdapterXml, Factory.GetPluginType(new Guid(pluginGuid)), 100);

@@ -724,7 +724,7 @@ namespace LantaDor.Client
 		private void SetStatisticsQueryResults(StatisticsQueryResultsEventArgs args)
 		{
 			List<VideoSensor> allSensors = new List<VideoSensor>();
-			SearchManager.SiteList.ToList().ForEach(site => { allSensors.AddRange(site.Sensors); });
+			SearchManager.SiteList.ForEach(site => { allSensors.AddRange(site.Sensors); });
 
 			try
 			{
@@ -748,7 +748,7 @@ namespace LantaDor.Client
 			try
 			{
 				List<VideoSensor> allSensors = new List<VideoSensor>();
-				SearchManager.SiteList.ToList().ForEach(site => { allSensors.AddRange(site.Sensors); });
+				SearchManager.SiteList.ForEach(site => { allSensors.AddRange(site.Sensors); });
 
 				args.ItemsCount = 0;
 

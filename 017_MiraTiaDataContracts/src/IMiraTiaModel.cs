@@ -1,13 +1,10 @@
-using System.ComponentModel;
-
 namespace MiraTia.Data.Contracts
 {
     /// <summary>
-    /// Base of every console model: an identified, named object that reports property changes.
+    /// Base of every console model: a named object.
     /// </summary>
-    public interface IMiraTiaModel : INotifyPropertyChanged
+    public interface IMiraTiaModel
     {
-        uint Id { get; set; }
         string Name { get; set; }
     }
 }

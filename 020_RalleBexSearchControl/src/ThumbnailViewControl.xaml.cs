@@ -30,12 +30,6 @@ namespace RalleBex.SearchControl
     /// </summary>
     public enum CharacterType
     {
-        Classification,
-        ClassificationSize,
-        Colors,
-        Size,
-        Height,
-        Speed
     }
     /// <summary>
     /// Pairs a characteristic type with its value. Value is untyped, so a consumer must cast it by

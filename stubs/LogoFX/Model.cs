@@ -1,35 +1,9 @@
 // Stand-in for LogoFX's model base class (namespace LogoFX.Data), which no package serves:
-// an identified, named model that reports property changes.
-using System.ComponentModel;
-
+// a named model.
 namespace LogoFX.Data
 {
-    public class Model<T> : INotifyPropertyChanged
+    public class Model<T>
     {
-        private T _id;
-        private string _name;
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public T Id
-        {
-            get { return _id; }
-            set { _id = value; OnPropertyChanged("Id"); }
-        }
-
-        public string Name
-        {
-            get { return _name; }
-            set { _name = value; OnPropertyChanged("Name"); }
-        }
-
-        protected void OnPropertyChanged(string propertyName)
-        {
-            var handler = PropertyChanged;
-            if (handler != null)
-            {
-                handler(this, new PropertyChangedEventArgs(propertyName));
-            }
-        }
+        public string Name { get; set; }
     }
 }

@@ -9,11 +9,11 @@ using System.Windows.Media.Imaging;
 
 namespace WPFMediaKit.DirectShow.MediaPlayers
 {
-    public enum MediaState { Manual, Play, Stop, Close, Pause }
+    public enum MediaState { Manual, Play }
 
-    public enum MediaPositionFormat { MediaTime, Frame, None }
+    public enum MediaPositionFormat { MediaTime }
 
-    public enum VideoRendererType { VideoMixingRenderer9, EnhancedVideoRenderer }
+    public enum VideoRendererType { EnhancedVideoRenderer }
 
     public class MediaDetector : IDisposable
     {

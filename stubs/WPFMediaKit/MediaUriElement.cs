@@ -1,6 +1,6 @@
 // Stand-in for WPFMediaKit's DirectShow player element (WPFMediaKit.DirectShow.Controls), used by
-// 008's ViMediaElement. It keeps the source, position and play state it is given and reports the
-// media opened when a source is set; it renders nothing.
+// 008's ViMediaElement. It keeps the source and position it is given and reports the media opened
+// when a source is set; it renders and plays nothing.
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -19,7 +19,6 @@ namespace WPFMediaKit.DirectShow.Controls
         public MediaPositionFormat PreferedPositionFormat { get; set; }
         public VideoRendererType VideoRenderer { get; set; }
         public Stretch Stretch { get; set; }
-        public MediaState State { get; private set; }
         public long MediaPosition { get; set; }
         public long MediaDuration { get; private set; }
         public bool HasVideo { get { return _source != null; } }
@@ -33,14 +32,12 @@ namespace WPFMediaKit.DirectShow.Controls
                 MediaPosition = 0;
                 if (_source != null && MediaOpened != null)
                     MediaOpened(this, new RoutedEventArgs());
-                if (_source != null && LoadedBehavior == MediaState.Play)
-                    Play();
             }
         }
 
-        public void Play() { State = MediaState.Play; }
-        public void Pause() { State = MediaState.Pause; }
-        public void Stop() { State = MediaState.Stop; MediaPosition = 0; }
-        public void Close() { State = MediaState.Close; _source = null; }
+        public void Play() { }
+        public void Pause() { }
+        public void Stop() { MediaPosition = 0; }
+        public void Close() { _source = null; }
     }
 }

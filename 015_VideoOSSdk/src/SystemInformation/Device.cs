@@ -130,13 +130,5 @@ namespace VideoOS.Sdk.SystemInformation
                     Id, SecurityElement.Escape(Name), SecurityElement.Escape(HostName), Port);
             }
         }
-
-        /// <summary>
-        /// Returns the name of the device.
-        /// </summary>
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 }

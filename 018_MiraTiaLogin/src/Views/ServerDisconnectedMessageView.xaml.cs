@@ -26,7 +26,7 @@ namespace MiraTia.Login.Views
 
         public void SetApplicationType(ApplicationType applicationType)
         {
-            // Every value other than VM gets the search-tool label.
+            // Every value other than MiraTia gets the search-tool label.
             if (applicationType == ApplicationType.MiraTia)
             {
                 this.ShutdownCommand.Content = MiraTia.Login.Properties.Resources.Res_ShutdownMiraTia;

@@ -368,45 +368,6 @@ namespace WSManager.ViGateway
         /// <remarks/>
         [System.Xml.Serialization.XmlEnumAttribute("ColorPreset-Purple")]
         ColorPresetPurple,
-
-        /// <remarks/>
-        DarkWhite = ColorPresetWhite,
-
-        /// <remarks/>
-        Gray = ColorPresetGray,
-
-        /// <remarks/>
-        Black = ColorPresetBlack,
-
-        /// <remarks/>
-        Blue = ColorPresetDarkBlue,
-
-        /// <remarks/>
-        SkyBlue = ColorPresetLightBlue,
-
-        /// <remarks/>
-        Green = ColorPresetDarkGreen,
-
-        /// <remarks/>
-        LightGreen = ColorPresetLightGreen,
-
-        /// <remarks/>
-        Yellow = ColorPresetYellow,
-
-        /// <remarks/>
-        Orange = ColorPresetOrange,
-
-        /// <remarks/>
-        Pink = ColorPresetPink,
-
-        /// <remarks/>
-        Purple = ColorPresetPurple,
-
-        /// <remarks/>
-        Red = ColorPresetRed,
-
-        /// <remarks/>
-        Brown = ColorPresetBrown,
     }
 
     /// <remarks/>

@@ -357,12 +357,6 @@ namespace WSManager.ViGateway {
         private System.Threading.SendOrPostCallback VideoSensorUpdatePtzPresetOperationCompleted;
         
         /// <remarks/>
-        public event ScheduleAddCompletedEventHandler ScheduleAddCompleted {
-            add { this.f += value; }
-            remove { this.f -= value; }
-        }
-        
-        /// <remarks/>
         public event LicenseApplyLicenseFileCompletedEventHandler LicenseApplyLicenseFileCompleted;
         
         /// <remarks/>

@@ -622,19 +622,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentDiscoveryGetScanResultsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentDiscoveryGetScanResultsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
         }
     }
     
@@ -644,19 +633,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentDiscoveryStartScanCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentDiscoveryStartScanCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public uint Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((uint)(this.results[0]));
-            }
         }
     }
     
@@ -666,19 +644,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentGetCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentGetCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Agent Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Agent)(this.results[0]));
-            }
         }
     }
     
@@ -688,19 +655,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentGetAllCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentGetAllCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Agent[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Agent[])(this.results[0]));
-            }
         }
     }
     
@@ -710,19 +666,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentGetAssignedASCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentGetAssignedASCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public uint Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((uint)(this.results[0]));
-            }
         }
     }
     
@@ -732,19 +677,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentGetPtzInterfacesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentGetPtzInterfacesCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public PtzInterface[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((PtzInterface[])(this.results[0]));
-            }
         }
     }
     
@@ -754,19 +688,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentGetVideoSensorsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentGetVideoSensorsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public VideoSensor[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((VideoSensor[])(this.results[0]));
-            }
         }
     }
     
@@ -776,19 +699,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class AgentQueryCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal AgentQueryCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Agent[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Agent[])(this.results[0]));
-            }
         }
     }
     
@@ -798,19 +710,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class ApplicationServerGetAllCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal ApplicationServerGetAllCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public string[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string[])(this.results[0]));
-            }
         }
     }
     
@@ -952,19 +853,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class MetaDataDelCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal MetaDataDelCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public bool Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((bool)(this.results[0]));
-            }
         }
     }
     
@@ -974,19 +864,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class MetaDataDeleteObjectsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal MetaDataDeleteObjectsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public uint Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((uint)(this.results[0]));
-            }
         }
     }
     
@@ -1018,35 +897,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class MetaDataQuery4GetResultsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal MetaDataQuery4GetResultsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public int State {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[1]));
-            }
-        }
-        
-        /// <remarks/>
-        public Query4Result[] results1 {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Query4Result[])(this.results[2]));
-            }
         }
     }
     
@@ -1056,19 +908,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class MetaDataQueryStatisticsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal MetaDataQueryStatisticsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public uint Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((uint)(this.results[0]));
-            }
         }
     }
     
@@ -1078,27 +919,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class MetaDataQueryStatisticsGetResultsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal MetaDataQueryStatisticsGetResultsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public QueryStatisticsResult[] results1 {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((QueryStatisticsResult[])(this.results[1]));
-            }
         }
     }
     
@@ -1130,19 +952,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class ScheduleAddCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal ScheduleAddCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
@@ -1152,27 +963,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemAddCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemAddCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public uint vmsId {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((uint)(this.results[1]));
-            }
         }
     }
     
@@ -1182,19 +974,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemAssignSensorsToVmsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemAssignSensorsToVmsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
@@ -1204,19 +985,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemDelCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemDelCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
@@ -1226,27 +996,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemGetCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemGetCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public VmsRecord Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((VmsRecord)(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public int error {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[1]));
-            }
         }
     }
     
@@ -1256,27 +1007,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemGetAllCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemGetAllCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public VmsRecord[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((VmsRecord[])(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public int error {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[1]));
-            }
         }
     }
     
@@ -1286,27 +1018,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemGetAssignedSensorsToVmsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemGetAssignedSensorsToVmsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public VmsAssignedSensorInformation[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((VmsAssignedSensorInformation[])(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public int error {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[1]));
-            }
         }
     }
     
@@ -1316,19 +1029,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoManagementSystemUpdateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoManagementSystemUpdateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
@@ -1338,19 +1040,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorCreateReferenceImageCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorCreateReferenceImageCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public uint[] sensorids {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((uint[])(this.results[0]));
-            }
         }
     }
     
@@ -1360,19 +1051,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetCalibrationsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetCalibrationsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Calibration[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Calibration[])(this.results[0]));
-            }
         }
     }
     
@@ -1382,19 +1062,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetFrameCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetFrameCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Frame[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Frame[])(this.results[0]));
-            }
         }
     }
     
@@ -1404,27 +1073,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetFrameExCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetFrameExCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public bool Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((bool)(this.results[0]));
-            }
-        }
-        
-        /// <remarks/>
-        public string strFrame {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[1]));
-            }
         }
     }
     
@@ -1434,19 +1084,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetObjectCountsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetObjectCountsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public ObjectCounts[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((ObjectCounts[])(this.results[0]));
-            }
         }
     }
     
@@ -1478,19 +1117,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetRulesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetRulesCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Rule[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Rule[])(this.results[0]));
-            }
         }
     }
     
@@ -1500,19 +1128,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetRulesBySensorExternalIdCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetRulesBySensorExternalIdCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public Rule[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((Rule[])(this.results[0]));
-            }
         }
     }
     
@@ -1522,19 +1139,8 @@ namespace WSManager.ViGateway {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class VideoSensorGetStatusHistoryCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
         internal VideoSensorGetStatusHistoryCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public StatusHistory[] Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((StatusHistory[])(this.results[0]));
-            }
         }
     }
 }

@@ -3135,9 +3135,6 @@ namespace WSManager.ViGateway {
         
         /// <remarks/>
         Raised,
-        
-        /// <remarks/>
-        Cleared,
     }
     
     /// <remarks/>
@@ -3164,12 +3161,6 @@ namespace WSManager.ViGateway {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:ViGateway")]
     public enum ZoneType {
-        
-        /// <remarks/>
-        Area,
-        
-        /// <remarks/>
-        Line,
     }
     
     /// <remarks/>
@@ -3177,15 +3168,6 @@ namespace WSManager.ViGateway {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:ViGateway")]
     public enum VapLoadStatus {
-        
-        /// <remarks/>
-        Ok,
-        
-        /// <remarks/>
-        Loaded,
-        
-        /// <remarks/>
-        Overloaded,
     }
 }
 

@@ -187,8 +187,6 @@ namespace VideoOS.Common.Proxy.Server {
     public class GroupInfo {
         /// <remarks/>
         public Guid GroupId;
-        /// <remarks/>
-        public string Name;
     }
 
     /// <remarks/>

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml.Linq;
 using WPFUtils;
 using WPFUtils.Licensing;
 using WSManager;
@@ -76,6 +80,43 @@ namespace Tests
             Assert.Equal(new double[] { 3, 7, 15, 5 }, new double[] { info.Minimum, info.Maximum, info.Total, info.Average });
             Assert.Equal(3u, info.SensorResult.Counts[0].Count);
             Assert.Equal(15, copy.Total);
+        }
+    }
+
+    /// <summary>Every {x:Static} in the parts' XAML names a public static member, the only kind WPF finds
+    /// when it loads the page. Read by reflection from the XAML files; no WPF type is loaded.</summary>
+    public class XamlStaticTests
+    {
+        [Fact]
+        public void XStaticReferences_NamePublicStaticMembers()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "VideoAnalyticsClient.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            var found = new List<string>();
+            var notPublicStatic = new List<string>();
+            foreach (string part in Directory.GetDirectories(root).Where(dir => Regex.IsMatch(Path.GetFileName(dir), @"^\d{3}_")))
+            {
+                string ownAssembly = Regex.Match(File.ReadAllText(Directory.GetFiles(part, "*.csproj").Single()), "<AssemblyName>(.*)</AssemblyName>").Groups[1].Value;
+                foreach (string xaml in Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories))
+                    foreach (XAttribute attribute in XDocument.Load(xaml).Descendants().Attributes())
+                        foreach (Match reference in Regex.Matches(attribute.Value, @"\{x:Static\s+(?:Member=)?(\w+):([\w.+]+)\.(\w+)\s*\}"))
+                        {
+                            // Only clr-namespace prefixes: WPF's own namespaces (SystemColors and the like) can't be loaded under Mono.
+                            XNamespace ns = attribute.Parent.GetNamespaceOfPrefix(reference.Groups[1].Value);
+                            Match clr = Regex.Match(ns == null ? string.Empty : ns.NamespaceName, @"^clr-namespace:([^;]+)(?:;assembly=(.+))?$");
+                            if (!clr.Success)
+                                continue;
+                            Type type = Assembly.Load(clr.Groups[2].Success ? clr.Groups[2].Value : ownAssembly).GetType(clr.Groups[1].Value + "." + reference.Groups[2].Value, true);
+                            string name = Path.GetFileName(xaml) + ": " + reference.Value;
+                            found.Add(name);
+                            if (!type.GetMember(reference.Groups[3].Value, BindingFlags.Public | BindingFlags.Static).Any(member => member is PropertyInfo || member is FieldInfo))
+                                notPublicStatic.Add(name);
+                        }
+            }
+
+            Assert.Contains(found, name => name.StartsWith("VideoSummaryControl.xaml"));
+            Assert.Empty(notPublicStatic);
         }
     }
 }

@@ -50,6 +50,16 @@ namespace LantaDor.Client
         #region Initialization
 
         /// <summary>
+        /// The image resources of the parts name System.Resources.Extensions 4.0.0.0 as their reader; the host
+        /// has no binding redirect to the one beside LantaDor.dll, so the plug-in answers that request itself.
+        /// </summary>
+        static LantaDorWorkSpaceViewItemUserControl()
+        {
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => new AssemblyName(args.Name).Name != "System.Resources.Extensions" ? null
+                : Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(LantaDorWorkSpaceViewItemUserControl).Assembly.Location), "System.Resources.Extensions.dll"));
+        }
+
+        /// <summary>
         /// Creates a new instance of the LantaDorWorkSpaceViewItemUserControl class.
         /// </summary>
         public LantaDorWorkSpaceViewItemUserControl()

@@ -161,7 +161,7 @@ namespace WPFUtils.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to File {0} doesn&apos;t exist..
+        ///   Looks up a localized string similar to The selected license file doesn&apos;t exist..
         /// </summary>
         public static string MSG_FILE_NOT_EXIST {
             get {
@@ -461,7 +461,7 @@ namespace WPFUtils.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to License file imported sucesfully .
+        ///   Looks up a localized string similar to Load license file.
         /// </summary>
         public static string RES_LICENSE_FILE {
             get {

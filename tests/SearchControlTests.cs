@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using BaseVideoPlugin;
+using MiraTia.Utils;
 using RalleBex.Data;
 using RalleBex.SearchControl;
+using VideoPluginFactory;
+using VMSAdapterPlugin;
 using WSManager;
 using WSManager.ViGateway;
 using Xunit;
@@ -132,6 +137,86 @@ namespace Tests
             manager.Stop();
             Assert.Equal(0, progress.Last(p => p.ExecutionStatus == QueryExecutionStatus.Started).Value);
             Assert.Equal(100, progress.Single(p => p.ExecutionStatus == QueryExecutionStatus.Finished).Value);
+        }
+    }
+
+    /// <summary>
+    /// Video export of a recorded file into an AVI. ExportVideoManager needs ObjectMetaData objects
+    /// (WPF-typed fields) and VMSGeneralPlugin's export connects and queues its frames through WPF
+    /// types, so neither runs under Mono: the export runs through ExportVideoManagerBase and 016's
+    /// export manager, fed by the plug-in's file connection playing the clip from the adapter
+    /// stand-in (stubs/VMSAdapter) as the plug-in's export thread asks for it.
+    /// </summary>
+    [Collection("VMSGeneralPlugin")]
+    public class ExportVideoTests
+    {
+        private class ClipExport : ExportVideoManagerBase
+        {
+            public string Clip;
+            public DateTime Start;
+
+            protected override string CameraId { get { return "file:///" + Clip; } }
+            protected override TimeSpan ExportTime { get { return TimeSpan.FromSeconds(4); } }
+            protected override bool GetExportRange(int index, out DateTime start, out DateTime end)
+            {
+                start = Start;
+                end = Start.AddSeconds(4);
+                return index == 0;
+            }
+            protected override IEnumerable<ObjectMetaData> GetTrackedObjects(DateTime frameTime) { return null; }
+        }
+
+        private class FileExportPlugin : VMSGeneralPlugin
+        {
+            private readonly byte[] Buffer_ = new byte[100000];
+
+            public FileExportPlugin() : base(new VMSConnectionInfo { VideoPlugin_Type = VideoPluginType.VIRTUALSITE_PLUGIN }) { }
+
+            public override event SendImageHandler SendImage;
+            public override event EndExportHandler EndExport;
+
+            public override void ExportVideo(int vmsId, string cameraId, DateTime start, DateTime finish, DateTime offset, bool playMode)
+            {
+                VMSAdapterWrapper.Instance.InitializeVMSAdapter();
+                VMSAdapterWrapper.Instance.InitializePlugin(vmsId, VmsUtils.VAPFilePlugin.ToString(), string.Empty);
+                OnNewFrameCallbackDelegate onFrame = (size, ts, id) => SendImage(this, new SendImageArgs(Buffer_.Take((int)size).ToArray(), start.AddSeconds(ts)));
+                new Thread(() =>
+                {
+                    int result = VMSAdapterWrapper.GetRecordedFramesWrapper(VMSAdapterWrapper.StrToByteArray(VmsUtils.VAPFilePlugin.ToString()), 1,
+                        VMSAdapterWrapper.StrToByteArray(cameraId), 0, (finish - start).TotalSeconds, Buffer_, (uint)Buffer_.Length, onFrame);
+                    EndExport(this, new EndExportArgs(result == 0));
+                }).Start();
+            }
+        }
+
+        [Fact]
+        public void ExportVideo_WritesTheFramesOfARecordedClipIntoAnAvi()
+        {
+            string clip = Path.GetTempFileName(), avi = Path.GetTempFileName();
+            try
+            {
+                // The manager for files, as SearchResults builds it: its one plug-in under the default id.
+                var files = new VideoPluginManager(new FileExportPlugin(), 0);
+                var export = new ClipExport { Clip = clip, Start = new DateTime(2024, 5, 1, 12, 0, 0), VideoFileName = avi };
+                var ended = new BlockingCollection<bool>();
+                export.EndExport += (sender, args) => ended.Add(args.Success);
+
+                export.Init(files, 7);
+                export.StartVideoExport(false);
+
+                bool success;
+                Assert.True(ended.TryTake(out success, 20000), "the export did not end");
+                Assert.True(success);
+                byte[] file = File.ReadAllBytes(avi);
+                Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(file, 0, 4));
+                // The main header: 4 s at the measured 10 frames a second, each 64 x 48 as the clip's.
+                Assert.Equal(new[] { 40, 64, 48 }, new[] { 48, 64, 68 }.Select(at => BitConverter.ToInt32(file, at)));
+            }
+            finally
+            {
+                File.Delete(clip);
+                File.Delete(avi);
+            }
         }
     }
 }

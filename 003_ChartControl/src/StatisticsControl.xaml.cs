@@ -203,18 +203,24 @@ namespace ChartControl
 			switch (queryType)
 			{
 			case QueryType.Appear:
+			case QueryType.NEW_OBJECT:
 				ruleType = Properties.Resources.RES_Moving;
 				break;
 			case QueryType.CrossingLine:
+			case QueryType.LINE_CROSSING:
 				ruleType = Properties.Resources.RES_CrossingLine;
 				break;
 			case QueryType.Crowding:
+			case QueryType.CROWD_MOVEMENT:
+			case QueryType.CROWD_ESTIMATION:
 				ruleType = Properties.Resources.RES_Crowding;
 				break;
 			case QueryType.Occupancy:
+			case QueryType.LOITERING:
 				ruleType = Properties.Resources.RES_Occupancy;
 				break;
 			case QueryType.Stopped:
+			case QueryType.FAST_VEHICLE:
 				ruleType = Properties.Resources.RES_Stopped;
 				break;
 			case QueryType.Removed:

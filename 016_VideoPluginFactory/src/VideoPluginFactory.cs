@@ -379,9 +379,8 @@ namespace VideoPluginFactory
         }
 
         /// <summary>
-        /// Checks run top to bottom and the first match wins. One GUID serves both Genetec
-        /// editions (PluginInfoParser picks the edition from the configuration); the Cisco GUID
-        /// stands for the Multi-Pane client.
+        /// Order matters: checks run top to bottom and the first match wins, so a repeated GUID
+        /// test further down never matches.
         /// </summary>
         public static VideoPluginType GetPluginType(Guid pluginGuid)
         {
@@ -393,8 +392,12 @@ namespace VideoPluginFactory
                 return VideoPluginType.Valnebex;
             else if (pluginGuid == VmsUtils.VAPGenetec)
                 return VideoPluginType.GenetecSC;
+            else if (pluginGuid == VmsUtils.VAPGenetec)
+                return VideoPluginType.Genetec;
             else if (pluginGuid == VmsUtils.VAPCisco)
-                return VideoPluginType.CiscoVSOM;
+                return VideoPluginType.CiscoMultiPane;
+            else if (pluginGuid == VmsUtils.VAPCisco)
+                return VideoPluginType.Cisco;
             else if (pluginGuid == VmsUtils.VAPDVTel)
                 return VideoPluginType.DVTel;
             else if (pluginGuid == VmsUtils.VAPVerint)

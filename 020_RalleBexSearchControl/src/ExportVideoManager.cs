@@ -49,8 +49,15 @@ namespace RalleBex.SearchControl
         public void Init(BasePluginManager pluginManager, int vmsId)
         {
             BasePlugin plugin;
+            // A recorded file's sensor keeps its own VMS id, while the manager for files holds its
+            // one file plugin under the default connection id.
+            if (!pluginManager.VideoPluginsDictionary.ContainsKey(vmsId))
+                vmsId = pluginManager.VideoPluginsDictionary.Where(p => p.Value is VideoPlugin && ((VideoPlugin)p.Value).ConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin).Select(p => p.Key).DefaultIfEmpty(vmsId).First();
             if (!pluginManager.VideoPluginsDictionary.TryGetValue(vmsId, out plugin) || !(plugin is VideoPlugin))
+            {
+                s_log.Error("Export: no video plugin for VMS id " + vmsId);
                 return;
+            }
             ExportManager_ = new VideoPluginExportManager((VideoPlugin)plugin, vmsId);
             ExportManager_.ExportImage += ExportManager__ExportImage;
             ExportManager_.EndExport += ExportManager__EndExport;
@@ -157,7 +164,7 @@ namespace RalleBex.SearchControl
                     if (boxes == null)
                         continue;
                     foreach (var box in boxes)
-                        graphics.DrawRectangle(pen, box.Left, box.Top, box.Right - box.Left, box.Bottom - box.Top);
+                        graphics.DrawRectangle(pen, box.Left * frame.Width, box.Top * frame.Height, (box.Right - box.Left) * frame.Width, (box.Bottom - box.Top) * frame.Height);
                 }
             }
         }

@@ -27,6 +27,7 @@ namespace RalleBex.SearchControl
             FullResPlaybackControl.Metadata = control.Metadata;
             FullResPlaybackControl.VMSPluginMngr = control.VMSPluginMngr;
             FullResPlaybackControl.FilePluginMngr = control.FilePluginMngr;
+            FullResPlaybackControl.CurrentPluginType = control.CurrentPluginType;
             FullResPlaybackControl.VideoPlaybackOffsetFromStart = control.VideoPlaybackOffsetFromStart;
             FullResPlaybackControl.VideoPlaybackOffsetFromEnd = control.VideoPlaybackOffsetFromEnd;
             FullResPlaybackControl.ShowBoundingBox = control.ShowBoundingBox;

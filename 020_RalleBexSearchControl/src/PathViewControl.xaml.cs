@@ -495,9 +495,11 @@ namespace RalleBex.SearchControl
             PathPlaybackControl.SaveLastMediaPosition();
             FullResolutionPlayback_ = new FullResolutionPlayback(PathPlaybackControl, Sensor.Name);
             FullResolutionPlayback_.ExportVideo += fullResolutionPlayback_ExportVideo;
+            PlaybackVisualMode visualMode = PathPlaybackControl.PlaybackVideoControl.PlaybackVisualMode;
             // prevent pan/tilt/zoom/select when the user clicks on a bounding box (full resolution)
             PathPlaybackControl.PlaybackVideoControl.PlaybackVisualMode = PlaybackVisualMode.Normal;
             FullResolutionPlayback_.ShowDialog();
+            PathPlaybackControl.PlaybackVideoControl.PlaybackVisualMode = visualMode;
         }
 
         #endregion Full Resolution Playback

@@ -55,7 +55,7 @@ namespace Tests
         {
             Connect("http");
 
-            string served = new WebClient().DownloadString(_server.Url + "/systeminfo.xml");
+            string served = new WebClient { Credentials = new NetworkCredential("user", "pass") }.DownloadString(_server.Url + "/systeminfo.xml");
             Assert.Contains("<userok>yes</userok>", served);
             Assert.Equal(served, File.ReadAllText(Output("MilestoneConnector.xml")));
         }

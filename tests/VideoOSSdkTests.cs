@@ -1,11 +1,14 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using VideoOS.Sdk.SystemInformation;
 using VideoOS.Sdk.SystemInformation.RecorderServices;
 using VideoOS.Sdk.UI;
 using PTZArgs = VideoOS.Sdk.SystemInformation.PTZArgs;
+using Central = VideoOS.Sdk.Central.Central;
 using Xunit;
 
 namespace Tests
@@ -37,6 +40,18 @@ namespace Tests
         }
 
         [Fact]
+        public void Connect_WrongPasswordIsRefusedAndNotConnected()
+        {
+            using (var server = new VmsStandIn())
+            {
+                var system = new SystemInfo();
+
+                Assert.False(system.Connect(server.Url, "user", "wrong", AuthenticationType.Basic));
+                Assert.False(system.IsConnected);
+            }
+        }
+
+        [Fact]
         public void TriggeredEvent_IsFoundAmongTheAlertsAroundNow()
         {
             using (var server = new VmsStandIn())
@@ -63,6 +78,47 @@ namespace Tests
 
                 doorLock.OutputDeactivate();
                 Assert.Equal(IOState.Deactivated, doorLock.OutputGetState());
+            }
+        }
+
+        [Fact]
+        public void SpeakerSession_SendsItsAudioToTheSpeaker()
+        {
+            using (var server = new VmsStandIn())
+            {
+                SystemInfo system = Connect(server);
+                SpeakerDevice speaker = system.SpeakerDevices["Lobby Speaker"];
+                var session = new SpeakerSession(system, speaker);
+                byte[] audio = Enumerable.Range(0, 640).Select(i => (byte)i).ToArray();
+
+                Assert.True(session.Connect());
+                Assert.True(session.BeginSpeak());
+                Assert.True(session.Speak(audio.Take(320).ToArray()));
+                Assert.True(session.Speak(audio.Skip(320).ToArray()));
+                Assert.True(session.EndSpeak());
+                session.Disconnect();
+
+                Assert.Equal(audio, File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, speaker.Id + ".pcm")));
+            }
+        }
+
+        [Fact]
+        public void Central_ListsTheServersDevicesAndItsStatus()
+        {
+            using (var server = new VmsStandIn())
+            using (var central = new Central())
+            {
+                var statusReceived = new ManualResetEvent(false);
+                central.SystemStatusUpdated += (sender, e) => statusReceived.Set();
+
+                Assert.True(central.Connect(server.Url + "/central/", "user", "pass"));
+
+                Assert.Equal(new[] { "Entrance", "Lobby PTZ", "Parking" }, central.Devices.Select(d => d.Name));
+                Assert.Equal("e6dc6718-1666-4733-a8dc-b430268335a2", central.Devices[2].guid);
+                Assert.All(central.Devices, d => Assert.Equal(Central.DeviceType.Camera, d.DeviceType));
+                Assert.True(statusReceived.WaitOne(5000));
+                Assert.True(central.CurrentSystemStatus.DiskFree > 0);
+                Assert.InRange(central.CurrentSystemStatus.LastUpdated, DateTime.Now.AddMinutes(-1), DateTime.Now);
             }
         }
 

@@ -1,11 +1,15 @@
 // Stand-in for the video-management system's servers, which can't be had here: the management
-// server (systeminfo.xml, ServerCommandService SOAP) and its recording servers
-// (RecorderCommandService SOAP), all on one loopback port. It answers from VmsServer.xml and from
-// the calls it receives (tokens, triggered events, PTZ positions, output states).
+// server (systeminfo.xml, ServerCommandService SOAP), its recording servers
+// (RecorderCommandService SOAP, talk-back) and the central status server, all on one loopback
+// port. It answers from VmsServer.xml and from the calls it receives (tokens, triggered events,
+// PTZ positions, output states, talk-back audio).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Xml;
 
 namespace VmsServer
@@ -13,6 +17,9 @@ namespace VmsServer
     internal static class Program
     {
         internal const string SoapNs = "http://schemas.xmlsoap.org/soap/envelope/";
+
+        /// <summary>The users of VmsServer.xml, by name, with their passwords.</summary>
+        private static readonly Dictionary<string, string> Users = new Dictionary<string, string>();
 
         /// <summary>Usage: VmsServer.exe &lt;port&gt; [corporate]. "corporate" serves no enterprise
         /// endpoints (systeminfo.xml, /servercommandservice/), so clients detect a corporate server.</summary>
@@ -28,6 +35,10 @@ namespace VmsServer
 
             var data = new XmlDocument { PreserveWhitespace = true };
             data.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VmsServer.xml"));
+            XmlElement users = data.DocumentElement["users"];
+            foreach (XmlElement user in users.SelectNodes("user"))
+                Users[user.GetAttribute("name")] = user.GetAttribute("password");
+            data.DocumentElement.RemoveChild(users);
             foreach (XmlElement engine in data.SelectNodes("//engine"))
             {
                 if (engine["hostname"].InnerText == "") engine["hostname"].InnerText = "127.0.0.1";
@@ -36,9 +47,20 @@ namespace VmsServer
             var management = new ManagementServer(data);
             var recorder = new RecordingServer(data, management);
 
+            // The port's own listener serves talk-back and central connections and hands every
+            // other connection on to the HTTP listener on a second loopback port.
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int httpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             var listener = new HttpListener();
-            listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", httpPort));
             listener.Start();
+            var front = new TcpListener(IPAddress.Loopback, port);
+            front.Start();
+            var talkBack = new TalkBackServer(data, management);
+            var central = new CentralServer(data);
+            new Thread(() => Accept(front, httpPort, talkBack, central)) { IsBackground = true }.Start();
             Console.WriteLine("VMS stand-in listening on http://127.0.0.1:{0}/{1}", port, corporateOnly ? " (corporate)" : "");
 
             while (true)
@@ -53,7 +75,7 @@ namespace VmsServer
                     else if (path == "/recordercommandservice/recordercommandservice.asmx")
                         Soap(context, RecordingServer.Ns, recorder.Invoke);
                     else if (!corporateOnly && path == "/systeminfo.xml")
-                        Reply(context, 200, "text/xml", data.OuterXml);
+                        SystemInfo(context, data);
                     else
                         Reply(context, 404, "text/plain", "Not found");
                 }
@@ -63,6 +85,93 @@ namespace VmsServer
                     try { context.Response.Abort(); } catch { }
                 }
             }
+        }
+
+        private static void Accept(TcpListener front, int httpPort, TalkBackServer talkBack, CentralServer central)
+        {
+            while (true)
+            {
+                TcpClient client = front.AcceptTcpClient();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        using (client)
+                        {
+                            NetworkStream stream = client.GetStream();
+                            string requestLine = ReadLine(stream);
+                            string[] parts = (requestLine ?? "").Split(' ');
+                            if (parts.Length < 2)
+                                return;
+                            if (parts[1].StartsWith("/imageserver?"))
+                                talkBack.Serve(stream, requestLine);
+                            else if (parts[1].StartsWith("/central/"))
+                                central.Serve(stream);
+                            else
+                                Forward(client, requestLine, httpPort);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(ex);
+                    }
+                }) { IsBackground = true }.Start();
+            }
+        }
+
+        /// <summary>Passes a connection on to the HTTP listener, both ways, until either side
+        /// closes.</summary>
+        private static void Forward(TcpClient client, string requestLine, int httpPort)
+        {
+            using (var http = new TcpClient("127.0.0.1", httpPort))
+            {
+                byte[] line = Encoding.ASCII.GetBytes(requestLine + "\r\n");
+                http.GetStream().Write(line, 0, line.Length);
+                new Thread(() => { Copy(http.GetStream(), client.GetStream()); client.Close(); }) { IsBackground = true }.Start();
+                Copy(client.GetStream(), http.GetStream());
+            }
+        }
+
+        private static void Copy(Stream from, Stream to)
+        {
+            try { from.CopyTo(to); } catch (Exception) { }
+        }
+
+        /// <summary>A line of a request header, without its line end; null at the end of the
+        /// stream.</summary>
+        internal static string ReadLine(Stream stream)
+        {
+            var line = new StringBuilder();
+            int b;
+            while ((b = stream.ReadByte()) >= 0 && b != '\n')
+                line.Append((char)b);
+            return b < 0 && line.Length == 0 ? null : line.ToString().TrimEnd('\r');
+        }
+
+        /// <summary>Whether the name (its domain part left out) and password are a user's of
+        /// VmsServer.xml.</summary>
+        internal static bool IsUser(string name, string password)
+        {
+            string known;
+            return Users.TryGetValue(name.Substring(name.LastIndexOf('\\') + 1), out known) && known == password;
+        }
+
+        /// <summary>systeminfo.xml for a user who gives Basic credentials: without them the
+        /// request is challenged (401); a wrong user or password gets userok "no".</summary>
+        private static void SystemInfo(HttpListenerContext context, XmlDocument data)
+        {
+            string authorization = context.Request.Headers["Authorization"] ?? "";
+            if (!authorization.StartsWith("Basic "))
+            {
+                context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"VMS\"");
+                Reply(context, 401, "text/plain", "Unauthorized");
+                return;
+            }
+            string[] user = Encoding.UTF8.GetString(Convert.FromBase64String(authorization.Substring(6))).Split(new[] { ':' }, 2);
+            if (user.Length == 2 && IsUser(user[0], user[1]))
+                Reply(context, 200, "text/xml", data.OuterXml);
+            else
+                Reply(context, 200, "text/xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><methodresponse><userok>no</userok></methodresponse>");
         }
 
         /// <summary>One SOAP 1.1 document/literal call: the body's element names the operation, its

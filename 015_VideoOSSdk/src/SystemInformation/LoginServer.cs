@@ -160,6 +160,7 @@ namespace VideoOS.Sdk.SystemInformation
 						XmlNode userokNode = _enterpriseSystemInfo.SelectSingleNode("/methodresponse/userok");
 						if (userokNode == null || !userokNode.InnerText.Equals("yes"))
 						{
+							_enterpriseSystemInfo = null;
 							_connected = false;
 						}
 						else

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using VideoOS.Sdk.SystemInformation;
 using VideoOS.Sdk.SystemInformation.RecorderServices;
 using VideoOS.Sdk.UI;
@@ -17,6 +19,18 @@ namespace Tests
             var system = new SystemInfo();
             Assert.True(system.Connect(server.Url, "user", "pass", AuthenticationType.Basic));
             return system;
+        }
+
+        /// <summary>Runs the window messages until the condition holds, at most five seconds.</summary>
+        private static bool Pump(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
         }
 
         [Theory]
@@ -121,6 +135,29 @@ namespace Tests
 
                 control.SetPlaybackTime(control.GetPlaybackTime() + 1000, true);
                 Assert.Equal(time.AddMinutes(1).AddSeconds(1), changed);
+            }
+        }
+
+        [Fact]
+        public void BrowsePlayback_PlaysTheSequenceToItsEnd()
+        {
+            using (var server = new VmsStandIn())
+            using (var viewer = new ImageViewerControl())
+            {
+                viewer.CreateControl();
+                Assert.True(viewer.Connect(Connect(server)));
+                Assert.True(viewer.SelectCamera("Entrance"));
+                Assert.True(Pump(() => viewer.DeviceConnectionState == ConnectStates.Connected));
+                bool ended = false;
+                viewer.SequenceEnded += (sender, e) => ended = true;
+
+                viewer.Mode = ViewerMode.Browse;
+                viewer.PlaybackMode = PlayModes.CurrentSequence;
+                viewer.PlaybackSpeed = 60;   // the minute-long sequence in a second
+                viewer.StartPlayback();
+                viewer.PlaybackTime = new DateTime(2024, 5, 1, 10, 0, 30, DateTimeKind.Utc).ToLocalTime();
+
+                Assert.True(Pump(() => ended));
             }
         }
     }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using LoginControl;
 using RalleBex.Data;
 using RalleBex.SearchControl;
+using WPFUtils;
 using WSManager;
 using WSManager.ViGateway;
 using Xunit;
@@ -107,6 +110,54 @@ namespace Tests
             Assert.True(_manager.QueryStopped);
             Assert.Equal(new[] { QueryExecutionStatus.Started, QueryExecutionStatus.Finished }, ProgressStates());
             Assert.False(_results.TryTake(out _, 1500));
+        }
+
+        /// <summary>A new wrapper from the login, as 001 builds one on reconnect.</summary>
+        private static ViGatewayWrapper Reconnect(int port)
+        {
+            return new LoginManager("127.0.0.1", null, port.ToString(), AppType.Begonia)
+                .GetWSWrapper("127.0.0.1", null, port.ToString(), null, "admin", "admin", false);
+        }
+
+        [Fact]
+        public void GetObjectTrailForMetadata_DeliversTheTrailAfterTheWrapperIsReplaced()
+        {
+            var trails = new BlockingCollection<ObjectTrailReceivedEventArgs>();
+            _manager.ObjectTrailReceived += (sender, args) => trails.Add(args);
+            _manager.Wrapper = Reconnect(_port);
+
+            // SearchResults asks on a thread of its own; without a reply the call never returns.
+            new Thread(() => _manager.GetObjectTrailForMetadata(new List<Pair> { new Pair(new ulong[] { 102 }, 1) })) { IsBackground = true }.Start();
+
+            ObjectTrailReceivedEventArgs trail;
+            Assert.True(trails.TryTake(out trail, 15000), "no trail");
+            Assert.Equal(102ul, trail.QueryResultObjectDictionary[1].Single().ObjectId);
+        }
+
+        [Fact]
+        public void ExecuteStatisticsQuery_AfterASubmissionFailedDeliversTheNextQueryOnce()
+        {
+            Query query = Query(ObjectClass.Any, 1).Query;
+            _server.Stop();
+            Assert.ThrowsAny<Exception>(() => _manager.ExecuteStatisticsQuery(query, 3600));
+
+            int port = LoginControlTests.FreePort();
+            var server = new GatewayServer.Server(port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GatewayServer.xml"));
+            server.Start();
+            try
+            {
+                _manager.Wrapper = Reconnect(port);
+                _manager.ExecuteStatisticsQuery(query, 3600);
+
+                QueryResultsEventArgs args;
+                Assert.True(_results.TryTake(out args, 15000), "no query results");
+                Assert.Equal(3u, Assert.IsType<StatisticsQueryResultsEventArgs>(args).QueryCountResult.Single().Counts.Sum(c => c.Count));
+                Assert.False(_results.TryTake(out args, 1500));
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
 
         [Fact]

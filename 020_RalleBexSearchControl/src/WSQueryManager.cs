@@ -24,6 +24,7 @@ namespace RalleBex.SearchControl
 		private const int QUERY_SLEEP = 1000;
 
 		private Thread MetadataGet_Thread = null;
+		private WSManager.ViGatewayWrapper Wrapper_ = null;
 		private QueryMode MDQueryType = QueryMode.MetadataQuery;
 
 		private QueryProgressManager QueryProgressManager = null;
@@ -83,9 +84,6 @@ namespace RalleBex.SearchControl
 			SearchTimeout = searchTimeout * 1000;
 			this.QueryProgressManager = queryProgressManager;
 
-			// Subscribed once here; every trail reply from the gateway goes through this handler.
-			ViGateway.MetaDataGetCompleted += new MetaDataGetCompletedEventHandler(ViGateway_MetaDataGetCompleted);
-
 			QueryTimer_ = new System.Timers.Timer();
 			QueryTimer_.Interval = QUERY_SLEEP;
 			QueryTimer_.Elapsed += new System.Timers.ElapsedEventHandler(QueryTimer__Elapsed);
@@ -102,7 +100,19 @@ namespace RalleBex.SearchControl
 		// Name:   Wrapper
 		// Date:   20 Apr 2011
 		//-----------------------------------------------------------------------------------------
-		public WSManager.ViGatewayWrapper Wrapper { get; set; }
+		public WSManager.ViGatewayWrapper Wrapper
+		{
+			get { return Wrapper_; }
+			set
+			{
+				// Every trail reply from the gateway goes through this handler, so it moves from the
+				// old wrapper's proxy to the new one's (001 sets a new wrapper on reconnect).
+				if (Wrapper_ != null)
+					ViGateway.MetaDataGetCompleted -= new MetaDataGetCompletedEventHandler(ViGateway_MetaDataGetCompleted);
+				Wrapper_ = value;
+				ViGateway.MetaDataGetCompleted += new MetaDataGetCompletedEventHandler(ViGateway_MetaDataGetCompleted);
+			}
+		}
 		//-----------------------------------------------------------------------------------------
 		// Name:   SearchTimeout
 		// Date:   27 Oct 2011
@@ -176,7 +186,7 @@ namespace RalleBex.SearchControl
 					return;
 				}
 				// Started before the token is assigned; the worker thread waits until QueryToken
-				// is no longer null.
+				// is no longer null, or ends if the submission fails.
 				InitGetMetadataThread();
 				LastMetadataQuery = mdQuery;
 
@@ -190,6 +200,7 @@ namespace RalleBex.SearchControl
 			}
 			catch
 			{
+				MetadataGet_Thread = null;
 				throw;
 			}
 
@@ -224,6 +235,7 @@ namespace RalleBex.SearchControl
 			}
 			catch
 			{
+				MetadataGet_Thread = null;
 				throw;
 			}
 
@@ -280,6 +292,7 @@ namespace RalleBex.SearchControl
 			}
 			catch 
 			{
+				MetadataGet_Thread = null;
 				throw;
 			}
 
@@ -506,8 +519,8 @@ namespace RalleBex.SearchControl
             NoResponse = false;
 			QueryToken = null;
 
-			// Each query gets a new worker thread; it exits once the statistics result arrives or
-			// the timer is started.
+			// Each query gets a new worker thread; it exits once the statistics result arrives, the
+			// timer is started or the submission fails.
 			MetadataGet_Thread = new Thread(new ThreadStart(MetadataGetThreadExecution));
 			QueryStartTime = DateTime.Now;
 			MetadataGet_Thread.Start();
@@ -528,10 +541,13 @@ namespace RalleBex.SearchControl
 				do
 				{
 					// Sleeps in 100 ms steps until the caller has stored the token from the
-					// gateway.
+					// gateway. A failed submission or a newer query replaces this thread in
+					// MetadataGet_Thread, and it ends without touching the newer query.
 					Thread.Sleep(100);
 				}
-				while (QueryToken == null);
+				while (QueryToken == null && MetadataGet_Thread == Thread.CurrentThread);
+				if (MetadataGet_Thread != Thread.CurrentThread)
+					return;
 
 				int cntNoRsponse = 0;	
 				if (MDQueryType == QueryMode.StatisticsQuery)

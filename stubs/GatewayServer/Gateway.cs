@@ -1,7 +1,7 @@
 // Stand-in for the analytics gateway's operations: each public method answers the proxy operation
 // of the same name from the in-memory store, which the calls change (notification and metadata
-// registrations, queries, geo-maps, deleted objects). Licence operations always answer "not
-// licensed".
+// registrations, queries, geo-maps, reference images, deleted objects). Licence operations always
+// answer "not licensed".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,7 @@ namespace GatewayServer
 
         private readonly GatewayData _data;
         private readonly List<GeoMap> _geoMaps;
+        private readonly List<ReferenceImage> _referenceImages;
         private readonly List<StoredObject> _objects;
         private readonly object _sync = new object();
 
@@ -57,6 +58,7 @@ namespace GatewayServer
         {
             _data = data;
             _geoMaps = (data.GeoMaps ?? new GeoMap[0]).ToList();
+            _referenceImages = (data.ReferenceImages ?? new ReferenceImage[0]).ToList();
             _objects = (data.Objects ?? new StoredObject[0]).ToList();
             ConnectedClients = new List<string>();
         }
@@ -119,7 +121,19 @@ namespace GatewayServer
 
         public ReferenceImage[] VideoSensorGetReferenceImage(uint[] sensorids)
         {
-            return (_data.ReferenceImages ?? new ReferenceImage[0]).Where(r => sensorids != null && sensorids.Contains(r.Frame.SensorId)).ToArray();
+            lock (_sync)
+                return _referenceImages.Where(r => sensorids != null && sensorids.Contains(r.Frame.SensorId)).ToArray();
+        }
+
+        /// <summary>The image becomes the reference image of each sensor, replacing the one it had.</summary>
+        public void VideoSensorAddReferenceImage(uint[] sensorids, byte[] refimage)
+        {
+            lock (_sync)
+                foreach (uint id in sensorids ?? new uint[0])
+                {
+                    _referenceImages.RemoveAll(r => r.Frame.SensorId == id);
+                    _referenceImages.Add(new ReferenceImage { Frame = new Frame { SensorId = id, Data = refimage } });
+                }
         }
 
         public VideoSensorHasMetadata[] VideoSensorHasMetadata(uint[] sensorids)
@@ -132,6 +146,16 @@ namespace GatewayServer
         {
             error = 0;
             return _data.Vms;
+        }
+
+        public Agent[] AgentGetAll()
+        {
+            return _data.Agents;
+        }
+
+        public Scene[] SceneGetAll()
+        {
+            return _data.Scenes;
         }
 
         #endregion
@@ -240,6 +264,16 @@ namespace GatewayServer
         #endregion
 
         #region Metadata queries
+
+        public QueryDefaultCriteriaQueryType[] MetaDataQueryGetAllDefaultCriteria()
+        {
+            return _data.DefaultCriteria;
+        }
+
+        public RgbColor[] MetaDataQueryGetColorPalette()
+        {
+            return _data.ColorPalette;
+        }
 
         public uint MetaDataQuery(Query query)
         {

@@ -1,6 +1,6 @@
-// Stand-in gateway's seed data (GatewayServer.xml): the system name, users, sites, sensors, VMS
-// records, geo-maps, reference images and recorded objects that the stand-in for the analytics
-// gateway starts with.
+// Stand-in gateway's seed data (GatewayServer.xml): the system name, users, sites, sensors, agents,
+// offline scenes, VMS records, geo-maps, reference images, search defaults, colour palette and
+// recorded objects that the stand-in for the analytics gateway starts with.
 using System;
 using System.IO;
 using System.Xml.Serialization;
@@ -16,9 +16,13 @@ namespace GatewayServer
         public User[] Users;
         public SiteInfo[] Sites;
         public VideoSensor[] Sensors;
+        public Agent[] Agents;
+        public Scene[] Scenes;
         public VmsRecord[] Vms;
         public GeoMap[] GeoMaps;
         public ReferenceImage[] ReferenceImages;
+        public QueryDefaultCriteriaQueryType[] DefaultCriteria;
+        public RgbColor[] ColorPalette;
         public StoredObject[] Objects;
 
         public static GatewayData Load(string file)

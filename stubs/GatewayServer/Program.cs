@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Text;
 using System.Threading;
 using System.Web.Services.Protocols;
@@ -156,11 +157,12 @@ namespace GatewayServer
             for (int i = 0; i < parameters.Length; i++)
             {
                 ParameterInfo p = parameters[i];
+                object[] element = p.GetCustomAttributes(typeof(XmlElementAttribute), false);
                 Type type = p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType;
                 if (Attribute.IsDefined(p, typeof(XmlIgnoreAttribute)))
                     args[i] = args[i - 1] != null; // the "…Specified" flag of the parameter before it
                 else if (!p.IsOut)
-                    args[i] = Read(call, ElementName(p.GetCustomAttributes(typeof(XmlElementAttribute), false), p.Name), type);
+                    args[i] = Read(call, ElementName(element, p.Name), type, element.OfType<XmlElementAttribute>().Select(a => a.DataType).FirstOrDefault());
             }
             object result;
             try
@@ -189,7 +191,7 @@ namespace GatewayServer
         }
 
         /// <summary>A parameter: one element, or one element per item for an array.</summary>
-        private static object Read(XmlElement call, string name, Type type)
+        private static object Read(XmlElement call, string name, Type type, string dataType)
         {
             var elements = call.ChildNodes.OfType<XmlElement>().Where(e => e.LocalName == name).ToList();
             if (type.IsArray && type != typeof(byte[]))
@@ -204,6 +206,9 @@ namespace GatewayServer
             Type underlying = Nullable.GetUnderlyingType(type);
             if (elements.Count == 0 || elements[0].GetAttribute("nil", XmlSchema.InstanceNamespace) == "true")
                 return underlying != null || !type.IsValueType ? null : Activator.CreateInstance(type);
+            // The serializer reads a byte[] root as base64 only, whatever DataType its root names.
+            if (dataType == "hexBinary")
+                return SoapHexBinary.Parse(elements[0].InnerText).Value;
             return Deserialize(elements[0], underlying ?? type);
         }
 

@@ -1,7 +1,11 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using BaseVideoPlugin;
+using Genetec.Sdk.Media;
 using Xunit;
 
 namespace Tests
@@ -10,6 +14,7 @@ namespace Tests
     /// Runs against the SDK stand-in (stubs/Genetec.Sdk), whose directory (GenetecDirectory.xml)
     /// accepts admin/admin at 127.0.0.1.
     /// </summary>
+    [Collection("VMSGeneralPlugin")] // the plug-ins' working mode is static: no parallel runs
     public class GenetecSCPluginTests
     {
         private static GenetecSCPlugin.GenetecSCPlugin Create(string password) =>
@@ -43,6 +48,36 @@ namespace Tests
             Assert.True(listed.Wait(10000));
             Assert.Equal(new[] { "Main entrance", "Loading dock", "Lobby" }, cameras.Select(c => c.Name));
             Assert.Equal("6b1a3c520d4e4f1a9c331e2f4a5b6c01", cameras[0].SourceStreamInfo);
+        }
+
+        /// <summary>
+        /// 009's frame handler builds WPF images, which Mono cannot load, so a handler in its place
+        /// notes whether 009 was ready for each frame its event-thumbnail seek brought.
+        /// </summary>
+        [Fact]
+        public void ASoughtFrameReachesThePluginAfterItsSeek()
+        {
+            var plugin = Create("admin");
+            Assert.True(ConnectAndWait(plugin));
+            const BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+            Type type = plugin.GetType();
+            var player = (VideoSourceFilter)type.GetField("VideoSourceFilter_", own).GetValue(plugin);
+            FieldInfo ready = type.GetField("_canRecieveThumb", own);
+            player.FrameDecoded -= (EventHandler<FrameDecodedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<FrameDecodedEventArgs>), plugin, "VideoSourceFilter__FrameDecoded");
+            var frames = new BlockingCollection<bool>();
+            player.FrameDecoded += (s, e) => frames.Add((bool)ready.GetValue(plugin));
+            typeof(VideoPlugin).GetField("PluginWorkingMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, PluginWorkingMode.Thumbnails);
+            type.GetMethod("InitializeCamera", own).Invoke(plugin, new object[] { "6b1a3c520d4e4f1a9c331e2f4a5b6c01" });
+            MethodInfo seek = type.GetMethod("SeekTime", own, null, new[] { typeof(DateTime), typeof(DateTime) }, null);
+
+            for (int i = 1; i <= 10; i++)
+            {
+                ready.SetValue(plugin, false);
+                DateTime eventTime = DateTime.UtcNow.AddMinutes(-i);
+                seek.Invoke(plugin, new object[] { eventTime, eventTime });
+                Assert.True(frames.TryTake(out bool wasReady, 10000));
+                Assert.True(wasReady);
+            }
         }
 
         [Fact]

@@ -29,6 +29,22 @@ namespace Tests
         private static VMSGeneralPlugin Create(int vmsId, string address) =>
             (VMSGeneralPlugin)Factory.CreateVideoPlugin(PluginInfoParser.InitVmsConnectionInfo(Xml(address), VideoPluginType.UltraIP, vmsId));
 
+        /// <summary>A VMS of the stand-in's VMSAdapter.txt at 127.0.0.1 that asks for a log-on.</summary>
+        private static string LogOnXml(string port, string password) =>
+            "<Parameters><Parameter Name=\"Image Server Address\" Value=\"127.0.0.1\" />" +
+            "<Parameter Name=\"Image Server Port\" Value=\"" + port + "\" /><Parameter Name=\"User\" Value=\"operator\" />" +
+            "<Parameter Name=\"Password\" Value=\"" + password + "\" /></Parameters>";
+
+        private static VMSGeneralPlugin CreateFrom(int vmsId, string xml) =>
+            (VMSGeneralPlugin)Factory.CreateVideoPlugin(PluginInfoParser.InitVmsConnectionInfo(xml, VideoPluginType.UltraIP, vmsId));
+
+        private static string[] CameraNames()
+        {
+            var buffer = new byte[10000];
+            Assert.Equal(0, VMSAdapterWrapper.GetVMSCamerasListWrapper(VMSAdapterWrapper.StrToByteArray(Guid_), buffer.Length, buffer));
+            return XDocument.Parse(Encoding.ASCII.GetString(buffer).TrimEnd('\0')).Descendants("camera").Select(c => (string)c.Attribute("name")).ToArray();
+        }
+
         [Fact]
         public void ConnectsToTheAdapterListsItsCamerasAndReportsAFailedConnect()
         {
@@ -47,6 +63,37 @@ namespace Tests
             VMSGeneralPlugin unreachable = Create(201, "vms.invalid");
             Assert.Equal(ServerMessages.VI_FAILED_TO_CONNECT, adapter.InitializePlugin(201, Guid_, Xml("vms.invalid")));
             Assert.False(unreachable.IsConnected);
+        }
+
+        [Fact]
+        public void RefusesAWrongPassword()
+        {
+            string xml = LogOnXml("7001", "wrong");
+            VMSGeneralPlugin plugin = CreateFrom(210, xml);
+            VMSAdapterWrapper adapter = VMSAdapterWrapper.Instance;
+
+            Assert.Equal(0, adapter.InitializeVMSAdapter());
+            Assert.Equal(ServerMessages.VI_LOGIN_FAIL, adapter.InitializePlugin(210, Guid_, xml));
+            Assert.False(plugin.IsConnected);
+        }
+
+        [Fact]
+        public void TwoVmsEachListTheirOwnCameras()
+        {
+            string north = LogOnXml("7001", "op-7001"), dock = LogOnXml("7002", "op-7002");
+            VMSGeneralPlugin first = CreateFrom(211, north), second = CreateFrom(212, dock);
+            VMSAdapterWrapper adapter = VMSAdapterWrapper.Instance;
+            Assert.Equal(0, adapter.InitializeVMSAdapter());
+
+            Assert.Equal(0, adapter.InitializePlugin(211, Guid_, north));
+            Assert.True(first.IsConnected);
+            Assert.False(second.IsConnected);
+            Assert.Equal(new[] { "North", "South" }, CameraNames());
+
+            Assert.Equal(0, adapter.InitializePlugin(212, Guid_, dock));
+            Assert.True(second.IsConnected);
+            Assert.False(first.IsConnected);
+            Assert.Equal(new[] { "Dock" }, CameraNames());
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace GenetecSCPlugin
         DispatcherTimer Timer_ = new DispatcherTimer();
         string ModulePath_ = string.Empty;
         private bool _canRecieveThumb;
-        private int _waitTimeMs;
+        private int _waitTimeMs = DefaultWaitTimeMs;
         private const int DefaultWaitTimeMs = 5000;
         private bool restartGettingThumbs_;
 

@@ -864,7 +864,8 @@ namespace VMSAdapterPlugin
 		}
 
 		/// <summary>
-		/// Static, so every instance works on whichever connection was selected last.
+		/// Static, so every instance works on whichever connection was selected last; connect, camera
+		/// list and camera thumbnails select their own plug-in's VMS first.
 		/// </summary>
 		static Conection_Info _connectedVMS;
 		private SingleThumbnailRequest GetNextRequest()
@@ -1170,7 +1171,7 @@ namespace VMSAdapterPlugin
 			// The lock keeps concurrent callers from initializing the same connection twice.
 			lock (lockConnection)
 			{
-				if (!IsConnected)
+				if (!VMSAdapterWrapper.Instance.ConnectedToVms(_connectedVMS.VMSConnectionInfo.ID))
 				{
 					int result = ConnectToVMS();
 					if (result != 0)
@@ -1884,6 +1885,7 @@ namespace VMSAdapterPlugin
 		{
 			bool retVal = true;
 			s_log.Info("OnConnect VMS");
+			UpdateCurrentConnectionInfo(ConnectionInfo_.ID);
 			if (!TryToConnectToVMS())
 			{
 				return;
@@ -1910,6 +1912,7 @@ namespace VMSAdapterPlugin
 		/// </summary>
 		public void OnGetCameras()
 		{
+			UpdateCurrentConnectionInfo(ConnectionInfo_.ID);
 			if (!TryToConnectToVMS())
 			{
 				return;
@@ -2026,6 +2029,7 @@ namespace VMSAdapterPlugin
 				StopRetrievingCameras_ = true;
 			}
 			string reason;
+			UpdateCurrentConnectionInfo(ConnectionInfo_.ID);
 			if (!_connectedVMS.VMSConnectionInfo.FetchThumbnails)
 			{
 				reason = "User chose not to retrieve camera thumbnails";
@@ -2059,6 +2063,7 @@ namespace VMSAdapterPlugin
 
 		public void OnGetCameraThumbnails(List<string> cameraList)
 		{
+			UpdateCurrentConnectionInfo(ConnectionInfo_.ID);
 			CameraThumbList.Clear();
 			// The caller's list is stored, not copied, so the Clear at the end empties the
 			// caller's list too.
@@ -2256,8 +2261,8 @@ namespace VMSAdapterPlugin
 		{
 			get
 			{
-				// Needs _connectedVMS to be set. The adapter is asked per VMS ID on every read.
-				return VMSAdapterWrapper.Instance.ConnectedToVms(_connectedVMS.VMSConnectionInfo.ID);
+				// The adapter is asked for this plug-in's own VMS ID on every read.
+				return VMSAdapterWrapper.Instance.ConnectedToVms(ConnectionInfo_.ID);
 			}
 		}
 	}

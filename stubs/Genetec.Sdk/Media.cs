@@ -1,10 +1,11 @@
 // Stand-in for the Security Center SDK media player (Genetec.Sdk.Media), used by 009's
 // GenetecSCPlugin for live snapshots, event thumbnails and playback. A camera of the logged-on
 // engine plays generated frames (a colour per camera, stamped with the frame time): ten a second
-// while playing, and one at each seek.
+// while playing, and one a frame time after each seek.
 using System;
 using System.Drawing;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Genetec.Sdk.Media
 {
@@ -116,13 +117,17 @@ namespace Genetec.Sdk.Media
             ThreadPool.QueueUserWorkItem(o => PlaybackSequenceListRetreived?.Invoke(this, EventArgs.Empty));
         }
 
+        /// <summary>
+        /// Returns at once; as a real player decodes, the sought frame comes a frame time (100 ms)
+        /// later on a pool thread.
+        /// </summary>
         public void Seek(DateTime time)
         {
             _live = false;
             _position = time;
             if (State == PlayerState.Stopped)
                 State = PlayerState.Paused;
-            ThreadPool.QueueUserWorkItem(o => SendFrame());
+            Task.Delay(100).ContinueWith(t => SendFrame());
         }
 
         public void Pause()

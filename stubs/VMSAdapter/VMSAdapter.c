@@ -1,11 +1,12 @@
 /*
  * Stand-in for the native VMS adapter library (VMSAdapter.dll) that 022's VMSAdapterWrapper calls.
- * Built by 022's project with gcc as libVMSAdapter.so. It keeps one local VMS (a few cameras,
- * reachable at 127.0.0.1 or localhost), registers the plugins the client initializes, lists the
- * cameras, sends small generated BMP frames through the frame callback and reads the duration of
- * AVI clips from their main header.
+ * Built by 022's project with gcc as libVMSAdapter.so. InitializeVMSAdapter reads its VMSs from
+ * VMSAdapter.txt beside the library (address, port, user, password, cameras); a plugin logs on to
+ * the VMS its connection XML names and lists that VMS's cameras. It sends small generated BMP
+ * frames through the frame callback and reads the duration of AVI clips from their main header.
  */
 #define _GNU_SOURCE
+#include <dlfcn.h>
 #include <stdio.h>
 #include <string.h>
 #include <strings.h>
@@ -19,18 +20,25 @@ typedef void (*frame_cb)(unsigned int size, double ts, unsigned int request_id);
 #define VI_NOT_INITIALIZED ((int)0xA0000004)
 #define VI_BUFFER_TOO_SMALL ((int)0xA0000009)
 #define VI_FAILED_TO_CONNECT ((int)0xA000000B)
+#define VI_LOGIN_FAIL ((int)0xA000000D)
 #define VI_LOAD_FILE ((int)0xA000001D)
 #define VI_INVALID_PARAMETER ((int)0x80070057)
 
 #define MAX_PLUGINS 16
+#define MAX_VMS 16
+#define MAX_CAMERAS 16
+#define FILE_CAMERA MAX_CAMERAS
 #define W 64
 #define H 48
 #define FRAME_SIZE (54 + W * H * 3)
 
-static const char *cameras[][2] = { { "Entrance", "1" }, { "Parking", "2" }, { "Lobby", "3" } };
-#define CAMERA_COUNT 3
+/* One line of VMSAdapter.txt; '*' as port, user or password takes any value. */
+struct vms { char address[256], port[16], user[64], password[64]; int camera_count; char cameras[MAX_CAMERAS][2][64]; };
+static struct vms vmss[MAX_VMS];
+static int vms_count;
 
-struct plugin { char guid[64]; volatile int generation; };
+/* vms is the index of the VMS the plugin logged on to last, -1 for none. */
+struct plugin { char guid[64]; volatile int generation; int vms; };
 static struct plugin plugins[MAX_PLUGINS];
 static int plugin_count;
 static int initialized;
@@ -59,8 +67,34 @@ static int put(char *out, int size, const char *text)
     return VI_OK;
 }
 
+/* Lines: address port user password name=id ...; blank lines and lines starting with '#' are skipped. */
 int InitializeVMSAdapter(const char *plugin_path)
 {
+    Dl_info self;
+    char path[1024], line[4096], *save, *t;
+    if (!dladdr((void *)InitializeVMSAdapter, &self) || !self.dli_fname)
+        self.dli_fname = "";
+    const char *slash = strrchr(self.dli_fname, '/');
+    snprintf(path, sizeof path, "%.*sVMSAdapter.txt", slash ? (int)(slash + 1 - self.dli_fname) : 0, self.dli_fname);
+    FILE *f = fopen(path, "r");
+    if (!f)
+        return fail(VI_LOAD_FILE, "cannot read the VMS list '%s'", path);
+    for (vms_count = 0; vms_count < MAX_VMS && fgets(line, sizeof line, f);) {
+        struct vms *v = &vmss[vms_count];
+        memset(v, 0, sizeof *v);
+        if (sscanf(line, "%255s %15s %63s %63s", v->address, v->port, v->user, v->password) < 4 || v->address[0] == '#')
+            continue;
+        strtok_r(line, " \t\r\n", &save);
+        for (int i = 0; i < 3; i++)
+            strtok_r(NULL, " \t\r\n", &save);
+        while ((t = strtok_r(NULL, " \t\r\n", &save)) && v->camera_count < MAX_CAMERAS && strchr(t, '=')) {
+            *strchr(t, '=') = 0;
+            snprintf(v->cameras[v->camera_count][0], 64, "%s", t);
+            snprintf(v->cameras[v->camera_count++][1], 64, "%s", t + strlen(t) + 1);
+        }
+        vms_count++;
+    }
+    fclose(f);
     initialized = 1;
     return VI_OK;
 }
@@ -76,10 +110,31 @@ int ShutdownVMSAdapter(void)
     return VI_OK;
 }
 
-/* The server address is the value of the first parameter of the connection XML. */
+/* The value of the first parameter whose name holds (or, exact, equals) key; "" when none. */
+static void param(const char *xml, const char *key, int exact, char *out, size_t size)
+{
+    char name[128];
+    out[0] = 0;
+    for (const char *n = xml; n && (n = strstr(n, "Name")); n++) {
+        const char *q = strchr(n, '"'), *v = q ? strstr(q, "Value=\"") : NULL;
+        if (v && sscanf(q + 1, "%127[^\"]", name) == 1 && (exact ? strcmp(name, key) == 0 : strstr(name, key) != NULL)) {
+            snprintf(out, size, "%.*s", (int)strcspn(v + 7, "\""), v + 7);
+            return;
+        }
+    }
+}
+
+static int any_or(const char *want, const char *given)
+{
+    return strcmp(want, "*") == 0 || strcmp(want, given) == 0;
+}
+
+/* The server address is the value of the first parameter of the connection XML; the first VMS
+ * line with that address and port takes the log-on, which its user and password must match. */
 int InitializePlugin(const char *guid, const char *xml)
 {
-    char address[256] = "";
+    char address[256] = "", port[16], user[64], password[64];
+    int found = -1;
     if (!initialized)
         return fail(VI_NOT_INITIALIZED, "adapter not initialized%s", NULL);
     if (!guid)
@@ -87,11 +142,22 @@ int InitializePlugin(const char *guid, const char *xml)
     const char *v = xml ? strstr(xml, "Value=\"") : NULL;
     if (v)
         sscanf(v + 7, "%255[^\"]", address);
-    if (xml && strcmp(address, "127.0.0.1") != 0 && strcmp(address, "localhost") != 0)
+    param(xml, "Port", 0, port, sizeof port);
+    param(xml, "User", 1, user, sizeof user);
+    param(xml, "Password", 1, password, sizeof password);
+    for (int i = 0; xml && found < 0 && i < vms_count; i++)
+        if (strcmp(vmss[i].address, address) == 0 && any_or(vmss[i].port, port))
+            found = i;
+    if (xml && found < 0)
         return fail(VI_FAILED_TO_CONNECT, "cannot reach VMS server '%s'", address);
+    if (xml && !(any_or(vmss[found].user, user) && any_or(vmss[found].password, password)))
+        return fail(VI_LOGIN_FAIL, "VMS server '%s' refused the log-on: wrong user or password", address);
     pthread_mutex_lock(&lock);
-    if (!find_plugin(guid) && plugin_count < MAX_PLUGINS)
-        snprintf(plugins[plugin_count++].guid, sizeof plugins[0].guid, "%s", guid);
+    struct plugin *p = find_plugin(guid);
+    if (!p && plugin_count < MAX_PLUGINS)
+        snprintf((p = &plugins[plugin_count++])->guid, sizeof plugins[0].guid, "%s", guid);
+    if (p)
+        p->vms = found;
     pthread_mutex_unlock(&lock);
     return VI_OK;
 }
@@ -107,25 +173,27 @@ int GetVMSPluginsList(int size, char *out)
 
 int GetVMSCamerasList(const char *guid, int size, char *out)
 {
-    char text[1024] = "<cameras>";
-    if (!find_plugin(guid))
+    char text[MAX_CAMERAS * 160 + 32] = "<cameras>";
+    struct plugin *p = find_plugin(guid);
+    if (!p)
         return fail(VI_NOT_INITIALIZED, "plugin %s not initialized", guid);
-    for (int i = 0; i < CAMERA_COUNT; i++)
-        sprintf(text + strlen(text), "<camera name=\"%s\" id=\"%s\"/>", cameras[i][0], cameras[i][1]);
+    for (int i = 0; p->vms >= 0 && i < vmss[p->vms].camera_count; i++)
+        sprintf(text + strlen(text), "<camera name=\"%s\" id=\"%s\"/>", vmss[p->vms].cameras[i][0], vmss[p->vms].cameras[i][1]);
     strcat(text, "</cameras>");
     return put(out, size, text);
 }
 
-/* A file id is file:///path?offsetSeconds; the path part is returned in path. */
-static int camera_index(const char *id, char *path, size_t path_size)
+/* A camera of the plugin's VMS, or a file id file:///path?offsetSeconds whose path part is
+ * returned in path. */
+static int camera_index(const struct plugin *p, const char *id, char *path, size_t path_size)
 {
-    for (int i = 0; id && i < CAMERA_COUNT; i++)
-        if (strcmp(id, cameras[i][1]) == 0)
+    for (int i = 0; p && p->vms >= 0 && id && i < vmss[p->vms].camera_count; i++)
+        if (strcmp(id, vmss[p->vms].cameras[i][1]) == 0)
             return i;
     if (id && strncmp(id, "file:///", 8) == 0) {
         snprintf(path, path_size, "%s", id + 8);
         path[strcspn(path, "?")] = 0;
-        return access(path, R_OK) == 0 ? CAMERA_COUNT : -1;
+        return access(path, R_OK) == 0 ? FILE_CAMERA : -1;
     }
     return -1;
 }
@@ -149,9 +217,9 @@ static void make_frame(unsigned char *buf, int camera, double ts)
         for (int x = 0; x < W; x++) {
             unsigned char *p = buf + 54 + (y * W + x) * 3;
             int on = x == bar;
-            p[0] = on ? 255 : 60 * camera;
+            p[0] = on ? 255 : 60 * (camera % 4);
             p[1] = on ? 255 : 120;
-            p[2] = on ? 255 : 200 - 50 * camera;
+            p[2] = on ? 255 : 200 - 50 * (camera % 4);
         }
 }
 
@@ -163,7 +231,7 @@ int GetRecordedFrames(const char *guid, unsigned int request_id, const char *cam
     struct plugin *p = find_plugin(guid);
     if (!p)
         return fail(VI_NOT_INITIALIZED, "plugin %s not initialized", guid);
-    int camera = camera_index(camera_id, path, sizeof path);
+    int camera = camera_index(p, camera_id, path, sizeof path);
     if (camera < 0)
         return fail(VI_FOUND_NONE, "no video for camera '%s'", camera_id);
     if (buf_size < FRAME_SIZE)
@@ -201,7 +269,7 @@ int GetRecordingProperties(const char *guid, const char *camera_id, int size, ch
 {
     char path[1024], text[256];
     unsigned char head[256];
-    if (camera_index(camera_id, path, sizeof path) != CAMERA_COUNT)
+    if (camera_index(NULL, camera_id, path, sizeof path) != FILE_CAMERA)
         return fail(VI_LOAD_FILE, "cannot open clip '%s'", camera_id);
     FILE *f = fopen(path, "rb");
     size_t n = f ? fread(head, 1, sizeof head, f) : 0;

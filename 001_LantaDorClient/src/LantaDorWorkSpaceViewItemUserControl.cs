@@ -73,7 +73,7 @@ namespace LantaDor.Client
             // The working directory is switched for the whole process so that the relative skin
             // path and the log4net file below resolve inside the plugin folder. Close puts back
             // the directory saved on the previous line.
-            Directory.SetCurrentDirectory(@"C:\Program Files (x86)\Milestone\MIPPlugins\LantaDor\");
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
             FileInfo f = new FileInfo(Directory.GetCurrentDirectory() + "\\LantaDor.dll.config");
 
             // Without the file, log4net is left unconfigured and the plugin writes no log output.
@@ -210,14 +210,21 @@ namespace LantaDor.Client
         /// </summary>
         void mainUserControl1_FailedLbsReconnected(object sender, EventArgs e)
         {
-            VideoOS.Platform.Item configItem = InitItem();
-
-            if (configItem != null)
+            try
             {
-                cfg = GetConfig(configItem);
-                // FAIL LBS
-                mainUserControl1.Login(cfg.PrimaryServerIP, cfg.BackupServerIP, cfg.PrimaryServerPort.ToString(), cfg.BackupServerPort.ToString(), cfg.UserName, cfg.Password, cfg.isWinAuthentication);
-                
+                VideoOS.Platform.Item configItem = InitItem();
+
+                if (configItem != null)
+                {
+                    cfg = GetConfig(configItem);
+                    // FAIL LBS
+                    mainUserControl1.Login(cfg.PrimaryServerIP, cfg.BackupServerIP, cfg.PrimaryServerPort.ToString(), cfg.BackupServerPort.ToString(), cfg.UserName, cfg.Password, cfg.isWinAuthentication);
+                    
+                }
+            }
+            catch (Exception ex)
+            {
+                s_log.Error("Reconnect error: " + ex.Message);
             }
         }
 

@@ -174,7 +174,7 @@ namespace ChartControl
 						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
 					}
 				}
-				else
+				else if (SensorsReportInfo_.SensorsResultsInfo.Count == 1)
 				{
 					// Reached with a single reported sensor. No combined series is built, so
 					// Summary and Compare are hidden.
@@ -257,9 +257,16 @@ namespace ChartControl
 						LastResultsInfo_ = AllResultsInfo_;
 						if (LastGraphFrequency_ == GraphFrequency.ByDay || LastGraphFrequency_ == GraphFrequency.ByWeek || LastGraphFrequency_ == GraphFrequency.ByMonth)
 						{
-							// Drawing is left to ComboBox_SelectionChanged, which this assignment
-							// raises when the index changes.
+							// The combo assignment does not redraw; the combined series is drawn
+							// once below.
+							IsInit_ = true;
 							cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+							IsInit_ = false;
+							if (LastGraphFrequency_ != GraphFrequency.ByDay)
+							{
+								LastResultsInfo_ = GetSensorResultsInfoByInterval(AllResultsInfo_, AllResultsInfo_.SensorResult.Counts[0].Timestamp, AllResultsInfo_.SensorResult.Counts[AllResultsInfo_.SensorResult.Counts.Count() - 1].Timestamp);
+							}
+							LoadSensorResults(LastResultsInfo_);
 						}
 						else
 						{
@@ -482,7 +489,7 @@ namespace ChartControl
 				break;
 			case DayOfWeek.Monday:
 				// Moves to the following Monday. A Wednesday (3) moves 7 - 3 + 1 = 5 days.
-				time = countTime.AddDays((Double)(7 - (int)countTime.DayOfWeek + 1));
+				time = countTime.AddDays((Double)((7 - (int)countTime.DayOfWeek) % 7 + 1));
 				break;
 			case DayOfWeek.Tuesday:
 				break;
@@ -960,13 +967,14 @@ namespace ChartControl
 			// Combo indices 0, 1 and 2 map to GraphFrequency values 2, 3 and 4 (ByDay, ByWeek,
 			// ByMonth). Every "(int)LastGraphFrequency_ - 2" in this class relies on that. The
 			// frequency is stored before the IsInit_ check, so it stays in step even when the
-			// redraw is suppressed.
+			// redraw is suppressed. A report without sensors (all counts zero) has nothing to
+			// redraw.
 			LastGraphFrequency_ = (GraphFrequency)(cb_Type.SelectedIndex + 2);
-			if (IsInit_)
+			if (IsInit_ || SensorsReportInfo_.SensorsResultsInfo.Count == 0)
 			{
 				return;
 			}
-			if (LastSensorID_ == -1)
+			if (LastSensorID_ == -1 && AllResultsInfo_ != null)
 			{
 				LastResultsInfo_ = AllResultsInfo_;
 				// Index 0 (Days) uses the raw items; Weeks and Months are rebucketed.

@@ -139,7 +139,7 @@ namespace System.Windows.Controls
                 var containerPointer = ItemContainerGenerator.ContainerFromItem(container);
 
                 var itemControl = (ThumbListItem)containerPointer;
-                if (item != itemControl)
+                if (itemControl != null && item != itemControl)
                 {
                     if (itemControl.IsPlaybackMode)
                     {
@@ -160,7 +160,7 @@ namespace System.Windows.Controls
                 DependencyObject containerPointer = ItemContainerGenerator.ContainerFromItem(container);
 
                 var itemControl = (ThumbListItem)containerPointer;
-                if (itemControl.IsMouseOver)
+                if (itemControl != null && itemControl.IsMouseOver)
                 {
                     return Items.IndexOf(container);
                 }

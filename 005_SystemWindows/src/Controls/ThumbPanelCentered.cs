@@ -101,7 +101,7 @@ namespace System.Windows.Controls
                 int row = playbackLocation.Row;
                 column = playbackLocation.Column;
                 // Moves the block left so it does not run past the last column.
-                column -= DecreaseColumnNumber(column, columns, pSize);
+                column -= Math.Min(column, DecreaseColumnNumber(column, columns, pSize));
 
                 // Marks the 2 by 2 core first, then the extra cells for the larger modes. An index
                 // outside the matrix stops marking silently. Cells not yet marked stay free for
@@ -326,7 +326,7 @@ namespace System.Windows.Controls
             }
 
             // Desired width is columns times the cell side, e.g. 5 columns of 120 gives 600.
-            return new System.Windows.Size(columns * sizeChild.Width, rows * sizeChild.Height);
+            return new System.Windows.Size(Math.Min(columns * sizeChild.Width, double.MaxValue), Math.Min(rows * sizeChild.Height, double.MaxValue));
         }
 
         /// <summary>

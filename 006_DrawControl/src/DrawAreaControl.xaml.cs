@@ -646,8 +646,7 @@ namespace DrawControl
               if (DetectionAreas.Count > 1)
               {
                 IsVisibleUpDown = true;
-                IsEnableUp = true;
-                IsEnableDown = true;
+                LineItemsControl_SelectionChanged(LineItemsControl, null);
               }
             }
             else
@@ -887,8 +886,7 @@ namespace DrawControl
       }
 
       IsVisibleUpDown = true;
-      IsEnableUp = true;
-      IsEnableDown = true;
+      LineItemsControl_SelectionChanged(LineItemsControl, null);
     }
 
     private void rb_AND_Unchecked(object sender, RoutedEventArgs e)

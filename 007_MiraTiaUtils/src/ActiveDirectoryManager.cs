@@ -123,8 +123,7 @@ namespace MiraTia.Utils
                 // while the search is still a prefix match. A null or empty searchName matches
                 // every user.
                 searcher.Filter = "(&(objectCategory=Person)(objectClass=user)(samaccountname=" + EscapeLdapFilterValue(searchName) + "*))";
-                SearchResultCollection collection = searcher.FindAll();
-
+                using (SearchResultCollection collection = searcher.FindAll())
                 foreach (SearchResult result in collection)
                 {
                     string name = string.Empty;
@@ -161,8 +160,8 @@ namespace MiraTia.Utils
                 // The same searcher is reused with a new filter. Groups are not filtered by
                 // objectCategory and get an empty FullName.
                 searcher.Filter = "(&(objectClass=group)(samaccountname=" + EscapeLdapFilterValue(searchName) + "*))";
-                collection = searcher.FindAll();
-                foreach (SearchResult result in collection)
+                using (SearchResultCollection groupCollection = searcher.FindAll())
+                foreach (SearchResult result in groupCollection)
                 {
                     DirectoryEntry account = result.GetDirectoryEntry();
                     string userName = account.Properties["samaccountname"].Value.ToString();

@@ -228,6 +228,7 @@ namespace MiraTia.Utils
             using (MemoryStream myMemoryStream = new MemoryStream(myByteArray, 0, myByteArray.Length))
             {
                 myMemoryStream.Write(myByteArray, 0, myByteArray.Length);
+                myMemoryStream.Seek(0, SeekOrigin.Begin);
                 // The copy into a new Bitmap removes the tie to the stream, which is disposed when
                 // this method returns.
                 Bitmap myBitmap = new Bitmap(System.Drawing.Image.FromStream(myMemoryStream, true));

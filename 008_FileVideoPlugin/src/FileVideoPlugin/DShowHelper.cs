@@ -147,6 +147,8 @@ namespace FileVideoPlugin
 
             TimeSpan videoStreamLength = mediaDetector.VideoStreamLength;
 
+            mediaDetector.Dispose();
+
             return videoStreamLength;
         }
 

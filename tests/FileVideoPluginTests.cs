@@ -35,5 +35,30 @@ namespace Tests
                 File.Delete(first); File.Delete(second); File.Delete(history);
             }
         }
+
+        [Fact]
+        public void ExportVideoFromFileToFile_ExportsRecordedSpanAndNothingWhenLookupFails()
+        {
+            string file = Path.GetTempFileName(), history = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(history, "[4010]\n1700000000=" + file + "\n");
+                var manager = new FilePluginManager { MJPEGRecorderHistoryFile = history };
+                int frames = 0;
+                manager.ExportImage += (sender, args) => frames++;
+                DateTime start = DateTimeOffset.FromUnixTimeSeconds(1700000010).LocalDateTime;
+
+                manager.ExportVideoFromFileToFile("record", start, start.AddSeconds(1), 4010, null);
+                Assert.Equal(11, frames);
+
+                frames = 0;
+                manager.ExportVideoFromFileToFile("record", start.AddMinutes(-5), start.AddMinutes(-5).AddSeconds(1), 4010, null);
+                Assert.Equal(0, frames);
+            }
+            finally
+            {
+                File.Delete(file); File.Delete(history);
+            }
+        }
     }
 }

@@ -215,6 +215,8 @@ namespace FileVideoPlugin
             {
                 s_log.Error("Exception while retrieving thumbnails. " + ex.ToString());
                 StopProcessing();
+                MPList_.Clear();
+                GetThumbnailsStatus = GetThumbnailsStatus.Terminated;
             }
 
         }
@@ -293,8 +295,7 @@ namespace FileVideoPlugin
         }
 
         /// <summary>
-        /// On a failed lookup VideoReady fires twice: first with no file and offset 0, then with
-        /// whatever the buffer holds.
+        /// On a failed lookup VideoReady fires once, with no file and offset 0.
         /// </summary>
         public void StartPlayback(string CameraID, uint ampPort, DateTime start, DateTime finish)
         {
@@ -333,6 +334,7 @@ namespace FileVideoPlugin
                         VideoReady(this, new VideoReadyEventArgs(null,
                                start, finish, 0, size));
                     }
+                    return;
                 }
 
                 strPath = ByteArrayToString(bytes, len);
@@ -441,6 +443,7 @@ namespace FileVideoPlugin
                 if (ret != 0)
                 {
                     s_log.Error("QueryVideoPosition Error, Result=" + GetLastError(ret));
+                    return;
                 }
             }
             else

@@ -60,6 +60,7 @@ namespace FileVideoPlugin
 
             MediaPlayer_.MediaOpened += MediaPlayer__MediaOpened;
             MediaPlayer_.Changed += MediaPlayer__Changed;
+            MediaPlayer_.MediaFailed += MediaPlayer__MediaFailed;
 
 
             ThumbsQueue_ = new Queue<AVIFileThumbQuery>();
@@ -86,6 +87,13 @@ namespace FileVideoPlugin
             {
                 CaptureCurrentFrame(false);
             }
+        }
+
+        private void MediaPlayer__MediaFailed(object sender, ExceptionEventArgs e)
+        {
+            // The file cannot be played, so no thumbnails can be taken; finish processing.
+            ThumbsQueue_.Clear();
+            SeekToNextThumbnailPosition();
         }
 
         private void MediaPlayer__MediaOpened(object sender , EventArgs e)

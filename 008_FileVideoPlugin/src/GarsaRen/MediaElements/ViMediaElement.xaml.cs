@@ -270,7 +270,7 @@ namespace GarsaRen.MediaElements
             }
             else
             {
-                return TimeSpan.FromMilliseconds((VideoElement as MediaUriElement).MediaDuration);
+                return TimeSpan.FromTicks((VideoElement as MediaUriElement).MediaDuration);
             }
         }
 

@@ -85,8 +85,8 @@ namespace LoginControl
                 if (isFirstLogin)
                     WSWrapper.WSViGateway.SystemGetName();
 
-                // A failure to load the user record does not fail the login; User keeps its
-                // earlier value.
+                // A failure to load the user record does not fail the login; User is then
+                // cleared.
                 try
                 {
                     User = WSWrapper.WSViGateway.UserGet(userName);
@@ -96,6 +96,7 @@ namespace LoginControl
                 catch (Exception)
                 {
                     s_log.Debug("Windows authentication user, cannot get User");
+                    User = null;
                 }
 
                 // The settings are stored only after authentication has passed, so a failed

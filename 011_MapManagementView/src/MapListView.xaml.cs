@@ -83,9 +83,10 @@ namespace MapManagementView
 
 				if (imageFormat != null)
                 {
-					System.Drawing.Image fileImage = System.Drawing.Image.FromFile(fileName);
-
-					map.MapImage = BitmapUtils.ConvertImageToByteArray(fileImage, imageFormat);
+					using (System.Drawing.Image fileImage = System.Drawing.Image.FromFile(fileName))
+					{
+						map.MapImage = BitmapUtils.ConvertImageToByteArray(fileImage, imageFormat);
+					}
 
 					// Name is the text between the last backslash and the last dot, e.g.
 					// "C:\maps\floor1.png" gives "floor1". A path with no backslash leaves MapName

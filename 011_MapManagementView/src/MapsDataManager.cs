@@ -307,10 +307,12 @@ namespace MapManagementView
                 return;
             }
 
-            // If no images come back, SensorsLoaded is not raised, even though VideoSensors
-            // already holds the sensors.
+            // If no images come back, SensorsLoaded is still raised with the sensors VideoSensors
+            // already holds.
             if (e.Result == null || e.Result.Count() == 0)
             {
+                if (SensorsLoaded != null)
+                    SensorsLoaded(new VideoSensorsEventArgs(VideoSensors));
                 return;
             }
 

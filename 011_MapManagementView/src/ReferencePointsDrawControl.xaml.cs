@@ -217,6 +217,10 @@ namespace MapManagementView
             }
 
             RefPointsList.Clear();
+            if (SurfacePlaneStreamGeometry != null)
+            {
+                SurfacePlaneStreamGeometry.Clear();
+            }
             ClearTestPoints();
 
             for (int i = 0; i < list.Count; i++)
@@ -313,7 +317,7 @@ namespace MapManagementView
                     startPt.StartPoint = refPoint;
                     SurfacePlaneStreamGeometry.Figures.Add(startPt);
                 }
-                else if (curPoint < 4)
+                else if (curPoint < 4 && SurfacePlaneStreamGeometry.Figures.Count > 0)
                 {
                     LineSegment newSegment = new LineSegment();
                     newSegment.Point = refPoint;
@@ -417,6 +421,10 @@ namespace MapManagementView
         private void SaveMatrixSettings()
         {
             this.CurrentImageMatrix = this.RefImageControl.RenderTransform.Value;
+            if (RefImageControl.Source == null)
+            {
+                return;
+            }
             this.SourceImageSize = new Size(RefImageControl.Source.Width, RefImageControl.Source.Height);
             // Same floor as in LoadImage: SourceImageSize never drops below RefImageSize.
             if (this.RefImageSize.Width > this.SourceImageSize.Width ||
@@ -441,7 +449,8 @@ namespace MapManagementView
                 // Zoom-in stops once the displayed width passes twice the source pixel width. For
                 // example, a 480 wide fit of a 600 pixel source stops growing after 480 *
                 // ImageScale exceeds 1200, which is past scale 2.5.
-                if (RefImageSize.Width * ImageScale > 2 * RefImageControl.Source.Width)
+                if (RefImageControl.Source == null ||
+                    RefImageSize.Width * ImageScale > 2 * RefImageControl.Source.Width)
                 {
                     return;
                 }

@@ -17,9 +17,9 @@ namespace UpgradeHelper.MigrationReadiness
         {
             Issue = issue;
             Description = description;
-            // Local time with a 12-hour clock and no AM/PM marker, in invariant culture so the
+            // Local time with a 24-hour clock, in invariant culture so the
             // format does not depend on the machine.
-            Time = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss", CultureInfo.InvariantCulture);
+            Time = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -139,6 +139,36 @@ namespace Tests
         }
 
         [Fact]
+        public void CheckLbsServiceExists_MapsAServiceOfMajorSixToNext()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            var lbs = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("LoadBalancingServer"), System.Reflection.Emit.AssemblyBuilderAccess.Save, folder);
+            lbs.SetCustomAttribute(new System.Reflection.Emit.CustomAttributeBuilder(typeof(AssemblyFileVersionAttribute).GetConstructor(new[] { typeof(string) }), new object[] { "6.2.0.0" }));
+            lbs.DefineDynamicModule("LoadBalancingServer.dll", "LoadBalancingServer.dll");
+            lbs.DefineVersionInfoResource();
+            lbs.Save("LoadBalancingServer.dll");
+            string key = "SYSTEM\\CurrentControlSet\\Services\\" + InstallHelperUtils.LBS_SERVICE_NAME;
+            using (RegistryKey service = Registry.LocalMachine.CreateSubKey(key))
+            {
+                service.SetValue("ImagePath", Path.Combine(folder, "LoadBalancingServer.dll"));
+            }
+            try
+            {
+                bool onThisMachine;
+                System.Diagnostics.FileVersionInfo version = null;
+                Assert.Equal(TelreToVersion.Next, MigrationReadinessHelper.CheckLbsServiceExists(new List<StreamWriter>(), out onThisMachine, ref version));
+                Assert.True(onThisMachine);
+                Assert.Equal(6, version.FileMajorPart);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(key, false);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void IsCleanInstall_FindsAnInstalledEarlierProductAndItsVersion()
         {
             var writers = new List<StreamWriter>();

@@ -107,11 +107,10 @@ namespace UpgradeHelper.MigrationReadiness
                 InstallHelperUtils.WriteLine(writers, string.Format("Found LBS Service on current machine. LBS Version: {0}.{1}.{2}.{3}", lbsVersion.FileMajorPart, lbsVersion.FileMinorPart, lbsVersion.FileBuildPart, lbsVersion.FilePrivatePart));
                 // Major 5 or higher is tested by minor number from newest to oldest, so each
                 // branch needs every newer branch before it. For example, 5.3 gives Gulliver and
-                // 5.7 gives Next. With major 6 or higher and no minor match, the code falls
-                // through to the Choppy test.
+                // 5.7 gives Next. Major 6 or higher gives Next whatever the minor number.
                 if (lbsVersion.FileMajorPart >= DRAGON_VERSION)
                 {
-                    if (lbsVersion.FileMinorPart > IRON_MINOR_VERSION)
+                    if (lbsVersion.FileMajorPart > DRAGON_VERSION || lbsVersion.FileMinorPart > IRON_MINOR_VERSION)
                     {
                         return TelreToVersion.Next;
                     }

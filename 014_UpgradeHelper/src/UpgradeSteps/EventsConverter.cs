@@ -112,15 +112,17 @@ namespace UpgradeHelper.UpgradeSteps
 
             InstallHelperUtils.WriteLine(sw, "ConvertStatisticsEvents finished");
 
-            // The return value is ignored, so an insert failure shows only in the log and never in
-            // the issues list.
-            UpdateStatisticsEvents(statisticsRulesData, sw, instance, user, password);
+            // An insert failure is logged and also recorded in the issues list.
+            if (!UpdateStatisticsEvents(statisticsRulesData, sw, instance, user, password) && issues != null)
+            {
+                issues.Add(new MigrationIssueInfo("Events converted as Statistics events", "Failed inserting statistics events"));
+            }
         }
 
         /// <summary>
         /// Inserts all records in one transaction, so either every record is stored or none is.
-        /// Returns false only when the connection or the transaction itself fails. If an insert
-        /// throws, the rollback still returns true.
+        /// Returns false when the connection, the transaction or any insert fails; a failed insert
+        /// rolls back every record.
         /// </summary>
         private static bool UpdateStatisticsEvents(List<StatisticRuleData> statisticsRulesData, StreamWriter sw, string instance, string user, string password)
         {
@@ -174,6 +176,7 @@ namespace UpgradeHelper.UpgradeSteps
                     {
                         InstallHelperUtils.WriteLine(sw, "exception while preforming transaction. ", ex);
                         InstallHelperUtils.WriteLine(sw, "Transaction failed rolling back.");
+                        retValue = false;
                         // If Rollback itself throws, the outer handler logs the failure and
                         // returns false.
                         tran.Rollback();

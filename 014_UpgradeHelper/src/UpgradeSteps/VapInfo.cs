@@ -49,9 +49,9 @@ namespace UpgradeHelper.UpgradeSteps
 
         public override int GetHashCode()
         {
-            // XOR of the fields keeps equal cameras hashing alike, but a null SourceStreamInfo
-            // throws here while Equals accepts it.
-            return SensorId ^ AgentId ^ SensorType ^ SourceStreamInfo.GetHashCode();
+            // XOR of the fields keeps equal cameras hashing alike; a null SourceStreamInfo
+            // contributes zero, matching how Equals accepts it.
+            return SensorId ^ AgentId ^ SensorType ^ (SourceStreamInfo == null ? 0 : SourceStreamInfo.GetHashCode());
         }
 
         public override bool Equals(object obj)

@@ -139,6 +139,19 @@ namespace Tests
         }
 
         [Fact]
+        public void GetVmsInfoFromChoppiVmsTable_ReadsTheVmsTypeIgnoringCase()
+        {
+            MethodInfo getVmsInfo = typeof(VapVmsUpdateHelper).GetMethod("GetVmsInfoFromChoppiVmsTable", BindingFlags.NonPublic | BindingFlags.Static);
+            Func<Guid, string, string> edition = (guid, type) =>
+                ((VmsInfo)getVmsInfo.Invoke(null, new object[] { "10.0.0.5", 5500, guid, "admin", "admin", type, "" })).Edition;
+
+            Assert.Equal("Omnicast", edition(VapVmsUpdateHelper.VAPGenetec, "Genetec"));
+            Assert.Equal("Security Center", edition(VapVmsUpdateHelper.VAPGenetec, "GenetecSC"));
+            Assert.Equal("Ocularis IS/CS", edition(VapVmsUpdateHelper.VAPONSSI, "ONSSICS"));
+            Assert.Equal("Ocularis ES", edition(VapVmsUpdateHelper.VAPONSSI, "Onssies"));
+        }
+
+        [Fact]
         public void CheckLbsServiceExists_MapsAServiceOfMajorSixToNext()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

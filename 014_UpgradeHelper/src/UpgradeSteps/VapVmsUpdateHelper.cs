@@ -729,12 +729,12 @@ namespace UpgradeHelper.UpgradeSteps
             bool windowsAuthentication = false;
             string domain = string.Empty;
 
-            // choppiVmsType is trimmed but not lowercased here, while GetPluginGuidByName
-            // lowercases it. "genetec" gives Omnicast, but "Genetec" or "genetecsc" give Security
-            // Center. The same applies to "onssics".
+            // choppiVmsType is trimmed and compared ignoring case, as GetPluginGuidByName does.
+            // "genetec" gives Omnicast, but "genetecsc" gives Security Center. The same applies
+            // to "onssics".
             if (guid == VAPGenetec)
             {
-                if (choppiVmsType == "genetec")
+                if (string.Equals(choppiVmsType, "genetec", StringComparison.OrdinalIgnoreCase))
                 {
                     edition = "Omnicast";
                 }
@@ -752,7 +752,7 @@ namespace UpgradeHelper.UpgradeSteps
             }
             else if (guid == VAPONSSI)
             {
-                if (choppiVmsType == "onssics")
+                if (string.Equals(choppiVmsType, "onssics", StringComparison.OrdinalIgnoreCase))
                 {
                     edition = "Ocularis IS/CS";
                 }

@@ -136,6 +136,37 @@ namespace Tests
         }
 
         [Fact]
+        public void Central_ReconnectsAfterCloseAndAfterAFailedReconnect()
+        {
+            var server = new VmsStandIn();
+            using (var central = new Central())
+            {
+                string url = server.Url + "/central/";
+                try
+                {
+                    Assert.True(central.Connect(url, "user", "pass"));
+                    central.Close();
+                    Assert.True(central.Connect(url, "user", "pass"));
+                }
+                finally
+                {
+                    server.Dispose();
+                }
+
+                // Silent for over 1.5 alive intervals (10 s): the alive timer tries to reconnect and fails.
+                Assert.True(SpinWait.SpinUntil(() => central.ConnectionState == ConnectStates.FailedToConnect, 25000));
+
+                using (var again = VmsStandIn.Start("VmsServer.exe", server.Port.ToString()))
+                {
+                    again.StandardOutput.ReadLine();
+                    bool connected = SpinWait.SpinUntil(() => central.ConnectionState == ConnectStates.Connected, 25000);
+                    again.Kill();
+                    Assert.True(connected);
+                }
+            }
+        }
+
+        [Fact]
         public void PTZArgs_SavedXmlLoadsBackTheSameValues()
         {
             var args = new PTZArgs { Pan = 0.5, Tilt = -0.25, ZoomSpeed = 1 };

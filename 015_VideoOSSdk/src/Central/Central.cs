@@ -462,15 +462,16 @@ namespace VideoOS.Sdk.Central
 
         private void StartAliveTimer()
         {
-            // The Elapsed handler is attached only when the timer is created. Later starts just
-            // re-enable it.
+            // The Elapsed handler is attached on every start, after any earlier attachment is
+            // removed, so it is present exactly once.
             if (_aliveTimer == null)
             {
                 _aliveTimer = new System.Timers.Timer();
                 // Checks once per second, while AliveInterval is counted in seconds.
                 _aliveTimer.Interval = 1000; // check interval in milliseconds. Alive interval in seconds
-                _aliveTimer.Elapsed += new ElapsedEventHandler(_aliveTimer_Elapsed);
             }
+            _aliveTimer.Elapsed -= new ElapsedEventHandler(_aliveTimer_Elapsed);
+            _aliveTimer.Elapsed += new ElapsedEventHandler(_aliveTimer_Elapsed);
             _aliveTimer.Enabled = true;
         }
 
@@ -1055,9 +1056,9 @@ namespace VideoOS.Sdk.Central
                 // This stops further Elapsed calls from starting overlapping reconnects.
                 _aliveTimer.Enabled = false;
                 this.Connect();
-                // Reset sets _shutDown, and only a successful session connect clears it. After a
-                // failed reconnect, or after Close, the timer therefore stays disabled.
-                if (!_shutDown)
+                // Connect always ends in Connected or FailedToConnect, so NotConnected here means
+                // Close ran meanwhile and the timer stays disabled. A failed reconnect is retried.
+                if (ConnectionState != ConnectStates.NotConnected)
                 {
                     _aliveTimer.Enabled = true;
                 }

@@ -238,7 +238,8 @@ namespace VideoOS.Sdk.SystemInformation
 			{
 				Trace.WriteLine(excep.GetType()+": "+excep.Message+"\n"+excep.StackTrace);
 				//Try again in 10..
-				_tokenExpireTimer.Change(10*1000, Timeout.Infinite);
+				Timer timer = _tokenExpireTimer;
+				if (timer != null) timer.Change(10*1000, Timeout.Infinite);
 			}
 		}
 

@@ -204,6 +204,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AudioServerMessages_ConnectRequestCountsTheBodyInBytes()
+        {
+            string request = Encoding.UTF8.GetString(OutgoingAudioServerMessages.BuildConnectRequest(3, "TOKEN#J\u00fcrgen#"));
+            string body = request.Substring(request.IndexOf("\r\n\r\n") + 4);
+
+            Assert.Contains("<token>TOKEN#J\u00fcrgen#</token>", body);
+            Assert.Contains("\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n", request);
+        }
+
+        [Fact]
         public void PlaybackTimeControl_TimeIsSetWithOrWithoutChangeTime()
         {
             using (var control = new PlaybackTimeControl())

@@ -113,7 +113,7 @@ namespace VideoOS.Sdk.SystemInformation
 
             // The XML is rendered once through InnerXml and the same text is used both for the
             // length and as the body, so the two stay in step.
-            string requestHeader = GenerateRequestHeader(RequestHeaderMethodCallConnect, HeaderContentTypeXml, xmlDocument.InnerXml.Length, requestId);
+            string requestHeader = GenerateRequestHeader(RequestHeaderMethodCallConnect, HeaderContentTypeXml, Encoding.UTF8.GetByteCount(xmlDocument.InnerXml), requestId);
 
             requestHeader += xmlDocument.InnerXml;
 

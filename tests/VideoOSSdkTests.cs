@@ -65,6 +65,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Constructor_WrongPasswordLeavesEmptyCollections()
+        {
+            using (var server = new VmsStandIn())
+            {
+                var system = new SystemInfo(server.Url, "user", "wrong", AuthenticationType.Basic);
+
+                Assert.False(system.IsConnected);
+                Assert.Empty(system.Cameras);
+                Assert.Empty(system.Recorders);
+            }
+        }
+
+        [Fact]
         public void TriggeredEvent_IsFoundAmongTheAlertsAroundNow()
         {
             using (var server = new VmsStandIn())

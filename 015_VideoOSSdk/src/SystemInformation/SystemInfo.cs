@@ -62,7 +62,7 @@ namespace VideoOS.Sdk.SystemInformation
         /// <summary>
         /// Constructor.
         /// </summary>
-        public SystemInfo(string serverAddress, string userName, string password, AuthenticationType authenticationType)
+        public SystemInfo(string serverAddress, string userName, string password, AuthenticationType authenticationType) : this()
         {
             // Do the login
             Connect(serverAddress, userName, password, authenticationType);

@@ -787,6 +787,7 @@ namespace VideoOS.Sdk.UI
                     }
                 }
                 base.Clear();
+                _matrixView._maximizedItem = null;
                 _matrixView.VisibleItems.Clear();
             }
         }

@@ -971,6 +971,10 @@ namespace VideoOS.Sdk.UI
             g.DrawString(Resources.Slow, font, System.Drawing.Brushes.Black, 17, 174, strformat);
             g.DrawString(Resources.Fast, font, System.Drawing.Brushes.Black, 269, 174, strformat);
             g.DrawString(Resources.Playback, font, System.Drawing.Brushes.Black, 142.5f, 187, strformat);
+            strformat.Dispose();
+            font.Dispose();
+            font1.Dispose();
+            font2.Dispose();
         }
 
         private void _stopPictureBox_Click(object sender, EventArgs e)

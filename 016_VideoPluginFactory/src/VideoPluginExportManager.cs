@@ -212,16 +212,23 @@ namespace VideoPluginFactory
           if (IsCalculateFrameRateStarted_)
           {
             SendImageArgs lastFrame = null;
-            if (VideoFramesList_.Count > 0)
+            SendImageArgs firstFrame = null;
+            int framesCount;
+            lock (VideoFramesList_)
             {
-              lastFrame = VideoFramesList_.ElementAt(VideoFramesList_.Count - 1);
+              framesCount = VideoFramesList_.Count;
+              if (framesCount > 0)
+              {
+                lastFrame = VideoFramesList_.ElementAt(framesCount - 1);
+                firstFrame = VideoFramesList_[0];
+              }
             }
 
             if (lastFrame != null && lastFrame.PlaybackTime_ >= FrameRateTime_)
             {
               // Waits until the buffered frames span the collection time. The comparison uses only
               // the Seconds component of the span.
-              TimeSpan timeTo4th = VideoFramesList_[VideoFramesList_.Count - 1].PlaybackTime_ - VideoFramesList_[0].PlaybackTime_;
+              TimeSpan timeTo4th = lastFrame.PlaybackTime_ - firstFrame.PlaybackTime_;
 
               if (timeTo4th.Seconds < FrameRateCollectionTime_)
               {
@@ -233,16 +240,16 @@ namespace VideoPluginFactory
                 // Fewer than 10 frames in the collection window counts as no video. The failure is
                 // reported and the thread returns here, so the end report after the loop is not
                 // sent.
-                if (VideoFramesList_.Count < 10)
+                if (framesCount < 10)
                 {
-                  s_log.Info("No video for last 4 seconds, received images count = " + VideoFramesList_.Count);
+                  s_log.Info("No video for last 4 seconds, received images count = " + framesCount);
                   if (EndExportDelegate_ != null)
                     EndExportDelegate_(this, new EndExportArgs(false));
                   return;
                 }
                 // The rate counts gaps between frames, not frames. For example, 31 frames over 3
                 // seconds gives (31 - 1) / 3 = 10 frames per second.
-                ExportFrameRate = (uint)((VideoFramesList_.Count - 1) / timeTo4th.Seconds);
+                ExportFrameRate = (uint)((framesCount - 1) / timeTo4th.Seconds);
                 s_log.Debug("Export Frame Rate: " + ExportFrameRate);
                 // This is the expected total for the whole range. For example, 60 seconds at 10
                 // frames per second gives 600 images.
@@ -256,10 +263,13 @@ namespace VideoPluginFactory
             continue;
           }
 
-          if (VideoFramesList_.Count > 0)
+          lock (VideoFramesList_)
           {
-            ImagesQueue_.Enqueue(VideoFramesList_[0]);
-            VideoFramesList_.RemoveAt(0);
+            if (VideoFramesList_.Count > 0)
+            {
+              ImagesQueue_.Enqueue(VideoFramesList_[0]);
+              VideoFramesList_.RemoveAt(0);
+            }
           }
 
           if (ImagesQueue_.Count == 0)

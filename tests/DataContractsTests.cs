@@ -139,5 +139,42 @@ namespace Tests
                 System.IO.File.Delete(path);
             }
         }
+
+        private static void InitAndSaveFlags()
+        {
+            var settings = new SettingsManager();
+            var domain = AppDomain.CurrentDomain;
+            domain.SetData("init", settings.Init());
+            domain.SetData("read", settings.MaxNumOfEvents + "|" + settings.AuthenticationType + "|" + settings.TimeoutPeriod);
+            settings.StartTracking();
+            settings.DisableOnWrongDir = true;
+            domain.SetData("save", settings.SaveSettings());
+        }
+
+        [Fact]
+        public void SettingsManager_ReadsSavedEmptyValuesAndSavesTheDraviriaFlags()
+        {
+            string path = System.IO.Path.GetTempFileName();
+            // Empty values are what SaveSettings writes for -1.
+            System.IO.File.WriteAllText(path, "<configuration><appSettings><add key=\"MaxNumOfEvents\" value=\"\" />" +
+                "<add key=\"AuthenticationType\" value=\"\" /><add key=\"TimeoutPeriod\" value=\"5\" />" +
+                "<add key=\"AppExecMode\" value=\"Draviria,0,0\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("flags", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = path });
+            try
+            {
+                domain.DoCallBack(InitAndSaveFlags);
+
+                Assert.True((bool)domain.GetData("init"));
+                Assert.Equal("-1|-1|5", domain.GetData("read"));
+                Assert.True((bool)domain.GetData("save"));
+                Assert.Contains("<add key=\"AppExecMode\" value=\"Draviria,1,0\" />", System.IO.File.ReadAllText(path));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                System.IO.File.Delete(path);
+            }
+        }
     }
 }

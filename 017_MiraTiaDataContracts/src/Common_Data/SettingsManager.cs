@@ -607,7 +607,7 @@ namespace MiraTia.Data.Contracts.Common_Data
                         {
                             // An empty value is loaded as the sentinel -1. SaveSettings turns -1
                             // back into an empty string, so an empty entry round-trips unchanged.
-                            // The same sentinel rule applies to the four cases that follow.
+                            // The same sentinel rule applies to the six cases that follow.
                             SupportVMS = (item == string.Empty ? -1 : Int32.Parse(item));
                             break;
                         }
@@ -633,12 +633,12 @@ namespace MiraTia.Data.Contracts.Common_Data
                         }
                         case "maxnumofevents":
                         {
-                            MaxNumOfEvents = Int32.Parse(item);
+                            MaxNumOfEvents = (item == string.Empty ? -1 : Int32.Parse(item));
                             break;
                         }
                         case "authenticationtype":
                         {
-                            AuthenticationType = Int32.Parse(item);
+                            AuthenticationType = (item == string.Empty ? -1 : Int32.Parse(item));
                             break;
                         }
                         case "unitsofmeasurement":
@@ -1039,7 +1039,8 @@ namespace MiraTia.Data.Contracts.Common_Data
                     var value = _ICMPWarning;
                     config.AppSettings.Settings.Add("ICMPWarning", value.ToString());
                 }
-                else if (item.Key == GetName(new { _AppExecMode }))
+                else if (item.Key == GetName(new { _AppExecMode }) || item.Key == GetName(new { _DisableOnWrongDir })
+                    || item.Key == GetName(new { _DelayEventEnd }))
                 {
                     config.AppSettings.Settings.Remove("AppExecMode");
                     // The stored value is always rebuilt from the two flags in the fixed form

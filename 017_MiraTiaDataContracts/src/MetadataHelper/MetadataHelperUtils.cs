@@ -112,9 +112,10 @@ namespace MiraTia.Data.Contracts.MetadataHelper
                     actualEventBoxes.Add(box);
                 }
                 cropRect = GetCroppedRectangle(frameScreenshot.Width, frameScreenshot.Height, actualEventBoxes, (uint)width, (uint)height, thumbnailBorderLimit);
-                if (cropRect.X == 0 && cropRect.Y == 0 &&
+                if (cropRect.IsEmpty ||
+                    (cropRect.X == 0 && cropRect.Y == 0 &&
                     cropRect.Width == (int)frameScreenshot.Width &&
-                    cropRect.Height == (int)frameScreenshot.Height)
+                    cropRect.Height == (int)frameScreenshot.Height))
                 {
                     returnedScreenshot = thumb;
                 }

@@ -222,6 +222,25 @@ namespace Tests
         }
 
         [Fact]
+        public void CropBitmapByRectangle_KeepsTheCropOnALaterFrameWithoutBoxes()
+        {
+            var ptz = new WPFUtils.VirtualPTZParameters();
+            ptz.InitVirtualPTZParameters(50, 50, 25, 80);
+            var manager = new CropVideoManager(ptz);
+            var box = new Box { Left = 0.4f, Top = 0.4f, Right = 0.5f, Bottom = 0.5f };
+            using (var frame = new System.Drawing.Bitmap(1000, 1000))
+            {
+                manager.CropBitmapByRectangle(frame, new List<Box> { box }, 200, 150).Dispose();
+                System.Drawing.Rectangle crop = manager.CroppedRect;
+                using (System.Drawing.Bitmap cropped = manager.CropBitmapByRectangle(frame, new List<Box>(), 200, 150))
+                {
+                    Assert.Equal(crop, manager.CroppedRect);
+                    Assert.Equal(crop.Size, cropped.Size);
+                }
+            }
+        }
+
+        [Fact]
         public void CalculatePoint_WarpsThroughThePerspectiveOfTheReferencePoints()
         {
             // Sensor corners map onto a trapezoid, as a tilted camera sees the ground.

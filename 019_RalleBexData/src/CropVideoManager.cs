@@ -101,10 +101,14 @@ namespace RalleBex.Data
         }
 
         /// <summary>
-        /// Needs boxes to hold at least one entry, because only boxes[0] is tracked.
+        /// An empty boxes list leaves both rectangles as they are, because only boxes[0] is tracked.
         /// </summary>
         private void CreateNewCropRect(VirtualPTZParameters virtualPTZParameters, double imageWidth, double imageHeight, List<Box> boxes, uint cropWidth, uint cropHeight)
         {
+            if (boxes.Count == 0)
+            {
+                return;
+            }
             //get the bounding box inside the current crop
             Box currentBb = MetadataHelperUtils.GetDrawCroppedBoxbySize(imageWidth, imageHeight, (double)CroppedRect_.Width, (double)CroppedRect_.Height, CroppedRect_, boxes[0]);
 

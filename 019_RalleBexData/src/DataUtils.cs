@@ -55,7 +55,13 @@ namespace RalleBex.Data
             try
             {
                 myStream.Write(myByteArray, 0, myByteArray.Length);
-                return Image.FromStream(myStream, true);
+                myStream.Seek(0, SeekOrigin.Begin);
+                // The new Bitmap copies the pixels, so the result does not depend on the stream
+                // that is disposed below.
+                using (Image streamImage = Image.FromStream(myStream, true))
+                {
+                    return new Bitmap(streamImage);
+                }
             }
             finally
             {
@@ -73,6 +79,7 @@ namespace RalleBex.Data
             try
             {
                 myStream.Write(myByteArray, 0, myByteArray.Length);
+                myStream.Seek(0, SeekOrigin.Begin);
                 // The new Bitmap copies the pixels, so the result does not depend on the stream
                 // that is disposed below.
                 return new Bitmap(Image.FromStream(myStream, true));

@@ -418,8 +418,14 @@ namespace RalleBex.Data
 
 		public void NormalizeAll(WindowsSize oldSize, WindowsSize newSize)
 		{
+			double arrowHeight = ArrowHeight;
+			double arrowLength = ArrowLength;
 			AreaGeometry = DataUtils.NormalizePathGeometry(AreaGeometry, oldSize, newSize);
 			ArrowsGeometry = NormalizeArrowGeometry(ArrowsGeometry, oldSize, newSize);
+			// The arrow size is scaled once per resize, not once per arrow point.
+			ArrowHeight = arrowHeight;
+			ArrowLength = arrowLength;
+			NormalizePoint(new WindowsPoint(), oldSize, newSize);
 		}
 
 		/// <summary>

@@ -46,6 +46,7 @@ namespace RalleBex.Data
                 Height = ObjectCharacteristics.PortraitHeight;
                 Width = ObjectCharacteristics.PortraitSize;
                 RawLandscapeWidth = ObjectCharacteristics.LandscapeSize;
+                RawPortraitWidth = ObjectCharacteristics.PortraitSize;
                 Speed = ObjectCharacteristics.Speed;
                 if (ObjectCharacteristics.Colors != null)
                 {
@@ -85,6 +86,7 @@ namespace RalleBex.Data
             Speed = info.Speed;
             Direction = info.Direction;
             RawLandscapeWidth = info.RawLandscapeWidth;
+            RawPortraitWidth = info.RawPortraitWidth;
             ObjectCharacteristics = info.ObjectCharacteristics;
             ZoomedThumb = info.ZoomedThumbs;
             ImageResolution = info.ImageResolution;
@@ -128,6 +130,7 @@ namespace RalleBex.Data
         public float Speed { get; set; }
         public float Direction { get; set; }
         public float RawLandscapeWidth { get; set; }
+        public float RawPortraitWidth { get; set; }
         public MetadataObjectCharacteristics ObjectCharacteristics { get; set; }
         public List<WPFBrush> ObjectColors { get; set; }
 

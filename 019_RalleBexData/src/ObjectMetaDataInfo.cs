@@ -58,9 +58,9 @@ namespace RalleBex.Data
             ObjectId = objectMetaData.ObjectId;
             ObjectCharacteristics = objectMetaData.ObjectCharacteristics;
             RawLandscapeWidth = objectMetaData.RawLandscapeWidth;
-            // RawLandscapeWidth is assigned twice and RawPortraitWidth is never set here, so it
-            // keeps its default of 0.
-            RawLandscapeWidth = objectMetaData.RawLandscapeWidth;
+            // RawPortraitWidth is copied alongside RawLandscapeWidth so both widths are kept in the
+            // snapshot.
+            RawPortraitWidth = objectMetaData.RawPortraitWidth;
 
 			// ReferenceImage stays null when the source has no image; readers must check before
 			// decoding the bytes.

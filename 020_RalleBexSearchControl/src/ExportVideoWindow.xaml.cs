@@ -361,10 +361,10 @@ namespace RalleBex.SearchControl
         {
             try
             {
-                // The folder's write access is probed by creating and deleting a test.txt beside
-                // the target file. A path with no backslash makes Substring throw, and that counts
-                // as invalid. Any existing test.txt there is deleted first.
-                string checkFileName = pathFile.Substring(0, pathFile.LastIndexOf(@"\")) + @"\test.txt";
+                // The folder's write access is probed by creating and deleting a uniquely named
+                // test file beside the target file. A path with no backslash makes Substring throw,
+                // and that counts as invalid. A leftover probe file with the same name is deleted first.
+                string checkFileName = pathFile.Substring(0, pathFile.LastIndexOf(@"\")) + @"\test_" + Guid.NewGuid().ToString("N") + ".txt";
                 if (System.IO.File.Exists(checkFileName))
                 {
                     System.IO.File.Delete(checkFileName);

@@ -103,11 +103,12 @@ namespace RalleBex.SearchControl
                             break;
                     }
                     // One object that can't be scored, for example one with no query results for
-                    // the chosen view, aborts the whole heat map with null instead of being
-                    // skipped.
+                    // the chosen view, is skipped. A stopped calculation still returns null.
                     if (!flag)
                     {
-                        return null;
+                        if (StopHeatMapCalculation)
+                            return null;
+                        continue;
                     }
                 }
                 #endregion
@@ -139,11 +140,9 @@ namespace RalleBex.SearchControl
 
                     #region interval 0-100 for linear HSV (Hue Saturation Value)
                     // Maps the cell's score onto a hue from 220 (blue) down to 0 (red), so the
-                    // hottest cell is red. Example: with maxValue 10, a value of 1 gives hue 220,
-                    // 6 gives 88 and 10 gives 22. A value of 0 gives a hue slightly above 220. If
-                    // every cell scores 0, maxValue is 0 and the division yields infinity or NaN
-                    // in float arithmetic rather than throwing.
-                    float hue = (1 - ((float)(value - 1) / maxValue)) * 220;
+                    // hottest cell is red. Example: with maxValue 10, a value of 0 gives hue 220,
+                    // 5 gives 110 and 10 gives 0. If every cell scores 0, every cell gets hue 220.
+                    float hue = maxValue > 0 ? (1 - (value / maxValue)) * 220 : 220;
                     float saturation = 1;
                     float brightness = 1;
 
@@ -229,7 +228,10 @@ namespace RalleBex.SearchControl
                         {
                             if (isDrawSurfacePanel)
                             {
-                                Point[] polygon = CountForRuleByPolygon(metadatas.First().ReferencePoints, metadatas.First().MapPolygon);
+                                Point[] mapFieldOfView = new Point[4];
+                                for (int i = 0; i < 4; i++)
+                                    mapFieldOfView[i] = metadatas.First().ReferencePoints[i].MapRefPoint;
+                                Point[] polygon = GetGeomteryFromPolygon(metadatas.First().MapPolygon).FillContains((Geometry)GetGeomteryFromPolygon(mapFieldOfView)) ? mapFieldOfView : metadatas.First().MapPolygon;
                                 if (!hmc.CountForRule.ContainsKey(sensorId))
                                     hmc.CountForRule.Add(sensorId, IsPolygonsIntersectOrFill(polygon, hmc.CellPolygon));
                             }
@@ -446,15 +448,14 @@ namespace RalleBex.SearchControl
                 if (poly2Geometry.FillContains(poly1Geometry))
                     return true;
 
-                // The edges are taken between consecutive points only, with no wrap from last to
-                // first, so a polygon must repeat its first point at the end for the closing edge
-                // to be tested.
-                for (int i = 0; i < polygon1.Length - 1; i++)//last point of polygon == first!!
+                // The edges are taken between consecutive points, including the closing edge from
+                // the last point back to the first.
+                for (int i = 0; i < polygon1.Length; i++)
                 {
-                    for (int j = 0; j < polygon2.Length - 1; j++)
+                    for (int j = 0; j < polygon2.Length; j++)
                     {
-                        if (IsLinesIntersect(polygon1[i], polygon1[i + 1],
-                                             polygon2[j], polygon2[j + 1]))
+                        if (IsLinesIntersect(polygon1[i], polygon1[(i + 1) % polygon1.Length],
+                                             polygon2[j], polygon2[(j + 1) % polygon2.Length]))
                             return true;
                     }
                 }
@@ -535,8 +536,10 @@ namespace RalleBex.SearchControl
                             return false;
 
                         // GetCellIndexesForInstance returns null when an instance has no bounding
-                        // box, and Except then throws on the null list.
+                        // box, and that instance is skipped.
                         currentIndexes = GetCellIndexesForInstance(instance, metadata.SensorId);
+                        if (currentIndexes == null)
+                            continue;
 
                         //Visit new indexes
                         IEnumerable<int> indexesDifference = currentIndexes.Except(previousIndexes);
@@ -650,6 +653,8 @@ namespace RalleBex.SearchControl
                         if (StopHeatMapCalculation)
                             return false;
                         currentIndexes = GetCellIndexesForInstance(qroi, metadata.SensorId);
+                        if (currentIndexes == null)
+                            continue;
                         //Update cell visitation states
                         foreach (int index in currentIndexes)
                         {
@@ -746,6 +751,8 @@ namespace RalleBex.SearchControl
                         if (StopHeatMapCalculation)
                             return false;
                         currIndexes = GetCellIndexesForInstance(qroi, metadata.SensorId);
+                        if (currIndexes == null)
+                            continue;
 
                         //Update cell visitation states
                         foreach (int index in currIndexes)
@@ -964,11 +971,9 @@ namespace RalleBex.SearchControl
                     // new entry is added.
                     if (startTime <= newTrails.Last().TrailResultObjectInstance.Last().Timestamp.Value.AddMilliseconds(newTrails.Last().TrailResultObjectInstance.Last().Timestamp.MilliSeconds))
                     {
-                        trailInnerTimeToAdd.PrevTimeAdded = newTrails.Last().PrevTimeAdded;
-                        trailInnerTimeToAdd.PostTimeAdded = newTrails.Last().PostTimeAdded;
-                        // This shares the previous result's instance list, so the appends below
-                        // extend that existing result in place.
-                        trailInnerTimeToAdd.TrailResultObjectInstance = newTrails.Last().TrailResultObjectInstance;
+                        // This reuses the previous result, so the appends below extend that
+                        // existing result in place.
+                        trailInnerTimeToAdd = newTrails.Last();
 
                         isNeedToAdd = true;
                     }
@@ -1053,6 +1058,9 @@ namespace RalleBex.SearchControl
                             trailInnerTimeToAdd.TrailResultObjectInstance.Add(qroi);
                         }
                     }
+                    TimeSpan mergedPostSpan = trailInnerTimeToAdd.TrailResultObjectInstance.Last().Timestamp.Value.AddMilliseconds(trailInnerTimeToAdd.TrailResultObjectInstance.Last().Timestamp.MilliSeconds)
+                                        - currTrail.Last().Timestamp.Value.AddMilliseconds(currTrail.Last().Timestamp.MilliSeconds);
+                    trailInnerTimeToAdd.PostTimeAdded = mergedPostSpan > TimeSpan.Zero ? (uint)mergedPostSpan.TotalMilliseconds : 0;
                 }
             }
             catch (Exception ex)

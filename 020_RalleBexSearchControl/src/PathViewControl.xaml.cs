@@ -1333,6 +1333,11 @@ namespace RalleBex.SearchControl
             HeatMapManager.StopHeatMapCalculation = true;
             while (CalculationStarted_)
             {
+                // On the UI thread, queued callbacks are let through so a pending draw callback can lower the flag.
+                if (Dispatcher.CheckAccess())
+                {
+                    Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
+                }
                 System.Threading.Thread.Sleep(500);
             }
             // Lowered only after the wait, so the next calculation is not aborted by a leftover
@@ -2005,6 +2010,7 @@ namespace RalleBex.SearchControl
 
             // start a background thread, as this gui thread will queue heatmap calculation one every cell
             // this will free up the dispatcher cue to deal with bounding box drawing, etc
+            CalculationStarted_ = CurrentMetadata_.Any();
             System.Threading.Thread calculationThread = new System.Threading.Thread(new System.Threading.ThreadStart(() =>
             { CalculateAndDrawHeatMap(); }));
             calculationThread.Start();
@@ -2056,9 +2062,9 @@ namespace RalleBex.SearchControl
                     UserMessage msgUserMessage = new UserMessage(ImageType.Error, Properties.Resources.CAPTION_ERROR, Properties.Resources.RES_HEATMAP_ERROR);
                     msgUserMessage.ShowDialog();
                 }));
-                // Clearing here waits on CalculationStarted_, which is still true at this point.
-                ClearHeatMapData();
+                // Clearing waits on CalculationStarted_, so the flag is lowered first.
                 CalculationStarted_ = false;
+                ClearHeatMapData();
                 return;
             }
 

@@ -93,10 +93,12 @@ namespace RalleBex.SearchControl
         public void AddViews()
         {
             int selectedIndex = this.ListBox_ViewModeSelection.SelectedIndex;
+            bool movedVideoSummary = false;
             if (this.ViewModeCaptionList.Count < 3)
             {
                 if(ContainsCaption(Properties.Resources.CAPTION_VIDEO_SUMMARY))
                 {
+                    movedVideoSummary = true;
                     this.ViewModeCaptionList.RemoveAt(1);
                     this.ViewModeCaptionList.Add(new CaptionManager(Properties.Resources.CAPTION_STATISTICS_REPORT, Properties.Resources.IconStat, true));
                 }
@@ -104,7 +106,7 @@ namespace RalleBex.SearchControl
             AddVideoSummaryAndPath();
             // The saved index came from the short list, where 1 meant video summary; adding 3 maps
             // it to index 4 in the full list.
-            if (selectedIndex > 0)
+            if (movedVideoSummary && selectedIndex > 0)
             {
                 selectedIndex += 3;
             }
@@ -124,11 +126,15 @@ namespace RalleBex.SearchControl
                 this.ViewModeCaptionList.RemoveAt(1);
                 this.ViewModeCaptionList.RemoveAt(1);
                 this.ViewModeCaptionList.RemoveAt(1);
-                // A selection on a removed view falls back to thumbnails, and 4 (video summary) is
-                // kept as is, which is out of range in the two-item list.
+                // A selection on a removed view falls back to thumbnails, and 4 (video summary)
+                // moves to its index 1 in the two-item list.
                 if (selectedIndex > 0 && selectedIndex < 4)
                 {
                     selectedIndex = 0;
+                }
+                else if (selectedIndex == 4)
+                {
+                    selectedIndex = 1;
                 }
                 
                 this.ListBox_ViewModeSelection.SelectedIndex = selectedIndex;
@@ -136,18 +142,18 @@ namespace RalleBex.SearchControl
         }
 
         /// <summary>
-        /// Rebuilds the full list from the two-item form; the selection is read after rebuilding,
-        /// and its old index 1 still maps to 4.
+        /// Rebuilds the full list from the two-item form; the selection is read before rebuilding,
+        /// and its old index 1 maps to 4.
         /// </summary>
         public void AddPathHeatMapStatisticsViews()
         {
             if (!ContainsCaption(Properties.Resources.CAPTION_STATISTICS_REPORT) && !ContainsCaption(Properties.Resources.CAPTION_TARGET_PATH)
                 && !ContainsCaption(Properties.Resources.CAPTION_HEATMAP))
             {
+                int selectedIndex = this.ListBox_ViewModeSelection.SelectedIndex;
                 this.ViewModeCaptionList.RemoveAt(1);
                 this.ViewModeCaptionList.Insert(1, new CaptionManager(Properties.Resources.CAPTION_STATISTICS_REPORT, Properties.Resources.IconStat, true));
                 AddVideoSummaryAndPath();
-                int selectedIndex = this.ListBox_ViewModeSelection.SelectedIndex;
                 if (selectedIndex > 0)
                 {
                     selectedIndex += 3;
@@ -170,14 +176,20 @@ namespace RalleBex.SearchControl
         }
 
         /// <summary>
-        /// The getter casts the raw index to a mode, so it matches the mode only when the full list
-        /// is shown.
+        /// The getter maps index 1 of the two-item list to video summary and otherwise casts the
+        /// raw index to a mode.
         /// </summary>
         public ResultsDisplayMode SelectedMode
         {
             get
             {
-                return ((ResultsDisplayMode)ListBox_ViewModeSelection.SelectedIndex);
+                int selectedIndex = ListBox_ViewModeSelection.SelectedIndex;
+                if (selectedIndex > 0 && !ContainsCaption(Properties.Resources.CAPTION_STATISTICS_REPORT) && !ContainsCaption(Properties.Resources.CAPTION_TARGET_PATH)
+                    && !ContainsCaption(Properties.Resources.CAPTION_HEATMAP))
+                {
+                    selectedIndex += 3;
+                }
+                return ((ResultsDisplayMode)selectedIndex);
             }
             set
             {

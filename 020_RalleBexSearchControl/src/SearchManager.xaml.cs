@@ -1678,12 +1678,12 @@ namespace RalleBex.SearchControl
                     SimilarObjectQuery_.EndDate = qp.EndDate;
                     SimilarObjectQuery_.EndTime = qp.EndTime;
                     SimilarObjectQuery_.Sensors = qp.Sensors;
-                    SimilarObjectQuery_.ObjectClass = ObjectCharacteristics.Classification;
-                    SimilarObjectQuery_.ObjectClassSize = ObjectCharacteristics.ClassificationSize;
+                    SimilarObjectQuery_.ObjectClass = (ObjectCharacteristics ?? mc).Classification;
+                    SimilarObjectQuery_.ObjectClassSize = (ObjectCharacteristics ?? mc).ClassificationSize;
                     SimilarObjectQuery_.DwellTime = qp.Criteria.DwellTime;
                     SimilarObjectQuery_.maxSearchDwellTime = qp.maxSearchDwellTime;
                     SimilarObjectQuery_.SuppressClassification = qp.Criteria.SuppressClassification;
-                    SimilarObjectQuery_.Speed = ObjectCharacteristics.Speed;
+                    SimilarObjectQuery_.Speed = (ObjectCharacteristics ?? mc).Speed;
                     SimilarObjectQuery_.Occupancy = qp.Occupancy;
                     SimilarObjectQuery_.Crowding = qp.Crowding;
                     SimilarObjectQuery_.ResultIncludeDebug = qp.ResultIncludeDebug;
@@ -1788,8 +1788,8 @@ namespace RalleBex.SearchControl
                     qp.EndDate = qp.EndDate.AddDays((7 - (int)qp.EndDate.DayOfWeek));
                     break;
                 case DayOfWeek.Monday:
-                    qp.StartDate = qp.StartDate.AddDays(-(int)qp.StartDate.DayOfWeek + 1);
-                    qp.EndDate = qp.EndDate.AddDays(7 - (int)qp.EndDate.DayOfWeek + 1);
+                    qp.StartDate = qp.StartDate.AddDays(-(((int)qp.StartDate.DayOfWeek + 6) % 7));
+                    qp.EndDate = qp.EndDate.AddDays(7 - ((int)qp.EndDate.DayOfWeek + 6) % 7);
                     break;
             }
 
@@ -1925,14 +1925,14 @@ namespace RalleBex.SearchControl
             }
             else //10 minutes
             {
-                // For 10-minute buckets, a start of 10:07 becomes 10:00. An end with non-zero
-                // seconds moves up one step, so 10:43:20 becomes 10:50. A step that reaches 60
-                // rolls into the next hour, so 10:55:30 becomes 11:00.
+                // For 10-minute buckets, a start of 10:07 becomes 10:00. An end past a ten-minute
+                // mark moves up one step, so 10:43 becomes 10:50. A step that reaches 60 rolls
+                // into the next hour, so 10:55:30 becomes 11:00, and 23:55 into the next day.
                 int endHours = qp.EndDate.Hour;
                 int stUnit = qp.StartDate.Minute - qp.StartDate.Minute % 10;
                 int endUnit = qp.EndDate.Minute - qp.EndDate.Minute % 10;
 
-                if (endUnit % 10 != 0 || qp.EndDate.Second != 0)
+                if (qp.EndDate.Minute % 10 != 0 || qp.EndDate.Second != 0)
                 {
                     endUnit += 10;
                 }
@@ -1943,7 +1943,7 @@ namespace RalleBex.SearchControl
                 }
 
                 qp.StartDate = new DateTime(qp.StartDate.Year, qp.StartDate.Month, qp.StartDate.Day, qp.StartDate.Hour, stUnit, 0);
-                qp.EndDate = new DateTime(qp.EndDate.Year, qp.EndDate.Month, qp.EndDate.Day, endHours, endUnit, 0);
+                qp.EndDate = new DateTime(qp.EndDate.Year, qp.EndDate.Month, qp.EndDate.Day, 0, 0, 0).AddHours(endHours).AddMinutes(endUnit);
             }
 
             // Spans longer than 28 days are then widened to whole weeks or months while still in

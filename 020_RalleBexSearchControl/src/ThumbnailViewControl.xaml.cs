@@ -1434,12 +1434,30 @@ namespace RalleBex.SearchControl
                 return;
 
             md.ImageRetrievalState = EventImageState.NotStarted;
-            ThumbnailQueryInfo mdDate = new ThumbnailQueryInfo(md.EventTime, md.Sensor.Id, md.Sensor.AMPPort, md.Sensor.SourceStreamInfo, md.FirstObjectAppearance, md.LastObjectAppearance, md.Sensor.VmsId); 
+            bool isFileSource = CommonUtils.IsPCEncoder(md.Sensor.AgentDevice) || md.Sensor.SourceStreamInfo.ToLower() == "record" || md.Sensor.SourceStreamInfo.StartsWith("file:///");
+            ThumbnailQueryInfo mdDate = new ThumbnailQueryInfo(isFileSource ? md.EventTime : md.DisplayEventTime, md.Sensor.Id, md.Sensor.AMPPort, md.Sensor.SourceStreamInfo, md.FirstObjectAppearance, md.LastObjectAppearance, md.Sensor.VmsId); 
             List<ThumbnailQueryInfo> list = new List<ThumbnailQueryInfo>();
             list.Add(mdDate);
             if (list != null && list.Count > 0)
             {
-                if (VideoPluginManager != null)                    
+                if (isFileSource)
+                {
+                    mdDate.OfflineSearchStart = md.Sensor.OfflineSearchStartTime;
+                    if (mdDate.SourceStreamInfo == null || !mdDate.SourceStreamInfo.StartsWith("file:///") || (mdDate.SourceStreamInfo.ToLower() == "record"))
+                    {
+                        var avi = new FileVideoPlugin.AVIFileThumbQuery(mdDate);
+                        mdDate.Offset = FilePluginManager_.GetEventOffset(avi);
+                        mdDate.FilePath = avi.FilePath;
+                    }
+                    RegisterVideoPluginForFiles();
+                    new Thread(() =>
+                    {
+                        NotExistFileList.Clear();
+                        if (VideoPluginManagerForFiles != null)
+                            VideoPluginManagerForFiles.GetThumbnails(list);
+                    }).Start();
+                }
+                else if (VideoPluginManager != null)
                 {
 
 
@@ -1453,7 +1471,7 @@ namespace RalleBex.SearchControl
                 else
                 {
                     ObservableCollection<ObjectMetaData> MetaDataList = (ObservableCollection<ObjectMetaData>)this.DataContext;
-                    MetaDataList.Where(m => (m.ImageRetrievalState != EventImageState.Retry && m.ImageRetrievalState != EventImageState.FileNotFound) && !CommonUtils.IsPCEncoder(m.Sensor.AgentDevice) && !m.Sensor.SourceStreamInfo.StartsWith("file:///") && m.Sensor.SourceStreamInfo != string.Empty).ToList().ForEach(m => m.ImageRetrievalState = EventImageState.Retry);
+                    MetaDataList.Where(m => (m.ImageRetrievalState != EventImageState.Retry && m.ImageRetrievalState != EventImageState.FileNotFound && m.ImageRetrievalState != EventImageState.ImageReceived) && !CommonUtils.IsPCEncoder(m.Sensor.AgentDevice) && !m.Sensor.SourceStreamInfo.StartsWith("file:///") && m.Sensor.SourceStreamInfo != string.Empty).ToList().ForEach(m => m.ImageRetrievalState = EventImageState.Retry);
                 }
             }
         }

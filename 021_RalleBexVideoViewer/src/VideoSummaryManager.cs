@@ -341,6 +341,12 @@ namespace RalleBex.VideoViewer
                     TimeSpan span = md.EventTime - md.FirstObjectAppearance;
                     double evTimeFirstApTime = md.FileEventOffsetMSec - span.TotalMilliseconds;
 
+                    if (evTimeFirstApTime < 0)
+                    {
+                        var avi1 = new FileVideoPlugin.AVIFileThumbQuery(new BaseVideoPlugin.ThumbnailQueryInfo(md.FirstObjectAppearance, md.Sensor.Id, md.Sensor.AMPPort, md.Sensor.SourceStreamInfo, md.FirstObjectAppearance, md.LastObjectAppearance, md.Sensor.VmsId));
+                        evTimeFirstApTime = filePluginMngr.GetEventOffset(avi1);
+                    }
+
                     double realsegpre = 0;
 
                     if (md.UseVideoSummaryPrePostTimes || (i == 0))

@@ -259,7 +259,7 @@ namespace RalleBex.VideoViewer
             VideoSummaryPositionData offsets = VideoSummaryManager_.VideoSummaryData.GetPositionDataByTime(PlayBackTime);
             TimeSpan? fileOffset = offsets.SegmentStartFileOffset;
             bool startingNewSegment = true;
-            if (AfterInit)
+            if (AfterInit && fileOffset.HasValue)
                 {
                     PlaybackManagerControl.MediaPosition = fileOffset.Value;
                     AfterInit = false;
@@ -271,6 +271,7 @@ namespace RalleBex.VideoViewer
 
                 fileOffset = VideoSummaryManager_.VideoSummaryData.GetNextSegmentStartFileOffset(PlayBackTime); 
                 startingNewSegment = false;
+                AfterInit = false;
                     
                 PlaybackManagerControl.MediaPosition = fileOffset.Value;
                 PlayBackTime = VideoSummaryManager_.VideoSummaryData.GetTimeByFileOffset(fileOffset.Value);

@@ -65,6 +65,7 @@ namespace MiraTia.Utils
                 //convert icon to stream.
 
                 appIcon.Save(ms);
+                ms.Seek(0, SeekOrigin.Begin);
 
                 // Cached here as well as returned, for CreateWindowSettings.
                 AppIcon = BitmapFrame.Create(ms);

@@ -53,9 +53,11 @@ namespace WPFUtils
         public static System.Drawing.Image ConvertByteArrayToImage(byte[] myByteArray)
         {
             System.Drawing.Image tmpMap = null;
-            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(myByteArray, 0, myByteArray.Length))
+            // The stream is left open because GDI+ reads from it for the lifetime of the image.
+            System.IO.MemoryStream stream = new System.IO.MemoryStream(myByteArray, 0, myByteArray.Length);
             {
                 stream.Write(myByteArray, 0, myByteArray.Length);
+                stream.Seek(0, SeekOrigin.Begin);
                 tmpMap = System.Drawing.Image.FromStream(stream, true);
             }
             return tmpMap;
@@ -138,6 +140,7 @@ namespace WPFUtils
             // Writes the icon in ICO form for WPF's icon decoder.
             MemoryStream stream = new MemoryStream();
             image.Save(stream);
+            stream.Seek(0, SeekOrigin.Begin);
             return BitmapFrame.Create(stream);
         }
            

@@ -72,7 +72,7 @@ namespace WPFUtils
                 }
             }
             if (SensorsResultsInfo != null && SensorsResultsInfo.Count > 1)
-                Average = (Total / SensorsResultsInfo.Count);
+                Average = ((double)Total / (SensorsResultsInfo.Count - 1));
         }
     }
 }

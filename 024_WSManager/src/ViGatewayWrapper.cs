@@ -101,6 +101,11 @@ namespace WSManager
                 s_log.Error(ex.Message);
                 if (noSecondary)
                     throw;
+                if (ConnectToWebServiceTimer_ == null)
+                {
+                    ConnectToWebServiceTimer_ = new Timer(2000);
+                    ConnectToWebServiceTimer_.Elapsed += ConnectToWebServiceTimer__Elapsed;
+                }
             }
         }
 
@@ -277,7 +282,14 @@ namespace WSManager
 
             if (!_isConnectedToPrimary && !_isConnectedToSecondary && HasSecondaryServer)
             {
-                InitSecondaryServer();
+                try
+                {
+                    InitSecondaryServer();
+                }
+                catch (Exception)
+                {
+                    // already logged in InitSecondaryServer; keep checking on the next tick
+                }
             }
 
             if (!_isConnectedToPrimary && _isConnectedToSecondary)
@@ -500,6 +512,8 @@ namespace WSManager
 
         public void RemoveSubscription(NotificationId[] NotifList)
         {
+            if (NotificationsManager == null)
+                return;
             NotificationsManager.RemoveSubscription(NotifList);
         }
 

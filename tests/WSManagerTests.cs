@@ -98,6 +98,60 @@ namespace Tests
             }
         }
 
+        private static ServerNotificationEventArgs AddMapAndTakeNotification(ViGatewayWrapper wrapper, BlockingCollection<ServerNotificationEventArgs> received)
+        {
+            var map = new GeoMap { Name = "Floor 1" };
+            wrapper.WSViGateway.GeoMapAdd(ref map);
+            ServerNotificationEventArgs notification;
+            received.TryTake(out notification, 20000);
+            return notification;
+        }
+
+        [Fact]
+        public void AddSubscription_AfterAllSubscriptionsWereRemovedRaisesNotificationsAgain()
+        {
+            ViGatewayWrapper wrapper = LogIn();
+            var received = new BlockingCollection<ServerNotificationEventArgs>();
+            wrapper.ServerNotification += (sender, args) => received.Add(args);
+            var ids = new[] { new NotificationId { Code = NotificationCode.EntityAdded, ObjectType = ObjectType.GeoMap } };
+
+            wrapper.AddSubscription(ids);
+            wrapper.RemoveSubscription(ids);
+            wrapper.AddSubscription(ids);
+            try
+            {
+                Assert.NotNull(AddMapAndTakeNotification(wrapper, received));
+            }
+            finally
+            {
+                wrapper.ShutdownNotificationsManager();
+            }
+            wrapper.RemoveSubscription(ids);
+        }
+
+        [Fact]
+        public void AddSubscription_RaisesNotificationsOnceTheConnectionCheckHasRun()
+        {
+            ViGatewayWrapper wrapper = LogIn();
+            var received = new BlockingCollection<ServerNotificationEventArgs>();
+            wrapper.ServerNotification += (sender, args) => received.Add(args);
+            wrapper.AddSubscription(new[] { new NotificationId { Code = NotificationCode.EntityAdded, ObjectType = ObjectType.GeoMap } });
+            try
+            {
+                wrapper.StartConnectionCheckTimer();
+                Thread.Sleep(3000);
+                // A new instance stops this one's connection check, which has started the reconnect timer.
+                ViGatewayWrapper.Instance("127.0.0.1", null, _port.ToString(), null, "admin", "admin", false);
+                // Past the wait issued at subscription (5000 ms).
+                Thread.Sleep(3000);
+                Assert.NotNull(AddMapAndTakeNotification(wrapper, received));
+            }
+            finally
+            {
+                wrapper.ShutdownNotificationsManager();
+            }
+        }
+
         [Fact]
         public void WebServiceVideoManager_RaisesTheLatestMetadataOfEachSensor()
         {

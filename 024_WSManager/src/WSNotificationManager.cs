@@ -67,6 +67,7 @@ namespace WSManager
                 // only start another timer.
                 ViGateway.SystemGetName();
 
+                StopTimer();
                 WaitForNotifications();
             }
             catch
@@ -83,14 +84,23 @@ namespace WSManager
         {
             try
             {
+                // A Thread can be started only once, so a fresh one replaces a finished one.
+                if (NotificationsThread_.ThreadState != ThreadState.Unstarted)
+                {
+                    if (NotificationsThread_ != Thread.CurrentThread)
+                    {
+                        NotificationsThread_.Join();
+                    }
+                    NotificationsThread_ = new Thread(NotificationsThread);
+                    NotificationsThread_.CurrentUICulture = Thread.CurrentThread.CurrentCulture;
+                }
                 // Must be cleared before the thread starts, or the dispatch loop exits on its
                 // first check.
                 Terminated_ = false;
-                // A Thread can be started only once, so a second Start throws here and this
-                // returns false.
                 NotificationsThread_.Start();
                 // Subscribed before the first wait so that wait's completion has a handler.
                 ViGateway.NotificationWaitForNotificationsCompleted += new NotificationWaitForNotificationsCompletedEventHandler(ViGateway_NotificationWaitForNotificationsCompleted);
+                Update();
                 WaitForNotifications();
             }
             catch (Exception ex)
@@ -104,8 +114,7 @@ namespace WSManager
 
         public void Update()
         {
-            // While terminated this does nothing, so the first registration happens through Start,
-            // via WaitForNotifications.
+            // While terminated this does nothing, so the first registration happens through Start.
             if (Terminated_)
             {
                 return;

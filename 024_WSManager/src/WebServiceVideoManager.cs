@@ -75,7 +75,7 @@ namespace WSManager
                 {
                     try
                     {
-                        lock (this)
+                        lock (_AddSensorIdLock)
                         {              
                             foreach (var currentSensorMetaDataInfo in sensorList_.ToList())
                             {
@@ -296,6 +296,8 @@ namespace WSManager
 
         private void GetLatestMetadata()
         {
+            lock (_AddSensorIdLock)
+            {
             foreach (var currentSensorMetaDataInfo in sensorList_.ToList())
             {
                 try
@@ -335,6 +337,7 @@ namespace WSManager
                     currentSensorMetaDataInfo.waitingCalls = 0;
                     currentSensorMetaDataInfo.Token = 0;
                 }
+            }
             }
         }    
     }

@@ -17,7 +17,7 @@ namespace WSManager.ViGateway {
             add {
                 // Combine treats a null list as empty, so the first subscriber becomes the whole
                 // list. Adding the same handler twice makes it run twice on completion.
-                this.cm = ((VideoSensorGetReferenceImageCompletedEventHandler)(System.Delegate.Combine(this.cm, value)));
+                this.videoSensorGetReferenceImageCompleted = ((VideoSensorGetReferenceImageCompletedEventHandler)(System.Delegate.Combine(this.videoSensorGetReferenceImageCompleted, value)));
             }
             // DebuggerStepThrough makes the debugger step over this accessor instead of into it.
             // Breakpoints set inside it are not honoured when stepping.
@@ -27,7 +27,7 @@ namespace WSManager.ViGateway {
                 // Remove drops only the last matching occurrence. A handler never added leaves the
                 // list unchanged and throws nothing. Removing the only handler sets the field back
                 // to null, so readers must check for null before invoking.
-                this.cm = ((VideoSensorGetReferenceImageCompletedEventHandler)(System.Delegate.Remove(this.cm, value)));
+                this.videoSensorGetReferenceImageCompleted = ((VideoSensorGetReferenceImageCompletedEventHandler)(System.Delegate.Remove(this.videoSensorGetReferenceImageCompleted, value)));
             }
         }
         
@@ -41,14 +41,14 @@ namespace WSManager.ViGateway {
             add {
                 // Delegate lists are immutable. Combine builds a new list, so a completion already
                 // reading the old value finishes with the old subscribers.
-                this.cn = ((VideoSensorCreateReferenceImageCompletedEventHandler)(System.Delegate.Combine(this.cn, value)));
+                this.videoSensorCreateReferenceImageCompleted = ((VideoSensorCreateReferenceImageCompletedEventHandler)(System.Delegate.Combine(this.videoSensorCreateReferenceImageCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // The cast is always valid because both operands share this handler type. Mixing
                 // delegate types in Remove would throw instead.
-                this.cn = ((VideoSensorCreateReferenceImageCompletedEventHandler)(System.Delegate.Remove(this.cn, value)));
+                this.videoSensorCreateReferenceImageCompleted = ((VideoSensorCreateReferenceImageCompletedEventHandler)(System.Delegate.Remove(this.videoSensorCreateReferenceImageCompleted, value)));
             }
         }
         
@@ -61,7 +61,7 @@ namespace WSManager.ViGateway {
             add {
                 // Subscribe before starting the matching asynchronous call. A handler added after
                 // the call completes is not called back for it.
-                this.co = ((VideoSensorAddReferenceImageCompletedEventHandler)(System.Delegate.Combine(this.co, value)));
+                this.videoSensorAddReferenceImageCompleted = ((VideoSensorAddReferenceImageCompletedEventHandler)(System.Delegate.Combine(this.videoSensorAddReferenceImageCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -69,7 +69,7 @@ namespace WSManager.ViGateway {
                 // Unsubscribing needs the same delegate instance or an equal one, meaning the same
                 // target and method. A fresh lambda with identical code does not match and removes
                 // nothing.
-                this.co = ((VideoSensorAddReferenceImageCompletedEventHandler)(System.Delegate.Remove(this.co, value)));
+                this.videoSensorAddReferenceImageCompleted = ((VideoSensorAddReferenceImageCompletedEventHandler)(System.Delegate.Remove(this.videoSensorAddReferenceImageCompleted, value)));
             }
         }
         
@@ -82,14 +82,14 @@ namespace WSManager.ViGateway {
             add {
                 // Order of subscription is the order of invocation. Earlier handlers run first,
                 // and a throwing handler stops the later ones.
-                this.cp = ((VideoSensorAddReferenceImageMetadataCompletedEventHandler)(System.Delegate.Combine(this.cp, value)));
+                this.videoSensorAddReferenceImageMetadataCompleted = ((VideoSensorAddReferenceImageMetadataCompletedEventHandler)(System.Delegate.Combine(this.videoSensorAddReferenceImageMetadataCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // After the last handler is removed the field is null again, the same as before
                 // any subscription.
-                this.cp = ((VideoSensorAddReferenceImageMetadataCompletedEventHandler)(System.Delegate.Remove(this.cp, value)));
+                this.videoSensorAddReferenceImageMetadataCompleted = ((VideoSensorAddReferenceImageMetadataCompletedEventHandler)(System.Delegate.Remove(this.videoSensorAddReferenceImageMetadataCompleted, value)));
             }
         }
         
@@ -102,13 +102,13 @@ namespace WSManager.ViGateway {
             add {
                 // Each event keeps its own field. Subscribing here has no effect on any other
                 // completion event of this client.
-                this.cq = ((VideoSensorGetCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.cq, value)));
+                this.videoSensorGetCalibrationsCompleted = ((VideoSensorGetCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorGetCalibrationsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removing from an empty list returns null and does not throw.
-                this.cq = ((VideoSensorGetCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.cq, value)));
+                this.videoSensorGetCalibrationsCompleted = ((VideoSensorGetCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorGetCalibrationsCompleted, value)));
             }
         }
         
@@ -121,13 +121,13 @@ namespace WSManager.ViGateway {
             add {
                 // The assignment replaces the field as a whole. Readers that copied the old value
                 // keep a consistent list.
-                this.cr = ((VideoSensorAddCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.cr, value)));
+                this.videoSensorAddCalibrationsCompleted = ((VideoSensorAddCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorAddCalibrationsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // A handler added twice must be removed twice before it stops running.
-                this.cr = ((VideoSensorAddCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.cr, value)));
+                this.videoSensorAddCalibrationsCompleted = ((VideoSensorAddCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorAddCalibrationsCompleted, value)));
             }
         }
         
@@ -139,14 +139,14 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Combine appends the new handler after any existing ones.
-                this.cs = ((VideoSensorDelCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.cs, value)));
+                this.videoSensorDelCalibrationsCompleted = ((VideoSensorDelCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorDelCalibrationsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // If a handler unsubscribes itself while the event is being raised, that raise
                 // still calls it, since it runs on the earlier list.
-                this.cs = ((VideoSensorDelCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.cs, value)));
+                this.videoSensorDelCalibrationsCompleted = ((VideoSensorDelCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorDelCalibrationsCompleted, value)));
             }
         }
         
@@ -159,14 +159,14 @@ namespace WSManager.ViGateway {
             add {
                 // Handler identity is by target and method. The same method bound to two objects
                 // counts as two handlers.
-                this.ct = ((VideoSensorUpdateCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.ct, value)));
+                this.videoSensorUpdateCalibrationsCompleted = ((VideoSensorUpdateCalibrationsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorUpdateCalibrationsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removing a multi-handler delegate removes that exact sequence only if it appears
                 // contiguously in the list. Otherwise nothing changes.
-                this.ct = ((VideoSensorUpdateCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.ct, value)));
+                this.videoSensorUpdateCalibrationsCompleted = ((VideoSensorUpdateCalibrationsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorUpdateCalibrationsCompleted, value)));
             }
         }
         
@@ -179,14 +179,14 @@ namespace WSManager.ViGateway {
             add {
                 // The new list is stored only under the lock, so concurrent adds on this event
                 // cannot drop each other.
-                this.cu = ((VideoSensorActivateAnalyticsCompletedEventHandler)(System.Delegate.Combine(this.cu, value)));
+                this.videoSensorActivateAnalyticsCompleted = ((VideoSensorActivateAnalyticsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorActivateAnalyticsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // A subscriber that never unsubscribes stays reachable from this client for as
                 // long as the client lives.
-                this.cu = ((VideoSensorActivateAnalyticsCompletedEventHandler)(System.Delegate.Remove(this.cu, value)));
+                this.videoSensorActivateAnalyticsCompleted = ((VideoSensorActivateAnalyticsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorActivateAnalyticsCompleted, value)));
             }
         }
         
@@ -197,14 +197,14 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // A duplicate subscription is kept as a separate entry and not merged.
-                this.cv = ((VideoSensorGetStatusHistoryCompletedEventHandler)(System.Delegate.Combine(this.cv, value)));
+                this.videoSensorGetStatusHistoryCompleted = ((VideoSensorGetStatusHistoryCompletedEventHandler)(System.Delegate.Combine(this.videoSensorGetStatusHistoryCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removal is a no-op for unknown handlers, so defensive double unsubscription is
                 // harmless.
-                this.cv = ((VideoSensorGetStatusHistoryCompletedEventHandler)(System.Delegate.Remove(this.cv, value)));
+                this.videoSensorGetStatusHistoryCompleted = ((VideoSensorGetStatusHistoryCompletedEventHandler)(System.Delegate.Remove(this.videoSensorGetStatusHistoryCompleted, value)));
             }
         }
         
@@ -215,13 +215,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // The first add turns a null field into a single-handler delegate.
-                this.cw = ((VideoSensorGetObjectCountsCompletedEventHandler)(System.Delegate.Combine(this.cw, value)));
+                this.videoSensorGetObjectCountsCompleted = ((VideoSensorGetObjectCountsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorGetObjectCountsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // The field returns to null when its last handler goes.
-                this.cw = ((VideoSensorGetObjectCountsCompletedEventHandler)(System.Delegate.Remove(this.cw, value)));
+                this.videoSensorGetObjectCountsCompleted = ((VideoSensorGetObjectCountsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorGetObjectCountsCompleted, value)));
             }
         }
         
@@ -233,13 +233,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Invocation order follows subscription order.
-                this.cx = ((VideoSensorMapToVmsCompletedEventHandler)(System.Delegate.Combine(this.cx, value)));
+                this.videoSensorMapToVmsCompleted = ((VideoSensorMapToVmsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorMapToVmsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // A handler matching nothing leaves the list as it was.
-                this.cx = ((VideoSensorMapToVmsCompletedEventHandler)(System.Delegate.Remove(this.cx, value)));
+                this.videoSensorMapToVmsCompleted = ((VideoSensorMapToVmsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorMapToVmsCompleted, value)));
             }
         }
         
@@ -252,13 +252,13 @@ namespace WSManager.ViGateway {
             add {
                 // The cast back to the handler type always holds because both operands are of that
                 // type.
-                this.cy = ((VideoSensorUnMapFromVmsCompletedEventHandler)(System.Delegate.Combine(this.cy, value)));
+                this.videoSensorUnMapFromVmsCompleted = ((VideoSensorUnMapFromVmsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorUnMapFromVmsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Only one occurrence is removed per call, the last one added.
-                this.cy = ((VideoSensorUnMapFromVmsCompletedEventHandler)(System.Delegate.Remove(this.cy, value)));
+                this.videoSensorUnMapFromVmsCompleted = ((VideoSensorUnMapFromVmsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorUnMapFromVmsCompleted, value)));
             }
         }
         
@@ -269,13 +269,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Combine never changes the existing list in place.
-                this.cz = ((VideoSensorDeleteCompletedEventHandler)(System.Delegate.Combine(this.cz, value)));
+                this.videoSensorDeleteCompleted = ((VideoSensorDeleteCompletedEventHandler)(System.Delegate.Combine(this.videoSensorDeleteCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removing a handler during a raise does not affect the raise already under way.
-                this.cz = ((VideoSensorDeleteCompletedEventHandler)(System.Delegate.Remove(this.cz, value)));
+                this.videoSensorDeleteCompleted = ((VideoSensorDeleteCompletedEventHandler)(System.Delegate.Remove(this.videoSensorDeleteCompleted, value)));
             }
         }
         
@@ -286,13 +286,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Adding the same handler again runs it again on each completion.
-                this.da = ((VideoSensorHasMetadataCompletedEventHandler)(System.Delegate.Combine(this.da, value)));
+                this.videoSensorHasMetadataCompleted = ((VideoSensorHasMetadataCompletedEventHandler)(System.Delegate.Combine(this.videoSensorHasMetadataCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Unsubscribing an absent handler is silently ignored.
-                this.da = ((VideoSensorHasMetadataCompletedEventHandler)(System.Delegate.Remove(this.da, value)));
+                this.videoSensorHasMetadataCompleted = ((VideoSensorHasMetadataCompletedEventHandler)(System.Delegate.Remove(this.videoSensorHasMetadataCompleted, value)));
             }
         }
         
@@ -303,13 +303,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // A null value adds nothing.
-                this.db = ((VideoSensorShowAllTracksCompletedEventHandler)(System.Delegate.Combine(this.db, value)));
+                this.videoSensorShowAllTracksCompleted = ((VideoSensorShowAllTracksCompletedEventHandler)(System.Delegate.Combine(this.videoSensorShowAllTracksCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Emptying the list leaves the field null.
-                this.db = ((VideoSensorShowAllTracksCompletedEventHandler)(System.Delegate.Remove(this.db, value)));
+                this.videoSensorShowAllTracksCompleted = ((VideoSensorShowAllTracksCompletedEventHandler)(System.Delegate.Remove(this.videoSensorShowAllTracksCompleted, value)));
             }
         }
         
@@ -320,13 +320,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Later subscribers run after earlier ones.
-                this.dc = ((VideoSensorExportSettingsCompletedEventHandler)(System.Delegate.Combine(this.dc, value)));
+                this.videoSensorExportSettingsCompleted = ((VideoSensorExportSettingsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorExportSettingsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removal needs an equal delegate, meaning the same target and method.
-                this.dc = ((VideoSensorExportSettingsCompletedEventHandler)(System.Delegate.Remove(this.dc, value)));
+                this.videoSensorExportSettingsCompleted = ((VideoSensorExportSettingsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorExportSettingsCompleted, value)));
             }
         }
         
@@ -337,13 +337,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // The field is replaced with a new list, never edited in place.
-                this.dd = ((VideoSensorImportSettingsCompletedEventHandler)(System.Delegate.Combine(this.dd, value)));
+                this.videoSensorImportSettingsCompleted = ((VideoSensorImportSettingsCompletedEventHandler)(System.Delegate.Combine(this.videoSensorImportSettingsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Double removal is harmless once the handler is gone.
-                this.dd = ((VideoSensorImportSettingsCompletedEventHandler)(System.Delegate.Remove(this.dd, value)));
+                this.videoSensorImportSettingsCompleted = ((VideoSensorImportSettingsCompletedEventHandler)(System.Delegate.Remove(this.videoSensorImportSettingsCompleted, value)));
             }
         }
         
@@ -354,13 +354,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // The first subscriber turns the null field into a one-entry list.
-                this.de = ((RuleGetAllCompletedEventHandler)(System.Delegate.Combine(this.de, value)));
+                this.ruleGetAllCompleted = ((RuleGetAllCompletedEventHandler)(System.Delegate.Combine(this.ruleGetAllCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // The field is null after the last handler is removed.
-                this.de = ((RuleGetAllCompletedEventHandler)(System.Delegate.Remove(this.de, value)));
+                this.ruleGetAllCompleted = ((RuleGetAllCompletedEventHandler)(System.Delegate.Remove(this.ruleGetAllCompleted, value)));
             }
         }
         
@@ -371,13 +371,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Duplicate handlers are invoked once per subscription.
-                this.df = ((RuleGetCompletedEventHandler)(System.Delegate.Combine(this.df, value)));
+                this.ruleGetCompleted = ((RuleGetCompletedEventHandler)(System.Delegate.Combine(this.ruleGetCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removal affects only the last matching entry.
-                this.df = ((RuleGetCompletedEventHandler)(System.Delegate.Remove(this.df, value)));
+                this.ruleGetCompleted = ((RuleGetCompletedEventHandler)(System.Delegate.Remove(this.ruleGetCompleted, value)));
             }
         }
         
@@ -388,13 +388,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Subscribers run in the order they were added.
-                this.dg = ((RuleUpdateCompletedEventHandler)(System.Delegate.Combine(this.dg, value)));
+                this.ruleUpdateCompleted = ((RuleUpdateCompletedEventHandler)(System.Delegate.Combine(this.ruleUpdateCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removing a handler that is absent changes nothing.
-                this.dg = ((RuleUpdateCompletedEventHandler)(System.Delegate.Remove(this.dg, value)));
+                this.ruleUpdateCompleted = ((RuleUpdateCompletedEventHandler)(System.Delegate.Remove(this.ruleUpdateCompleted, value)));
             }
         }
         
@@ -405,13 +405,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Adding a null handler leaves the list unchanged.
-                this.dh = ((RuleAddCompletedEventHandler)(System.Delegate.Combine(this.dh, value)));
+                this.ruleAddCompleted = ((RuleAddCompletedEventHandler)(System.Delegate.Combine(this.ruleAddCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // The field is null again when no handlers remain.
-                this.dh = ((RuleAddCompletedEventHandler)(System.Delegate.Remove(this.dh, value)));
+                this.ruleAddCompleted = ((RuleAddCompletedEventHandler)(System.Delegate.Remove(this.ruleAddCompleted, value)));
             }
         }
         
@@ -422,13 +422,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // A new list is built on each add.
-                this.di = ((RuleDelCompletedEventHandler)(System.Delegate.Combine(this.di, value)));
+                this.ruleDelCompleted = ((RuleDelCompletedEventHandler)(System.Delegate.Combine(this.ruleDelCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // An unknown handler is ignored without error.
-                this.di = ((RuleDelCompletedEventHandler)(System.Delegate.Remove(this.di, value)));
+                this.ruleDelCompleted = ((RuleDelCompletedEventHandler)(System.Delegate.Remove(this.ruleDelCompleted, value)));
             }
         }
         
@@ -439,13 +439,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Duplicates stay as separate entries.
-                this.dj = ((RuleGetActionsCompletedEventHandler)(System.Delegate.Combine(this.dj, value)));
+                this.ruleGetActionsCompleted = ((RuleGetActionsCompletedEventHandler)(System.Delegate.Combine(this.ruleGetActionsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // The last occurrence is removed first.
-                this.dj = ((RuleGetActionsCompletedEventHandler)(System.Delegate.Remove(this.dj, value)));
+                this.ruleGetActionsCompleted = ((RuleGetActionsCompletedEventHandler)(System.Delegate.Remove(this.ruleGetActionsCompleted, value)));
             }
         }
         
@@ -456,13 +456,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Combine appends the handler after the existing ones.
-                this.dk = ((RuleAddActionsCompletedEventHandler)(System.Delegate.Combine(this.dk, value)));
+                this.ruleAddActionsCompleted = ((RuleAddActionsCompletedEventHandler)(System.Delegate.Combine(this.ruleAddActionsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removing everything leaves the field null.
-                this.dk = ((RuleAddActionsCompletedEventHandler)(System.Delegate.Remove(this.dk, value)));
+                this.ruleAddActionsCompleted = ((RuleAddActionsCompletedEventHandler)(System.Delegate.Remove(this.ruleAddActionsCompleted, value)));
             }
         }
         
@@ -473,13 +473,13 @@ namespace WSManager.ViGateway {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 // Repeat subscriptions multiply the callbacks.
-                this.dl = ((RuleDelActionsCompletedEventHandler)(System.Delegate.Combine(this.dl, value)));
+                this.ruleDelActionsCompleted = ((RuleDelActionsCompletedEventHandler)(System.Delegate.Combine(this.ruleDelActionsCompleted, value)));
             }
             [System.Diagnostics.DebuggerStepThroughAttribute()]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
                 // Removal never throws for a handler that was not added.
-                this.dl = ((RuleDelActionsCompletedEventHandler)(System.Delegate.Remove(this.dl, value)));
+                this.ruleDelActionsCompleted = ((RuleDelActionsCompletedEventHandler)(System.Delegate.Remove(this.ruleDelActionsCompleted, value)));
             }
         }
     }

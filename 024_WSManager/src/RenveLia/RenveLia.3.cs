@@ -12,164 +12,164 @@ namespace WSManager.ViGateway {
             // Handlers are combined with delegate semantics. Adding the same handler twice makes
             // it run twice. Removing a handler that was never added does nothing. The same rules
             // apply to every event below.
-            add { this.gm += value; }
-            remove { this.gm -= value; }
+            add { this.sceneGetAllCompleted += value; }
+            remove { this.sceneGetAllCompleted -= value; }
         }
 
         /// <remarks/>
         public event SceneGetCompletedEventHandler SceneGetCompleted {
-            add { this.gn += value; }
-            remove { this.gn -= value; }
+            add { this.sceneGetCompleted += value; }
+            remove { this.sceneGetCompleted -= value; }
         }
 
         /// <remarks/>
         public event SceneAddCompletedEventHandler SceneAddCompleted {
-            add { this.go += value; }
-            remove { this.go -= value; }
+            add { this.sceneAddCompleted += value; }
+            remove { this.sceneAddCompleted -= value; }
         }
 
         /// <remarks/>
         public event SceneDelCompletedEventHandler SceneDelCompleted {
-            add { this.gp += value; }
-            remove { this.gp -= value; }
+            add { this.sceneDelCompleted += value; }
+            remove { this.sceneDelCompleted -= value; }
         }
 
         /// <remarks/>
         public event SceneUpdateCompletedEventHandler SceneUpdateCompleted {
-            add { this.gq += value; }
-            remove { this.gq -= value; }
+            add { this.sceneUpdateCompleted += value; }
+            remove { this.sceneUpdateCompleted -= value; }
         }
 
         /// <remarks/>
         public event SceneStartIndexingCompletedEventHandler SceneStartIndexingCompleted {
-            add { this.gr += value; }
-            remove { this.gr -= value; }
+            add { this.sceneStartIndexingCompleted += value; }
+            remove { this.sceneStartIndexingCompleted -= value; }
         }
         
         /// <remarks/>
         public event SceneStopIndexingCompletedEventHandler SceneStopIndexingCompleted {
-            add { this.gs += value; }
-            remove { this.gs -= value; }
+            add { this.sceneStopIndexingCompleted += value; }
+            remove { this.sceneStopIndexingCompleted -= value; }
         }
         
         /// <remarks/>
         public event SceneStartPlaybackCompletedEventHandler SceneStartPlaybackCompleted {
-            add { this.gt += value; }
-            remove { this.gt -= value; }
+            add { this.sceneStartPlaybackCompleted += value; }
+            remove { this.sceneStartPlaybackCompleted -= value; }
         }
         
         /// <remarks/>
         public event SceneStopPlaybackCompletedEventHandler SceneStopPlaybackCompleted {
-            add { this.gu += value; }
-            remove { this.gu -= value; }
+            add { this.sceneStopPlaybackCompleted += value; }
+            remove { this.sceneStopPlaybackCompleted -= value; }
         }
 
         /// <remarks/>
         public event GeoMapGetCompletedEventHandler GeoMapGetCompleted {
-            add { this.gv += value; }
-            remove { this.gv -= value; }
+            add { this.geoMapGetCompleted += value; }
+            remove { this.geoMapGetCompleted -= value; }
         }
 
         /// <remarks/>
         public event GeoMapAddCompletedEventHandler GeoMapAddCompleted {
-            add { this.gw += value; }
-            remove { this.gw -= value; }
+            add { this.geoMapAddCompleted += value; }
+            remove { this.geoMapAddCompleted -= value; }
         }
 
         /// <remarks/>
         public event GeoMapUpdateCompletedEventHandler GeoMapUpdateCompleted {
-            add { this.gx += value; }
-            remove { this.gx -= value; }
+            add { this.geoMapUpdateCompleted += value; }
+            remove { this.geoMapUpdateCompleted -= value; }
         }
 
         /// <remarks/>
         public event GeoMapClearReferencePointsCompletedEventHandler GeoMapClearReferencePointsCompleted {
-            add { this.gy += value; }
-            remove { this.gy -= value; }
+            add { this.geoMapClearReferencePointsCompleted += value; }
+            remove { this.geoMapClearReferencePointsCompleted -= value; }
         }
 
         /// <remarks/>
         public event GeoMapDelCompletedEventHandler GeoMapDelCompleted {
-            add { this.gz += value; }
-            remove { this.gz -= value; }
+            add { this.geoMapDelCompleted += value; }
+            remove { this.geoMapDelCompleted -= value; }
         }
 
         /// <remarks/>
         public event SensorMoveToSiteCompletedEventHandler SensorMoveToSiteCompleted {
-            add { this.ha += value; }
-            remove { this.ha -= value; }
+            add { this.sensorMoveToSiteCompleted += value; }
+            remove { this.sensorMoveToSiteCompleted -= value; }
         }
 
         /// <remarks/>
         public event ForceDefinitionCompletedEventHandler ForceDefinitionCompleted {
-            add { this.hb += value; }
-            remove { this.hb -= value; }
+            add { this.forceDefinitionCompleted += value; }
+            remove { this.forceDefinitionCompleted -= value; }
         }
 
         /// <remarks/>
         public event AgentDiscoveryStartScanCompletedEventHandler AgentDiscoveryStartScanCompleted {
-            add { this.hc += value; }
-            remove { this.hc -= value; }
+            add { this.agentDiscoveryStartScanCompleted += value; }
+            remove { this.agentDiscoveryStartScanCompleted -= value; }
         }
         
         /// <remarks/>
         public event AgentDiscoveryStopScanCompletedEventHandler AgentDiscoveryStopScanCompleted {
-            add { this.hd += value; }
-            remove { this.hd -= value; }
+            add { this.agentDiscoveryStopScanCompleted += value; }
+            remove { this.agentDiscoveryStopScanCompleted -= value; }
         }
         
         /// <remarks/>
         public event AgentDiscoveryGetScanResultsCompletedEventHandler AgentDiscoveryGetScanResultsCompleted {
-            add { this.he += value; }
-            remove { this.he -= value; }
+            add { this.agentDiscoveryGetScanResultsCompleted += value; }
+            remove { this.agentDiscoveryGetScanResultsCompleted -= value; }
         }
 
         /// <remarks/>
         public event LogGetFilteredCompletedEventHandler LogGetFilteredCompleted {
-            add { this.hf += value; }
-            remove { this.hf -= value; }
+            add { this.logGetFilteredCompleted += value; }
+            remove { this.logGetFilteredCompleted -= value; }
         }
         
         /// <remarks/>
         public event LogGetLogEntitiesCompletedEventHandler LogGetLogEntitiesCompleted {
-            add { this.hg += value; }
-            remove { this.hg -= value; }
+            add { this.logGetLogEntitiesCompleted += value; }
+            remove { this.logGetLogEntitiesCompleted -= value; }
         }
         
         /// <remarks/>
         public event LogDelCompletedEventHandler LogDelCompleted {
-            add { this.hh += value; }
-            remove { this.hh -= value; }
+            add { this.logDelCompleted += value; }
+            remove { this.logDelCompleted -= value; }
         }
 
         /// <remarks/>
         public event StatisticsDellAllCompletedEventHandler StatisticsDellAllCompleted {
-            add { this.hi += value; }
-            remove { this.hi -= value; }
+            add { this.statisticsDellAllCompleted += value; }
+            remove { this.statisticsDellAllCompleted -= value; }
         }
 
         /// <remarks/>
         public event ClientConnectedCompletedEventHandler ClientConnectedCompleted {
-            add { this.hj += value; }
-            remove { this.hj -= value; }
+            add { this.clientConnectedCompleted += value; }
+            remove { this.clientConnectedCompleted -= value; }
         }
 
         /// <remarks/>
         public event ClientConnected2CompletedEventHandler ClientConnected2Completed {
-            add { this.hk += value; }
-            remove { this.hk -= value; }
+            add { this.clientConnected2Completed += value; }
+            remove { this.clientConnected2Completed -= value; }
         }
 
         /// <remarks/>
         public event GetDBInformationCompletedEventHandler GetDBInformationCompleted {
-            add { this.hl += value; }
-            remove { this.hl -= value; }
+            add { this.getDBInformationCompleted += value; }
+            remove { this.getDBInformationCompleted -= value; }
         }
 
         /// <remarks/>
         public event SiteOverwriteSchedulesCompletedEventHandler SiteOverwriteSchedulesCompleted {
-            add { this.hm += value; }
-            remove { this.hm -= value; }
+            add { this.siteOverwriteSchedulesCompleted += value; }
+            remove { this.siteOverwriteSchedulesCompleted -= value; }
         }
 
         /// <remarks/>
@@ -213,11 +213,11 @@ namespace WSManager.ViGateway {
         private void OnScheduleAddOperationCompleted(object arg) {
             // With no handler attached, the completion is dropped silently, including any error or
             // cancellation it carries.
-            if ((this.f != null)) {
+            if ((this.scheduleAddCompleted != null)) {
                 // The posted argument is always the InvokeCompletedEventArgs built by the async
                 // invoke. Error and Cancelled are passed on unchanged for the handler to check.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.f(this, new ScheduleAddCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.scheduleAddCompleted(this, new ScheduleAddCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

@@ -12,11 +12,11 @@ namespace WSManager.ViGateway {
         /// cancellation and user state are forwarded.
         /// </summary>
         private void OnVideoSensorEnableBIOperationCompleted(object arg) {
-            if ((this.ch != null)) {
+            if ((this.videoSensorEnableBICompleted != null)) {
                 // The cast holds because InvokeAsync always hands its callback an
                 // InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ch(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorEnableBICompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -71,11 +71,11 @@ namespace WSManager.ViGateway {
         /// dropped. A handler attached later does not see earlier results.
         /// </summary>
         private void OnVideoSensorGetRulesOperationCompleted(object arg) {
-            if ((this.ci != null)) {
+            if ((this.videoSensorGetRulesCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The typed args receive the whole results array and the rules are read from it
                 // there, not here.
-                this.ci(this, new VideoSensorGetRulesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetRulesCompleted(this, new VideoSensorGetRulesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -106,9 +106,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetRulesBySensorExternalIdOperationCompleted(object arg) {
-            if ((this.cj != null)) {
+            if ((this.videoSensorGetRulesBySensorExternalIdCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cj(this, new VideoSensorGetRulesBySensorExternalIdCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetRulesBySensorExternalIdCompleted(this, new VideoSensorGetRulesBySensorExternalIdCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -138,9 +138,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetFrameOperationCompleted(object arg) {
-            if ((this.ck != null)) {
+            if ((this.videoSensorGetFrameCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ck(this, new VideoSensorGetFrameCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetFrameCompleted(this, new VideoSensorGetFrameCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -172,11 +172,11 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetFrameExOperationCompleted(object arg) {
-            if ((this.cl != null)) {
+            if ((this.videoSensorGetFrameExCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // The event args get both the success flag and the frame string inside the results
                 // array.
-                this.cl(this, new VideoSensorGetFrameExCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetFrameExCompleted(this, new VideoSensorGetFrameExCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -205,9 +205,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetReferenceImageOperationCompleted(object arg) {
-            if ((this.cm != null)) {
+            if ((this.videoSensorGetReferenceImageCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cm(this, new VideoSensorGetReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetReferenceImageCompleted(this, new VideoSensorGetReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -240,9 +240,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorCreateReferenceImageOperationCompleted(object arg) {
-            if ((this.cn != null)) {
+            if ((this.videoSensorCreateReferenceImageCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cn(this, new VideoSensorCreateReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorCreateReferenceImageCompleted(this, new VideoSensorCreateReferenceImageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -273,10 +273,10 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorAddReferenceImageOperationCompleted(object arg) {
-            if ((this.co != null)) {
+            if ((this.videoSensorAddReferenceImageCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Void operation, so plain AsyncCompletedEventArgs with no results is raised.
-                this.co(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorAddReferenceImageCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -305,9 +305,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorAddReferenceImageMetadataOperationCompleted(object arg) {
-            if ((this.cp != null)) {
+            if ((this.videoSensorAddReferenceImageMetadataCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cp(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorAddReferenceImageMetadataCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -335,9 +335,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetCalibrationsOperationCompleted(object arg) {
-            if ((this.cq != null)) {
+            if ((this.videoSensorGetCalibrationsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cq(this, new VideoSensorGetCalibrationsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetCalibrationsCompleted(this, new VideoSensorGetCalibrationsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -366,9 +366,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorAddCalibrationsOperationCompleted(object arg) {
-            if ((this.cr != null)) {
+            if ((this.videoSensorAddCalibrationsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cr(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorAddCalibrationsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -397,9 +397,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorDelCalibrationsOperationCompleted(object arg) {
-            if ((this.cs != null)) {
+            if ((this.videoSensorDelCalibrationsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cs(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorDelCalibrationsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -428,9 +428,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorUpdateCalibrationsOperationCompleted(object arg) {
-            if ((this.ct != null)) {
+            if ((this.videoSensorUpdateCalibrationsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ct(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorUpdateCalibrationsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -463,9 +463,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorActivateAnalyticsOperationCompleted(object arg) {
-            if ((this.cu != null)) {
+            if ((this.videoSensorActivateAnalyticsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cu(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorActivateAnalyticsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -500,9 +500,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetStatusHistoryOperationCompleted(object arg) {
-            if ((this.cv != null)) {
+            if ((this.videoSensorGetStatusHistoryCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cv(this, new VideoSensorGetStatusHistoryCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetStatusHistoryCompleted(this, new VideoSensorGetStatusHistoryCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -535,9 +535,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorGetObjectCountsOperationCompleted(object arg) {
-            if ((this.cw != null)) {
+            if ((this.videoSensorGetObjectCountsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cw(this, new VideoSensorGetObjectCountsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorGetObjectCountsCompleted(this, new VideoSensorGetObjectCountsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
 
@@ -578,9 +578,9 @@ namespace WSManager.ViGateway {
         /// Mapping returns no data, so only error, cancellation and user state are forwarded.
         /// </summary>
         private void OnVideoSensorMapToVmsOperationCompleted(object arg) {
-            if ((this.cx != null)) {
+            if ((this.videoSensorMapToVmsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cx(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorMapToVmsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -610,9 +610,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnVideoSensorUnMapFromVmsOperationCompleted(object arg) {
-            if ((this.cy != null)) {
+            if ((this.videoSensorUnMapFromVmsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.cy(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.videoSensorUnMapFromVmsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

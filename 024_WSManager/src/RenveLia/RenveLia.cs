@@ -18,7 +18,7 @@ namespace WSManager.ViGateway {
                 // The field is read once before the loop. Each retry then reuses the value
                 // CompareExchange returned, so the field is not read a second time for a new
                 // snapshot.
-                AgentGetVideoSensorsCompletedEventHandler a = this.bl;
+                AgentGetVideoSensorsCompletedEventHandler a = this.agentGetVideoSensorsCompleted;
                 AgentGetVideoSensorsCompletedEventHandler b;
                 do {
                     b = a;
@@ -32,14 +32,14 @@ namespace WSManager.ViGateway {
                     // thread added or removed a handler in between, the return value differs from
                     // b and the loop rebuilds c from that newer list. Without this retry one of
                     // the two changes would be silently lost.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bl, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentGetVideoSensorsCompleted, c, b);
                 }
                 while ((a != b));
             }
             // Unsubscribing a handler that was never added is not an error. The loop runs once and
             // stores the unchanged list back.
             remove {
-                AgentGetVideoSensorsCompletedEventHandler a = this.bl;
+                AgentGetVideoSensorsCompletedEventHandler a = this.agentGetVideoSensorsCompleted;
                 AgentGetVideoSensorsCompletedEventHandler b;
                 do {
                     b = a;
@@ -50,7 +50,7 @@ namespace WSManager.ViGateway {
                     AgentGetVideoSensorsCompletedEventHandler c = ((AgentGetVideoSensorsCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // This uses the same compare-and-retry rule as the add accessor, so two
                     // concurrent removals, or a removal racing an addition, both take effect.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bl, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentGetVideoSensorsCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -62,26 +62,26 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentGetPtzInterfacesCompletedEventHandler AgentGetPtzInterfacesCompleted {
             add {
-                AgentGetPtzInterfacesCompletedEventHandler a = this.bm;
+                AgentGetPtzInterfacesCompletedEventHandler a = this.agentGetPtzInterfacesCompleted;
                 AgentGetPtzInterfacesCompletedEventHandler b;
                 do {
                     b = a;
                     AgentGetPtzInterfacesCompletedEventHandler c = ((AgentGetPtzInterfacesCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // The exchange only succeeds against the exact list that Combine extended. A
                     // stale snapshot makes the loop try again.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bm, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentGetPtzInterfacesCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                AgentGetPtzInterfacesCompletedEventHandler a = this.bm;
+                AgentGetPtzInterfacesCompletedEventHandler a = this.agentGetPtzInterfacesCompleted;
                 AgentGetPtzInterfacesCompletedEventHandler b;
                 do {
                     b = a;
                     AgentGetPtzInterfacesCompletedEventHandler c = ((AgentGetPtzInterfacesCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // When several threads remove at once, each retry works on the list the
                     // winning thread left behind.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bm, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentGetPtzInterfacesCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -93,24 +93,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentQueryCompletedEventHandler AgentQueryCompleted {
             add {
-                AgentQueryCompletedEventHandler a = this.bn;
+                AgentQueryCompletedEventHandler a = this.agentQueryCompleted;
                 AgentQueryCompletedEventHandler b;
                 do {
                     b = a;
                     AgentQueryCompletedEventHandler c = ((AgentQueryCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // Combine appends value at the end, so handlers run in the order they were
                     // added.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bn, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentQueryCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                AgentQueryCompletedEventHandler a = this.bn;
+                AgentQueryCompletedEventHandler a = this.agentQueryCompleted;
                 AgentQueryCompletedEventHandler b;
                 do {
                     b = a;
                     AgentQueryCompletedEventHandler c = ((AgentQueryCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bn, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentQueryCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -122,24 +122,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentAddLiveCompletedEventHandler AgentAddLiveCompleted {
             add {
-                AgentAddLiveCompletedEventHandler a = this.bo;
+                AgentAddLiveCompletedEventHandler a = this.agentAddLiveCompleted;
                 AgentAddLiveCompletedEventHandler b;
                 do {
                     b = a;
                     AgentAddLiveCompletedEventHandler c = ((AgentAddLiveCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bo, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentAddLiveCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                AgentAddLiveCompletedEventHandler a = this.bo;
+                AgentAddLiveCompletedEventHandler a = this.agentAddLiveCompleted;
                 AgentAddLiveCompletedEventHandler b;
                 do {
                     b = a;
                     AgentAddLiveCompletedEventHandler c = ((AgentAddLiveCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // If value is not present, c equals b, the exchange succeeds at once, and the
                     // loop ends after one pass.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bo, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentAddLiveCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -151,23 +151,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentUpdateCompletedEventHandler AgentUpdateCompleted {
             add {
-                AgentUpdateCompletedEventHandler a = this.bp;
+                AgentUpdateCompletedEventHandler a = this.agentUpdateCompleted;
                 AgentUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     AgentUpdateCompletedEventHandler c = ((AgentUpdateCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // A null value leaves the list as it was.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bp, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                AgentUpdateCompletedEventHandler a = this.bp;
+                AgentUpdateCompletedEventHandler a = this.agentUpdateCompleted;
                 AgentUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     AgentUpdateCompletedEventHandler c = ((AgentUpdateCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bp, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -178,23 +178,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentDelCompletedEventHandler AgentDelCompleted {
             add {
-                AgentDelCompletedEventHandler a = this.bq;
+                AgentDelCompletedEventHandler a = this.agentDelCompleted;
                 AgentDelCompletedEventHandler b;
                 do {
                     b = a;
                     AgentDelCompletedEventHandler c = ((AgentDelCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bq, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentDelCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                AgentDelCompletedEventHandler a = this.bq;
+                AgentDelCompletedEventHandler a = this.agentDelCompleted;
                 AgentDelCompletedEventHandler b;
                 do {
                     b = a;
                     AgentDelCompletedEventHandler c = ((AgentDelCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // After the last handler is removed the field goes back to null.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bq, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentDelCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -205,24 +205,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentMoveToSiteCompletedEventHandler AgentMoveToSiteCompleted {
             add {
-                AgentMoveToSiteCompletedEventHandler a = this.br;
+                AgentMoveToSiteCompletedEventHandler a = this.agentMoveToSiteCompleted;
                 AgentMoveToSiteCompletedEventHandler b;
                 do {
                     b = a;
                     AgentMoveToSiteCompletedEventHandler c = ((AgentMoveToSiteCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // The loop ends only when the field still matched b at the moment of the
                     // exchange.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.br, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentMoveToSiteCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                AgentMoveToSiteCompletedEventHandler a = this.br;
+                AgentMoveToSiteCompletedEventHandler a = this.agentMoveToSiteCompleted;
                 AgentMoveToSiteCompletedEventHandler b;
                 do {
                     b = a;
                     AgentMoveToSiteCompletedEventHandler c = ((AgentMoveToSiteCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.br, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.agentMoveToSiteCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -234,24 +234,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetCompletedEventHandler VideoSensorGetCompleted {
             add {
-                VideoSensorGetCompletedEventHandler a = this.bs;
+                VideoSensorGetCompletedEventHandler a = this.videoSensorGetCompleted;
                 VideoSensorGetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetCompletedEventHandler c = ((VideoSensorGetCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bs, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetCompletedEventHandler a = this.bs;
+                VideoSensorGetCompletedEventHandler a = this.videoSensorGetCompleted;
                 VideoSensorGetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetCompletedEventHandler c = ((VideoSensorGetCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // Remove takes out the most recently added matching entry and keeps earlier
                     // duplicates.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bs, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -262,24 +262,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetSensorIdByHostCompletedEventHandler VideoSensorGetSensorIdByHostCompleted {
             add {
-                VideoSensorGetSensorIdByHostCompletedEventHandler a = this.bt;
+                VideoSensorGetSensorIdByHostCompletedEventHandler a = this.videoSensorGetSensorIdByHostCompleted;
                 VideoSensorGetSensorIdByHostCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetSensorIdByHostCompletedEventHandler c = ((VideoSensorGetSensorIdByHostCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // If a concurrent change happens, the returned value becomes the next snapshot
                     // for the retry.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bt, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetSensorIdByHostCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetSensorIdByHostCompletedEventHandler a = this.bt;
+                VideoSensorGetSensorIdByHostCompletedEventHandler a = this.videoSensorGetSensorIdByHostCompleted;
                 VideoSensorGetSensorIdByHostCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetSensorIdByHostCompletedEventHandler c = ((VideoSensorGetSensorIdByHostCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bt, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetSensorIdByHostCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -290,23 +290,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetFilteredCompletedEventHandler VideoSensorGetFilteredCompleted {
             add {
-                VideoSensorGetFilteredCompletedEventHandler a = this.bu;
+                VideoSensorGetFilteredCompletedEventHandler a = this.videoSensorGetFilteredCompleted;
                 VideoSensorGetFilteredCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetFilteredCompletedEventHandler c = ((VideoSensorGetFilteredCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bu, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetFilteredCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetFilteredCompletedEventHandler a = this.bu;
+                VideoSensorGetFilteredCompletedEventHandler a = this.videoSensorGetFilteredCompleted;
                 VideoSensorGetFilteredCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetFilteredCompletedEventHandler c = ((VideoSensorGetFilteredCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // Removing a handler that is absent leaves the list unchanged.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bu, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetFilteredCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -317,23 +317,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetPtzPresetsCompletedEventHandler VideoSensorGetPtzPresetsCompleted {
             add {
-                VideoSensorGetPtzPresetsCompletedEventHandler a = this.bv;
+                VideoSensorGetPtzPresetsCompletedEventHandler a = this.videoSensorGetPtzPresetsCompleted;
                 VideoSensorGetPtzPresetsCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetPtzPresetsCompletedEventHandler c = ((VideoSensorGetPtzPresetsCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // The exchange succeeds only against the snapshot b that this pass extended.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bv, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetPtzPresetsCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetPtzPresetsCompletedEventHandler a = this.bv;
+                VideoSensorGetPtzPresetsCompletedEventHandler a = this.videoSensorGetPtzPresetsCompleted;
                 VideoSensorGetPtzPresetsCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetPtzPresetsCompletedEventHandler c = ((VideoSensorGetPtzPresetsCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bv, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetPtzPresetsCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -345,24 +345,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorUpdatePtzPresetCompletedEventHandler VideoSensorUpdatePtzPresetCompleted {
             add {
-                VideoSensorUpdatePtzPresetCompletedEventHandler a = this.bw;
+                VideoSensorUpdatePtzPresetCompletedEventHandler a = this.videoSensorUpdatePtzPresetCompleted;
                 VideoSensorUpdatePtzPresetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorUpdatePtzPresetCompletedEventHandler c = ((VideoSensorUpdatePtzPresetCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bw, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorUpdatePtzPresetCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorUpdatePtzPresetCompletedEventHandler a = this.bw;
+                VideoSensorUpdatePtzPresetCompletedEventHandler a = this.videoSensorUpdatePtzPresetCompleted;
                 VideoSensorUpdatePtzPresetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorUpdatePtzPresetCompletedEventHandler c = ((VideoSensorUpdatePtzPresetCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // When the result of Remove is null, the field holds null and the event has no
                     // subscribers.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bw, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorUpdatePtzPresetCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -374,24 +374,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorAddPtzPresetCompletedEventHandler VideoSensorAddPtzPresetCompleted {
             add {
-                VideoSensorAddPtzPresetCompletedEventHandler a = this.bx;
+                VideoSensorAddPtzPresetCompletedEventHandler a = this.videoSensorAddPtzPresetCompleted;
                 VideoSensorAddPtzPresetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorAddPtzPresetCompletedEventHandler c = ((VideoSensorAddPtzPresetCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // A retry never repeats a change the other thread made, because Combine runs
                     // again on the newest list.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bx, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorAddPtzPresetCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorAddPtzPresetCompletedEventHandler a = this.bx;
+                VideoSensorAddPtzPresetCompletedEventHandler a = this.videoSensorAddPtzPresetCompleted;
                 VideoSensorAddPtzPresetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorAddPtzPresetCompletedEventHandler c = ((VideoSensorAddPtzPresetCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bx, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorAddPtzPresetCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -403,23 +403,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorDeletePtzPresetCompletedEventHandler VideoSensorDeletePtzPresetCompleted {
             add {
-                VideoSensorDeletePtzPresetCompletedEventHandler a = this.bz;
+                VideoSensorDeletePtzPresetCompletedEventHandler a = this.videoSensorDeletePtzPresetCompleted;
                 VideoSensorDeletePtzPresetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorDeletePtzPresetCompletedEventHandler c = ((VideoSensorDeletePtzPresetCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bz, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorDeletePtzPresetCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorDeletePtzPresetCompletedEventHandler a = this.bz;
+                VideoSensorDeletePtzPresetCompletedEventHandler a = this.videoSensorDeletePtzPresetCompleted;
                 VideoSensorDeletePtzPresetCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorDeletePtzPresetCompletedEventHandler c = ((VideoSensorDeletePtzPresetCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // A handler that was never subscribed is ignored.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.bz, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorDeletePtzPresetCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -430,24 +430,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorUpdateCompletedEventHandler VideoSensorUpdateCompleted {
             add {
-                VideoSensorUpdateCompletedEventHandler a = this.ca;
+                VideoSensorUpdateCompletedEventHandler a = this.videoSensorUpdateCompleted;
                 VideoSensorUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorUpdateCompletedEventHandler c = ((VideoSensorUpdateCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // Combine leaves b intact, and this matters: if the exchange fails, b is
                     // simply thrown away and nothing else is affected.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ca, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorUpdateCompletedEventHandler a = this.ca;
+                VideoSensorUpdateCompletedEventHandler a = this.videoSensorUpdateCompleted;
                 VideoSensorUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorUpdateCompletedEventHandler c = ((VideoSensorUpdateCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ca, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -458,24 +458,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event PtzInterfaceUpdateCompletedEventHandler PtzInterfaceUpdateCompleted {
             add {
-                PtzInterfaceUpdateCompletedEventHandler a = this.cb;
+                PtzInterfaceUpdateCompletedEventHandler a = this.ptzInterfaceUpdateCompleted;
                 PtzInterfaceUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     PtzInterfaceUpdateCompletedEventHandler c = ((PtzInterfaceUpdateCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cb, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.ptzInterfaceUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                PtzInterfaceUpdateCompletedEventHandler a = this.cb;
+                PtzInterfaceUpdateCompletedEventHandler a = this.ptzInterfaceUpdateCompleted;
                 PtzInterfaceUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     PtzInterfaceUpdateCompletedEventHandler c = ((PtzInterfaceUpdateCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // Duplicate handlers are removed one at a time, starting with the last one
                     // added.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cb, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.ptzInterfaceUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -486,23 +486,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event PtzParamsUpdateCompletedEventHandler PtzParamsUpdateCompleted {
             add {
-                PtzParamsUpdateCompletedEventHandler a = this.cc;
+                PtzParamsUpdateCompletedEventHandler a = this.ptzParamsUpdateCompleted;
                 PtzParamsUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     PtzParamsUpdateCompletedEventHandler c = ((PtzParamsUpdateCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // The loop repeats only while another thread changes this same field.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cc, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.ptzParamsUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                PtzParamsUpdateCompletedEventHandler a = this.cc;
+                PtzParamsUpdateCompletedEventHandler a = this.ptzParamsUpdateCompleted;
                 PtzParamsUpdateCompletedEventHandler b;
                 do {
                     b = a;
                     PtzParamsUpdateCompletedEventHandler c = ((PtzParamsUpdateCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cc, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.ptzParamsUpdateCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -513,23 +513,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event PtzParamsGetCompletedEventHandler PtzParamsGetCompleted {
             add {
-                PtzParamsGetCompletedEventHandler a = this.cd;
+                PtzParamsGetCompletedEventHandler a = this.ptzParamsGetCompleted;
                 PtzParamsGetCompletedEventHandler b;
                 do {
                     b = a;
                     PtzParamsGetCompletedEventHandler c = ((PtzParamsGetCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cd, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.ptzParamsGetCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                PtzParamsGetCompletedEventHandler a = this.cd;
+                PtzParamsGetCompletedEventHandler a = this.ptzParamsGetCompleted;
                 PtzParamsGetCompletedEventHandler b;
                 do {
                     b = a;
                     PtzParamsGetCompletedEventHandler c = ((PtzParamsGetCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // The field ends as null once every handler is gone.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cd, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.ptzParamsGetCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -540,23 +540,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorStartAslCompletedEventHandler VideoSensorStartAslCompleted {
             add {
-                VideoSensorStartAslCompletedEventHandler a = this.ce;
+                VideoSensorStartAslCompletedEventHandler a = this.videoSensorStartAslCompleted;
                 VideoSensorStartAslCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorStartAslCompletedEventHandler c = ((VideoSensorStartAslCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // A stale snapshot causes a retry, never a lost handler.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ce, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorStartAslCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorStartAslCompletedEventHandler a = this.ce;
+                VideoSensorStartAslCompletedEventHandler a = this.videoSensorStartAslCompleted;
                 VideoSensorStartAslCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorStartAslCompletedEventHandler c = ((VideoSensorStartAslCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ce, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorStartAslCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -567,23 +567,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorStopAslCompletedEventHandler VideoSensorStopAslCompleted {
             add {
-                VideoSensorStopAslCompletedEventHandler a = this.cf;
+                VideoSensorStopAslCompletedEventHandler a = this.videoSensorStopAslCompleted;
                 VideoSensorStopAslCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorStopAslCompletedEventHandler c = ((VideoSensorStopAslCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cf, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorStopAslCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorStopAslCompletedEventHandler a = this.cf;
+                VideoSensorStopAslCompletedEventHandler a = this.videoSensorStopAslCompleted;
                 VideoSensorStopAslCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorStopAslCompletedEventHandler c = ((VideoSensorStopAslCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // The same handler value removes one matching entry, the last one in the list.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cf, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorStopAslCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -594,23 +594,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorEnableMetadataRecordingCompletedEventHandler VideoSensorEnableMetadataRecordingCompleted {
             add {
-                VideoSensorEnableMetadataRecordingCompletedEventHandler a = this.cg;
+                VideoSensorEnableMetadataRecordingCompletedEventHandler a = this.videoSensorEnableMetadataRecordingCompleted;
                 VideoSensorEnableMetadataRecordingCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorEnableMetadataRecordingCompletedEventHandler c = ((VideoSensorEnableMetadataRecordingCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // The exchange succeeds only if the field still equals b.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cg, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorEnableMetadataRecordingCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorEnableMetadataRecordingCompletedEventHandler a = this.cg;
+                VideoSensorEnableMetadataRecordingCompletedEventHandler a = this.videoSensorEnableMetadataRecordingCompleted;
                 VideoSensorEnableMetadataRecordingCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorEnableMetadataRecordingCompletedEventHandler c = ((VideoSensorEnableMetadataRecordingCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cg, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorEnableMetadataRecordingCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -621,23 +621,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorEnableBICompletedEventHandler VideoSensorEnableBICompleted {
             add {
-                VideoSensorEnableBICompletedEventHandler a = this.ch;
+                VideoSensorEnableBICompletedEventHandler a = this.videoSensorEnableBICompleted;
                 VideoSensorEnableBICompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorEnableBICompletedEventHandler c = ((VideoSensorEnableBICompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ch, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorEnableBICompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorEnableBICompletedEventHandler a = this.ch;
+                VideoSensorEnableBICompletedEventHandler a = this.videoSensorEnableBICompleted;
                 VideoSensorEnableBICompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorEnableBICompletedEventHandler c = ((VideoSensorEnableBICompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // If value occurs more than once, only the last occurrence is taken out.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ch, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorEnableBICompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -649,24 +649,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetRulesCompletedEventHandler VideoSensorGetRulesCompleted {
             add {
-                VideoSensorGetRulesCompletedEventHandler a = this.ci;
+                VideoSensorGetRulesCompletedEventHandler a = this.videoSensorGetRulesCompleted;
                 VideoSensorGetRulesCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetRulesCompletedEventHandler c = ((VideoSensorGetRulesCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // When threads collide, the losing thread rebuilds c from the list that
                     // CompareExchange returned.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ci, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetRulesCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetRulesCompletedEventHandler a = this.ci;
+                VideoSensorGetRulesCompletedEventHandler a = this.videoSensorGetRulesCompleted;
                 VideoSensorGetRulesCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetRulesCompletedEventHandler c = ((VideoSensorGetRulesCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ci, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetRulesCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -677,24 +677,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetRulesBySensorExternalIdCompletedEventHandler VideoSensorGetRulesBySensorExternalIdCompleted {
             add {
-                VideoSensorGetRulesBySensorExternalIdCompletedEventHandler a = this.cj;
+                VideoSensorGetRulesBySensorExternalIdCompletedEventHandler a = this.videoSensorGetRulesBySensorExternalIdCompleted;
                 VideoSensorGetRulesBySensorExternalIdCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetRulesBySensorExternalIdCompletedEventHandler c = ((VideoSensorGetRulesBySensorExternalIdCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cj, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetRulesBySensorExternalIdCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetRulesBySensorExternalIdCompletedEventHandler a = this.cj;
+                VideoSensorGetRulesBySensorExternalIdCompletedEventHandler a = this.videoSensorGetRulesBySensorExternalIdCompleted;
                 VideoSensorGetRulesBySensorExternalIdCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetRulesBySensorExternalIdCompletedEventHandler c = ((VideoSensorGetRulesBySensorExternalIdCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // An unmatched handler leaves the list unchanged, and the loop ends after one
                     // pass.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cj, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetRulesBySensorExternalIdCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -705,23 +705,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetFrameCompletedEventHandler VideoSensorGetFrameCompleted {
             add {
-                VideoSensorGetFrameCompletedEventHandler a = this.ck;
+                VideoSensorGetFrameCompletedEventHandler a = this.videoSensorGetFrameCompleted;
                 VideoSensorGetFrameCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetFrameCompletedEventHandler c = ((VideoSensorGetFrameCompletedEventHandler)(System.Delegate.Combine(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ck, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetFrameCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetFrameCompletedEventHandler a = this.ck;
+                VideoSensorGetFrameCompletedEventHandler a = this.videoSensorGetFrameCompleted;
                 VideoSensorGetFrameCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetFrameCompletedEventHandler c = ((VideoSensorGetFrameCompletedEventHandler)(System.Delegate.Remove(b, value)));
                     // Removing the last handler sets the field back to null.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.ck, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetFrameCompleted, c, b);
                 }
                 while ((a != b));
             }
@@ -733,24 +733,24 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event VideoSensorGetFrameExCompletedEventHandler VideoSensorGetFrameExCompleted {
             add {
-                VideoSensorGetFrameExCompletedEventHandler a = this.cl;
+                VideoSensorGetFrameExCompletedEventHandler a = this.videoSensorGetFrameExCompleted;
                 VideoSensorGetFrameExCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetFrameExCompletedEventHandler c = ((VideoSensorGetFrameExCompletedEventHandler)(System.Delegate.Combine(b, value)));
                     // The change lands only when the field still holds the snapshot that Combine
                     // extended. Otherwise the loop tries again.
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cl, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetFrameExCompleted, c, b);
                 }
                 while ((a != b));
             }
             remove {
-                VideoSensorGetFrameExCompletedEventHandler a = this.cl;
+                VideoSensorGetFrameExCompletedEventHandler a = this.videoSensorGetFrameExCompleted;
                 VideoSensorGetFrameExCompletedEventHandler b;
                 do {
                     b = a;
                     VideoSensorGetFrameExCompletedEventHandler c = ((VideoSensorGetFrameExCompletedEventHandler)(System.Delegate.Remove(b, value)));
-                    a = System.Threading.Interlocked.CompareExchange(ref this.cl, c, b);
+                    a = System.Threading.Interlocked.CompareExchange(ref this.videoSensorGetFrameExCompleted, c, b);
                 }
                 while ((a != b));
             }

@@ -16,221 +16,221 @@ namespace WSManager.ViGateway {
     
     public partial class ViGateway : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
-        private AgentAddLiveCompletedEventHandler bo;
+        private AgentAddLiveCompletedEventHandler agentAddLiveCompleted;
         
-        private AgentDelCompletedEventHandler bq;
+        private AgentDelCompletedEventHandler agentDelCompleted;
         
-        private AgentDiscoveryGetScanResultsCompletedEventHandler he;
+        private AgentDiscoveryGetScanResultsCompletedEventHandler agentDiscoveryGetScanResultsCompleted;
         
-        private AgentDiscoveryStartScanCompletedEventHandler hc;
+        private AgentDiscoveryStartScanCompletedEventHandler agentDiscoveryStartScanCompleted;
         
-        private AgentDiscoveryStopScanCompletedEventHandler hd;
+        private AgentDiscoveryStopScanCompletedEventHandler agentDiscoveryStopScanCompleted;
         
-        private AgentGetCompletedEventHandler bk;
+        private AgentGetCompletedEventHandler agentGetCompleted;
         
-        private AgentGetAllCompletedEventHandler bj;
+        private AgentGetAllCompletedEventHandler agentGetAllCompleted;
         
-        private AgentGetAssignedASCompletedEventHandler an;
+        private AgentGetAssignedASCompletedEventHandler agentGetAssignedASCompleted;
         
-        private AgentGetPtzInterfacesCompletedEventHandler bm;
+        private AgentGetPtzInterfacesCompletedEventHandler agentGetPtzInterfacesCompleted;
         
-        private AgentGetVideoSensorsCompletedEventHandler bl;
+        private AgentGetVideoSensorsCompletedEventHandler agentGetVideoSensorsCompleted;
         
-        private AgentMoveToSiteCompletedEventHandler br;
+        private AgentMoveToSiteCompletedEventHandler agentMoveToSiteCompleted;
         
-        private AgentQueryCompletedEventHandler bn;
+        private AgentQueryCompletedEventHandler agentQueryCompleted;
         
-        private AgentUpdateCompletedEventHandler bp;
+        private AgentUpdateCompletedEventHandler agentUpdateCompleted;
         
-        private ClientConnectedCompletedEventHandler hj;
+        private ClientConnectedCompletedEventHandler clientConnectedCompleted;
         
-        private ClientConnected2CompletedEventHandler hk;
+        private ClientConnected2CompletedEventHandler clientConnected2Completed;
         
-        private ForceDefinitionCompletedEventHandler hb;
+        private ForceDefinitionCompletedEventHandler forceDefinitionCompleted;
         
-        private GeoMapAddCompletedEventHandler gw;
+        private GeoMapAddCompletedEventHandler geoMapAddCompleted;
         
-        private GeoMapClearReferencePointsCompletedEventHandler gy;
+        private GeoMapClearReferencePointsCompletedEventHandler geoMapClearReferencePointsCompleted;
         
-        private GeoMapDelCompletedEventHandler gz;
+        private GeoMapDelCompletedEventHandler geoMapDelCompleted;
         
-        private GeoMapGetCompletedEventHandler gv;
+        private GeoMapGetCompletedEventHandler geoMapGetCompleted;
         
-        private GeoMapUpdateCompletedEventHandler gx;
+        private GeoMapUpdateCompletedEventHandler geoMapUpdateCompleted;
         
-        private GetDBInformationCompletedEventHandler hl;
+        private GetDBInformationCompletedEventHandler getDBInformationCompleted;
         
-        private LicenseActivateEvaluationCompletedEventHandler ai;
+        private LicenseActivateEvaluationCompletedEventHandler licenseActivateEvaluationCompleted;
         
-        private LicenseActivateLicenseCompletedEventHandler aj;
+        private LicenseActivateLicenseCompletedEventHandler licenseActivateLicenseCompleted;
         
-        private LicenseApplyActivationKeyCompletedEventHandler ak;
+        private LicenseApplyActivationKeyCompletedEventHandler licenseApplyActivationKeyCompleted;
         
-        private LicenseCanUpgradeSoftwareCompletedEventHandler av;
+        private LicenseCanUpgradeSoftwareCompletedEventHandler licenseCanUpgradeSoftwareCompleted;
         
-        private LicenseGetInstallationCodesCompletedEventHandler at;
+        private LicenseGetInstallationCodesCompletedEventHandler licenseGetInstallationCodesCompleted;
         
-        private LicenseGetLicenseSerialNumberCompletedEventHandler am;
+        private LicenseGetLicenseSerialNumberCompletedEventHandler licenseGetLicenseSerialNumberCompleted;
         
-        private LicenseGetLicenseStateCompletedEventHandler ap;
+        private LicenseGetLicenseStateCompletedEventHandler licenseGetLicenseStateCompleted;
         
-        private LicenseIsActivationServerAvailableCompletedEventHandler ax;
+        private LicenseIsActivationServerAvailableCompletedEventHandler licenseIsActivationServerAvailableCompleted;
         
-        private LicenseRuleIsAvailableForSensorsCompletedEventHandler au;
+        private LicenseRuleIsAvailableForSensorsCompletedEventHandler licenseRuleIsAvailableForSensorsCompleted;
         
-        private LicenseSetLicenseSerialNumberCompletedEventHandler aq;
+        private LicenseSetLicenseSerialNumberCompletedEventHandler licenseSetLicenseSerialNumberCompleted;
         
-        private LicenseUpdateLicenseCompletedEventHandler al;
+        private LicenseUpdateLicenseCompletedEventHandler licenseUpdateLicenseCompleted;
         
-        private LicesneBackupLicenseCompletedEventHandler ar;
+        private LicesneBackupLicenseCompletedEventHandler licesneBackupLicenseCompleted;
         
-        private LicesneDeactivateLicenseCompletedEventHandler aw;
+        private LicesneDeactivateLicenseCompletedEventHandler licesneDeactivateLicenseCompleted;
         
-        private LogDelCompletedEventHandler hh;
+        private LogDelCompletedEventHandler logDelCompleted;
         
-        private LogGetFilteredCompletedEventHandler hf;
+        private LogGetFilteredCompletedEventHandler logGetFilteredCompleted;
         
-        private LogGetLogEntitiesCompletedEventHandler hg;
+        private LogGetLogEntitiesCompletedEventHandler logGetLogEntitiesCompleted;
         
-        private PtzInterfaceUpdateCompletedEventHandler cb;
+        private PtzInterfaceUpdateCompletedEventHandler ptzInterfaceUpdateCompleted;
         
-        private PtzParamsGetCompletedEventHandler cd;
+        private PtzParamsGetCompletedEventHandler ptzParamsGetCompleted;
         
-        private PtzParamsUpdateCompletedEventHandler cc;
+        private PtzParamsUpdateCompletedEventHandler ptzParamsUpdateCompleted;
         
-        private RuleAddCompletedEventHandler dh;
+        private RuleAddCompletedEventHandler ruleAddCompleted;
         
-        private RuleAddActionsCompletedEventHandler dk;
+        private RuleAddActionsCompletedEventHandler ruleAddActionsCompleted;
         
-        private RuleDelCompletedEventHandler di;
+        private RuleDelCompletedEventHandler ruleDelCompleted;
         
-        private RuleDelActionsCompletedEventHandler dl;
+        private RuleDelActionsCompletedEventHandler ruleDelActionsCompleted;
         
-        private RuleGetCompletedEventHandler df;
+        private RuleGetCompletedEventHandler ruleGetCompleted;
         
-        private RuleGetActionsCompletedEventHandler dj;
+        private RuleGetActionsCompletedEventHandler ruleGetActionsCompleted;
         
-        private RuleGetAllCompletedEventHandler de;
+        private RuleGetAllCompletedEventHandler ruleGetAllCompleted;
         
-        private RuleUpdateCompletedEventHandler dg;
+        private RuleUpdateCompletedEventHandler ruleUpdateCompleted;
         
-        private SceneAddCompletedEventHandler go;
+        private SceneAddCompletedEventHandler sceneAddCompleted;
         
-        private SceneDelCompletedEventHandler gp;
+        private SceneDelCompletedEventHandler sceneDelCompleted;
         
-        private SceneGetCompletedEventHandler gn;
+        private SceneGetCompletedEventHandler sceneGetCompleted;
         
-        private SceneGetAllCompletedEventHandler gm;
+        private SceneGetAllCompletedEventHandler sceneGetAllCompleted;
         
-        private SceneStartIndexingCompletedEventHandler gr;
+        private SceneStartIndexingCompletedEventHandler sceneStartIndexingCompleted;
         
-        private SceneStartPlaybackCompletedEventHandler gt;
+        private SceneStartPlaybackCompletedEventHandler sceneStartPlaybackCompleted;
         
-        private SceneStopIndexingCompletedEventHandler gs;
+        private SceneStopIndexingCompletedEventHandler sceneStopIndexingCompleted;
         
-        private SceneStopPlaybackCompletedEventHandler gu;
+        private SceneStopPlaybackCompletedEventHandler sceneStopPlaybackCompleted;
         
-        private SceneUpdateCompletedEventHandler gq;
+        private SceneUpdateCompletedEventHandler sceneUpdateCompleted;
         
-        private ScheduleAddCompletedEventHandler f;
+        private ScheduleAddCompletedEventHandler scheduleAddCompleted;
         
-        private SensorMoveToSiteCompletedEventHandler ha;
+        private SensorMoveToSiteCompletedEventHandler sensorMoveToSiteCompleted;
         
-        private SiteAddCompletedEventHandler bf;
+        private SiteAddCompletedEventHandler siteAddCompleted;
         
-        private SiteDelCompletedEventHandler bg;
+        private SiteDelCompletedEventHandler siteDelCompleted;
         
-        private SiteGetCompletedEventHandler bh;
+        private SiteGetCompletedEventHandler siteGetCompleted;
         
-        private SiteGetAgentsCompletedEventHandler be;
+        private SiteGetAgentsCompletedEventHandler siteGetAgentsCompleted;
         
-        private SiteGetAllCompletedEventHandler bd;
+        private SiteGetAllCompletedEventHandler siteGetAllCompleted;
         
-        private SiteOverwriteSchedulesCompletedEventHandler hm;
+        private SiteOverwriteSchedulesCompletedEventHandler siteOverwriteSchedulesCompleted;
         
-        private SiteUpdateCompletedEventHandler bi;
+        private SiteUpdateCompletedEventHandler siteUpdateCompleted;
         
-        private StatisticsDellAllCompletedEventHandler hi;
+        private StatisticsDellAllCompletedEventHandler statisticsDellAllCompleted;
         
-        private UserAddCompletedEventHandler ba;
+        private UserAddCompletedEventHandler userAddCompleted;
         
-        private UserDelCompletedEventHandler ay;
+        private UserDelCompletedEventHandler userDelCompleted;
         
-        private UserGetCompletedEventHandler az;
+        private UserGetCompletedEventHandler userGetCompleted;
         
-        private UserGetAllCompletedEventHandler bc;
+        private UserGetAllCompletedEventHandler userGetAllCompleted;
         
-        private UserModifyCompletedEventHandler bb;
+        private UserModifyCompletedEventHandler userModifyCompleted;
         
-        private VideoSensorActivateAnalyticsCompletedEventHandler cu;
+        private VideoSensorActivateAnalyticsCompletedEventHandler videoSensorActivateAnalyticsCompleted;
         
-        private VideoSensorAddCalibrationsCompletedEventHandler cr;
+        private VideoSensorAddCalibrationsCompletedEventHandler videoSensorAddCalibrationsCompleted;
         
-        private VideoSensorAddPtzPresetCompletedEventHandler bx;
+        private VideoSensorAddPtzPresetCompletedEventHandler videoSensorAddPtzPresetCompleted;
         
-        private VideoSensorAddReferenceImageCompletedEventHandler co;
+        private VideoSensorAddReferenceImageCompletedEventHandler videoSensorAddReferenceImageCompleted;
         
-        private VideoSensorAddReferenceImageMetadataCompletedEventHandler cp;
+        private VideoSensorAddReferenceImageMetadataCompletedEventHandler videoSensorAddReferenceImageMetadataCompleted;
         
-        private VideoSensorCreateReferenceImageCompletedEventHandler cn;
+        private VideoSensorCreateReferenceImageCompletedEventHandler videoSensorCreateReferenceImageCompleted;
         
-        private VideoSensorDelCalibrationsCompletedEventHandler cs;
+        private VideoSensorDelCalibrationsCompletedEventHandler videoSensorDelCalibrationsCompleted;
         
-        private VideoSensorDeleteCompletedEventHandler cz;
+        private VideoSensorDeleteCompletedEventHandler videoSensorDeleteCompleted;
         
-        private VideoSensorDeletePtzPresetCompletedEventHandler bz;
+        private VideoSensorDeletePtzPresetCompletedEventHandler videoSensorDeletePtzPresetCompleted;
         
-        private VideoSensorEnableBICompletedEventHandler ch;
+        private VideoSensorEnableBICompletedEventHandler videoSensorEnableBICompleted;
         
-        private VideoSensorEnableMetadataRecordingCompletedEventHandler cg;
+        private VideoSensorEnableMetadataRecordingCompletedEventHandler videoSensorEnableMetadataRecordingCompleted;
         
-        private VideoSensorExportSettingsCompletedEventHandler dc;
+        private VideoSensorExportSettingsCompletedEventHandler videoSensorExportSettingsCompleted;
         
-        private VideoSensorGetCompletedEventHandler bs;
+        private VideoSensorGetCompletedEventHandler videoSensorGetCompleted;
         
-        private VideoSensorGetAssignedASCompletedEventHandler ao;
+        private VideoSensorGetAssignedASCompletedEventHandler videoSensorGetAssignedASCompleted;
         
-        private VideoSensorGetCalibrationsCompletedEventHandler cq;
+        private VideoSensorGetCalibrationsCompletedEventHandler videoSensorGetCalibrationsCompleted;
         
-        private VideoSensorGetFilteredCompletedEventHandler bu;
+        private VideoSensorGetFilteredCompletedEventHandler videoSensorGetFilteredCompleted;
         
-        private VideoSensorGetFrameCompletedEventHandler ck;
+        private VideoSensorGetFrameCompletedEventHandler videoSensorGetFrameCompleted;
         
-        private VideoSensorGetFrameExCompletedEventHandler cl;
+        private VideoSensorGetFrameExCompletedEventHandler videoSensorGetFrameExCompleted;
         
-        private VideoSensorGetObjectCountsCompletedEventHandler cw;
+        private VideoSensorGetObjectCountsCompletedEventHandler videoSensorGetObjectCountsCompleted;
         
-        private VideoSensorGetPtzPresetsCompletedEventHandler bv;
+        private VideoSensorGetPtzPresetsCompletedEventHandler videoSensorGetPtzPresetsCompleted;
         
-        private VideoSensorGetReferenceImageCompletedEventHandler cm;
+        private VideoSensorGetReferenceImageCompletedEventHandler videoSensorGetReferenceImageCompleted;
         
-        private VideoSensorGetRulesCompletedEventHandler ci;
+        private VideoSensorGetRulesCompletedEventHandler videoSensorGetRulesCompleted;
         
-        private VideoSensorGetRulesBySensorExternalIdCompletedEventHandler cj;
+        private VideoSensorGetRulesBySensorExternalIdCompletedEventHandler videoSensorGetRulesBySensorExternalIdCompleted;
         
-        private VideoSensorGetSensorIdByHostCompletedEventHandler bt;
+        private VideoSensorGetSensorIdByHostCompletedEventHandler videoSensorGetSensorIdByHostCompleted;
         
-        private VideoSensorGetStatusHistoryCompletedEventHandler cv;
+        private VideoSensorGetStatusHistoryCompletedEventHandler videoSensorGetStatusHistoryCompleted;
         
-        private VideoSensorHasMetadataCompletedEventHandler da;
+        private VideoSensorHasMetadataCompletedEventHandler videoSensorHasMetadataCompleted;
         
-        private VideoSensorImportSettingsCompletedEventHandler dd;
+        private VideoSensorImportSettingsCompletedEventHandler videoSensorImportSettingsCompleted;
         
-        private VideoSensorMapToVmsCompletedEventHandler cx;
+        private VideoSensorMapToVmsCompletedEventHandler videoSensorMapToVmsCompleted;
         
-        private VideoSensorShowAllTracksCompletedEventHandler db;
+        private VideoSensorShowAllTracksCompletedEventHandler videoSensorShowAllTracksCompleted;
         
-        private VideoSensorStartAslCompletedEventHandler ce;
+        private VideoSensorStartAslCompletedEventHandler videoSensorStartAslCompleted;
         
-        private VideoSensorStopAslCompletedEventHandler cf;
+        private VideoSensorStopAslCompletedEventHandler videoSensorStopAslCompleted;
         
-        private VideoSensorUnMapFromVmsCompletedEventHandler cy;
+        private VideoSensorUnMapFromVmsCompletedEventHandler videoSensorUnMapFromVmsCompleted;
         
-        private VideoSensorUpdateCompletedEventHandler ca;
+        private VideoSensorUpdateCompletedEventHandler videoSensorUpdateCompleted;
         
-        private VideoSensorUpdateCalibrationsCompletedEventHandler ct;
+        private VideoSensorUpdateCalibrationsCompletedEventHandler videoSensorUpdateCalibrationsCompleted;
         
-        private VideoSensorUpdatePtzPresetCompletedEventHandler bw;
+        private VideoSensorUpdatePtzPresetCompletedEventHandler videoSensorUpdatePtzPresetCompleted;
         
         private System.Threading.SendOrPostCallback AgentMoveToSiteOperationCompleted;
         
@@ -550,9 +550,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnGeoMapAddOperationCompleted(object arg) {
-            if ((this.gw != null)) {
+            if ((this.geoMapAddCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gw(this, new GeoMapAddCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.geoMapAddCompleted(this, new GeoMapAddCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -577,9 +577,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnGeoMapGetOperationCompleted(object arg) {
-            if ((this.gv != null)) {
+            if ((this.geoMapGetCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gv(this, new GeoMapGetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.geoMapGetCompleted(this, new GeoMapGetCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -606,9 +606,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnGeoMapUpdateOperationCompleted(object arg) {
-            if ((this.gx != null)) {
+            if ((this.geoMapUpdateCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gx(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.geoMapUpdateCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -629,9 +629,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnGeoMapClearReferencePointsOperationCompleted(object arg) {
-            if ((this.gy != null)) {
+            if ((this.geoMapClearReferencePointsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gy(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.geoMapClearReferencePointsCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -652,9 +652,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnGeoMapDelOperationCompleted(object arg) {
-            if ((this.gz != null)) {
+            if ((this.geoMapDelCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.gz(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.geoMapDelCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -675,9 +675,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnLicenseIsActivationServerAvailableOperationCompleted(object arg) {
-            if ((this.ax != null)) {
+            if ((this.licenseIsActivationServerAvailableCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ax(this, new LicenseIsActivationServerAvailableCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.licenseIsActivationServerAvailableCompleted(this, new LicenseIsActivationServerAvailableCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -700,9 +700,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnLicenseActivateLicenseOperationCompleted(object arg) {
-            if ((this.aj != null)) {
+            if ((this.licenseActivateLicenseCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.aj(this, new LicenseActivateLicenseCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.licenseActivateLicenseCompleted(this, new LicenseActivateLicenseCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -725,9 +725,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnLicenseActivateEvaluationOperationCompleted(object arg) {
-            if ((this.ai != null)) {
+            if ((this.licenseActivateEvaluationCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ai(this, new LicenseActivateEvaluationCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.licenseActivateEvaluationCompleted(this, new LicenseActivateEvaluationCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -750,9 +750,9 @@ namespace WSManager.ViGateway {
         }
         
         private void OnLicenseSetLicenseSerialNumberOperationCompleted(object arg) {
-            if ((this.aq != null)) {
+            if ((this.licenseSetLicenseSerialNumberCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.aq(this, new LicenseSetLicenseSerialNumberCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.licenseSetLicenseSerialNumberCompleted(this, new LicenseSetLicenseSerialNumberCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

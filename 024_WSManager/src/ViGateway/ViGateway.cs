@@ -17,7 +17,7 @@ namespace WSManager.ViGateway {
                 // The current list is read once before the loop. A stale read is harmless because
                 // the compare-exchange below rejects it and the loop retries with the value it
                 // returns.
-                LicenseActivateEvaluationCompletedEventHandler a = this.ai;
+                LicenseActivateEvaluationCompletedEventHandler a = this.licenseActivateEvaluationCompleted;
                 LicenseActivateEvaluationCompletedEventHandler e;
                 // Retry loop: another thread may replace the list between the read and the swap.
                 // Each pass rebuilds the new list from the latest value, so no concurrent
@@ -33,13 +33,13 @@ namespace WSManager.ViGateway {
                     // The swap succeeds only if the field still holds e. The call always returns
                     // the field's prior value, which becomes the starting point of the next pass
                     // if the swap failed.
-                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateEvaluationCompletedEventHandler>(ref this.ai, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateEvaluationCompletedEventHandler>(ref this.licenseActivateEvaluationCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             // Removal follows the same retry loop, so a detach that races an attach cannot undo
             // the other thread's change.
             remove {
-                LicenseActivateEvaluationCompletedEventHandler a = this.ai;
+                LicenseActivateEvaluationCompletedEventHandler a = this.licenseActivateEvaluationCompleted;
                 LicenseActivateEvaluationCompletedEventHandler e;
                 do {
                     e = a;
@@ -48,7 +48,7 @@ namespace WSManager.ViGateway {
                     // the list returns e unchanged. Removing the only entry returns null, which
                     // leaves the event with no subscribers.
                     LicenseActivateEvaluationCompletedEventHandler o = (LicenseActivateEvaluationCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateEvaluationCompletedEventHandler>(ref this.ai, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateEvaluationCompletedEventHandler>(ref this.licenseActivateEvaluationCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -58,23 +58,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseActivateLicenseCompletedEventHandler LicenseActivateLicenseCompleted {
             add {
-                LicenseActivateLicenseCompletedEventHandler a = this.aj;
+                LicenseActivateLicenseCompletedEventHandler a = this.licenseActivateLicenseCompleted;
                 LicenseActivateLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     // A handler added twice is invoked twice per completion, because Combine keeps
                     // duplicates.
                     LicenseActivateLicenseCompletedEventHandler o = (LicenseActivateLicenseCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateLicenseCompletedEventHandler>(ref this.aj, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateLicenseCompletedEventHandler>(ref this.licenseActivateLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseActivateLicenseCompletedEventHandler a = this.aj;
+                LicenseActivateLicenseCompletedEventHandler a = this.licenseActivateLicenseCompleted;
                 LicenseActivateLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseActivateLicenseCompletedEventHandler o = (LicenseActivateLicenseCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateLicenseCompletedEventHandler>(ref this.aj, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseActivateLicenseCompletedEventHandler>(ref this.licenseActivateLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -85,23 +85,23 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseApplyActivationKeyCompletedEventHandler LicenseApplyActivationKeyCompleted {
             add {
-                LicenseApplyActivationKeyCompletedEventHandler a = this.ak;
+                LicenseApplyActivationKeyCompletedEventHandler a = this.licenseApplyActivationKeyCompleted;
                 LicenseApplyActivationKeyCompletedEventHandler e;
                 do {
                     e = a;
                     // Combine throws if value is a delegate of a different type, before any swap
                     // happens.
                     LicenseApplyActivationKeyCompletedEventHandler o = (LicenseApplyActivationKeyCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseApplyActivationKeyCompletedEventHandler>(ref this.ak, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseApplyActivationKeyCompletedEventHandler>(ref this.licenseApplyActivationKeyCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseApplyActivationKeyCompletedEventHandler a = this.ak;
+                LicenseApplyActivationKeyCompletedEventHandler a = this.licenseApplyActivationKeyCompleted;
                 LicenseApplyActivationKeyCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseApplyActivationKeyCompletedEventHandler o = (LicenseApplyActivationKeyCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseApplyActivationKeyCompletedEventHandler>(ref this.ak, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseApplyActivationKeyCompletedEventHandler>(ref this.licenseApplyActivationKeyCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -112,21 +112,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseUpdateLicenseCompletedEventHandler LicenseUpdateLicenseCompleted {
             add {
-                LicenseUpdateLicenseCompletedEventHandler a = this.al;
+                LicenseUpdateLicenseCompletedEventHandler a = this.licenseUpdateLicenseCompleted;
                 LicenseUpdateLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseUpdateLicenseCompletedEventHandler o = (LicenseUpdateLicenseCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseUpdateLicenseCompletedEventHandler>(ref this.al, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseUpdateLicenseCompletedEventHandler>(ref this.licenseUpdateLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseUpdateLicenseCompletedEventHandler a = this.al;
+                LicenseUpdateLicenseCompletedEventHandler a = this.licenseUpdateLicenseCompleted;
                 LicenseUpdateLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseUpdateLicenseCompletedEventHandler o = (LicenseUpdateLicenseCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseUpdateLicenseCompletedEventHandler>(ref this.al, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseUpdateLicenseCompletedEventHandler>(ref this.licenseUpdateLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -137,21 +137,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseGetLicenseSerialNumberCompletedEventHandler LicenseGetLicenseSerialNumberCompleted {
             add {
-                LicenseGetLicenseSerialNumberCompletedEventHandler a = this.am;
+                LicenseGetLicenseSerialNumberCompletedEventHandler a = this.licenseGetLicenseSerialNumberCompleted;
                 LicenseGetLicenseSerialNumberCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseGetLicenseSerialNumberCompletedEventHandler o = (LicenseGetLicenseSerialNumberCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseSerialNumberCompletedEventHandler>(ref this.am, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseSerialNumberCompletedEventHandler>(ref this.licenseGetLicenseSerialNumberCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseGetLicenseSerialNumberCompletedEventHandler a = this.am;
+                LicenseGetLicenseSerialNumberCompletedEventHandler a = this.licenseGetLicenseSerialNumberCompleted;
                 LicenseGetLicenseSerialNumberCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseGetLicenseSerialNumberCompletedEventHandler o = (LicenseGetLicenseSerialNumberCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseSerialNumberCompletedEventHandler>(ref this.am, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseSerialNumberCompletedEventHandler>(ref this.licenseGetLicenseSerialNumberCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -164,7 +164,7 @@ namespace WSManager.ViGateway {
         {
             add
             {
-                AgentGetAssignedASCompletedEventHandler a = this.an;
+                AgentGetAssignedASCompletedEventHandler a = this.agentGetAssignedASCompleted;
                 AgentGetAssignedASCompletedEventHandler e;
                 do
                 {
@@ -172,7 +172,7 @@ namespace WSManager.ViGateway {
                     // The cast goes through object because Combine returns the base Delegate type.
                     // The result is always of the event's handler type, or null.
                     AgentGetAssignedASCompletedEventHandler o = (AgentGetAssignedASCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<AgentGetAssignedASCompletedEventHandler>(ref this.an, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<AgentGetAssignedASCompletedEventHandler>(ref this.agentGetAssignedASCompleted, o, e);
                 }
                 while ((object)a != (object)e);
             }
@@ -180,7 +180,7 @@ namespace WSManager.ViGateway {
             // that was actually read.
             remove
             {
-                AgentGetAssignedASCompletedEventHandler a = this.an;
+                AgentGetAssignedASCompletedEventHandler a = this.agentGetAssignedASCompleted;
                 AgentGetAssignedASCompletedEventHandler e;
                 do
                 {
@@ -188,7 +188,7 @@ namespace WSManager.ViGateway {
                     // If value is null, Remove returns e, and the swap succeeds without changing
                     // anything.
                     AgentGetAssignedASCompletedEventHandler o = (AgentGetAssignedASCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<AgentGetAssignedASCompletedEventHandler>(ref this.an, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<AgentGetAssignedASCompletedEventHandler>(ref this.agentGetAssignedASCompleted, o, e);
                 }
                 while ((object)a != (object)e);
             }
@@ -203,13 +203,13 @@ namespace WSManager.ViGateway {
             // another thread's change went through.
             add
             {
-                VideoSensorGetAssignedASCompletedEventHandler a = this.ao;
+                VideoSensorGetAssignedASCompletedEventHandler a = this.videoSensorGetAssignedASCompleted;
                 VideoSensorGetAssignedASCompletedEventHandler e;
                 do
                 {
                     e = a;
                     VideoSensorGetAssignedASCompletedEventHandler o = (VideoSensorGetAssignedASCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<VideoSensorGetAssignedASCompletedEventHandler>(ref this.ao, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<VideoSensorGetAssignedASCompletedEventHandler>(ref this.videoSensorGetAssignedASCompleted, o, e);
                 }
                 while ((object)a != (object)e);
             }
@@ -217,13 +217,13 @@ namespace WSManager.ViGateway {
             // add re-inserts it afterwards. The final list reflects whichever swap happened last.
             remove
             {
-                VideoSensorGetAssignedASCompletedEventHandler a = this.ao;
+                VideoSensorGetAssignedASCompletedEventHandler a = this.videoSensorGetAssignedASCompleted;
                 VideoSensorGetAssignedASCompletedEventHandler e;
                 do
                 {
                     e = a;
                     VideoSensorGetAssignedASCompletedEventHandler o = (VideoSensorGetAssignedASCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<VideoSensorGetAssignedASCompletedEventHandler>(ref this.ao, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<VideoSensorGetAssignedASCompletedEventHandler>(ref this.videoSensorGetAssignedASCompleted, o, e);
                 }
                 while ((object)a != (object)e);
             }
@@ -234,21 +234,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseGetLicenseStateCompletedEventHandler LicenseGetLicenseStateCompleted {
             add {
-                LicenseGetLicenseStateCompletedEventHandler a = this.ap;
+                LicenseGetLicenseStateCompletedEventHandler a = this.licenseGetLicenseStateCompleted;
                 LicenseGetLicenseStateCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseGetLicenseStateCompletedEventHandler o = (LicenseGetLicenseStateCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseStateCompletedEventHandler>(ref this.ap, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseStateCompletedEventHandler>(ref this.licenseGetLicenseStateCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseGetLicenseStateCompletedEventHandler a = this.ap;
+                LicenseGetLicenseStateCompletedEventHandler a = this.licenseGetLicenseStateCompleted;
                 LicenseGetLicenseStateCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseGetLicenseStateCompletedEventHandler o = (LicenseGetLicenseStateCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseStateCompletedEventHandler>(ref this.ap, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseGetLicenseStateCompletedEventHandler>(ref this.licenseGetLicenseStateCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -259,21 +259,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseSetLicenseSerialNumberCompletedEventHandler LicenseSetLicenseSerialNumberCompleted {
             add {
-                LicenseSetLicenseSerialNumberCompletedEventHandler a = this.aq;
+                LicenseSetLicenseSerialNumberCompletedEventHandler a = this.licenseSetLicenseSerialNumberCompleted;
                 LicenseSetLicenseSerialNumberCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseSetLicenseSerialNumberCompletedEventHandler o = (LicenseSetLicenseSerialNumberCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseSetLicenseSerialNumberCompletedEventHandler>(ref this.aq, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseSetLicenseSerialNumberCompletedEventHandler>(ref this.licenseSetLicenseSerialNumberCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseSetLicenseSerialNumberCompletedEventHandler a = this.aq;
+                LicenseSetLicenseSerialNumberCompletedEventHandler a = this.licenseSetLicenseSerialNumberCompleted;
                 LicenseSetLicenseSerialNumberCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseSetLicenseSerialNumberCompletedEventHandler o = (LicenseSetLicenseSerialNumberCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseSetLicenseSerialNumberCompletedEventHandler>(ref this.aq, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseSetLicenseSerialNumberCompletedEventHandler>(ref this.licenseSetLicenseSerialNumberCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -284,21 +284,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicesneBackupLicenseCompletedEventHandler LicesneBackupLicenseCompleted {
             add {
-                LicesneBackupLicenseCompletedEventHandler a = this.ar;
+                LicesneBackupLicenseCompletedEventHandler a = this.licesneBackupLicenseCompleted;
                 LicesneBackupLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicesneBackupLicenseCompletedEventHandler o = (LicesneBackupLicenseCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicesneBackupLicenseCompletedEventHandler>(ref this.ar, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicesneBackupLicenseCompletedEventHandler>(ref this.licesneBackupLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicesneBackupLicenseCompletedEventHandler a = this.ar;
+                LicesneBackupLicenseCompletedEventHandler a = this.licesneBackupLicenseCompleted;
                 LicesneBackupLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicesneBackupLicenseCompletedEventHandler o = (LicesneBackupLicenseCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicesneBackupLicenseCompletedEventHandler>(ref this.ar, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicesneBackupLicenseCompletedEventHandler>(ref this.licesneBackupLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -308,21 +308,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseGetInstallationCodesCompletedEventHandler LicenseGetInstallationCodesCompleted {
             add {
-                LicenseGetInstallationCodesCompletedEventHandler a = this.at;
+                LicenseGetInstallationCodesCompletedEventHandler a = this.licenseGetInstallationCodesCompleted;
                 LicenseGetInstallationCodesCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseGetInstallationCodesCompletedEventHandler o = (LicenseGetInstallationCodesCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseGetInstallationCodesCompletedEventHandler>(ref this.at, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseGetInstallationCodesCompletedEventHandler>(ref this.licenseGetInstallationCodesCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseGetInstallationCodesCompletedEventHandler a = this.at;
+                LicenseGetInstallationCodesCompletedEventHandler a = this.licenseGetInstallationCodesCompleted;
                 LicenseGetInstallationCodesCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseGetInstallationCodesCompletedEventHandler o = (LicenseGetInstallationCodesCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseGetInstallationCodesCompletedEventHandler>(ref this.at, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseGetInstallationCodesCompletedEventHandler>(ref this.licenseGetInstallationCodesCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -332,21 +332,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseRuleIsAvailableForSensorsCompletedEventHandler LicenseRuleIsAvailableForSensorsCompleted {
             add {
-                LicenseRuleIsAvailableForSensorsCompletedEventHandler a = this.au;
+                LicenseRuleIsAvailableForSensorsCompletedEventHandler a = this.licenseRuleIsAvailableForSensorsCompleted;
                 LicenseRuleIsAvailableForSensorsCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseRuleIsAvailableForSensorsCompletedEventHandler o = (LicenseRuleIsAvailableForSensorsCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseRuleIsAvailableForSensorsCompletedEventHandler>(ref this.au, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseRuleIsAvailableForSensorsCompletedEventHandler>(ref this.licenseRuleIsAvailableForSensorsCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseRuleIsAvailableForSensorsCompletedEventHandler a = this.au;
+                LicenseRuleIsAvailableForSensorsCompletedEventHandler a = this.licenseRuleIsAvailableForSensorsCompleted;
                 LicenseRuleIsAvailableForSensorsCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseRuleIsAvailableForSensorsCompletedEventHandler o = (LicenseRuleIsAvailableForSensorsCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseRuleIsAvailableForSensorsCompletedEventHandler>(ref this.au, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseRuleIsAvailableForSensorsCompletedEventHandler>(ref this.licenseRuleIsAvailableForSensorsCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -356,21 +356,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseCanUpgradeSoftwareCompletedEventHandler LicenseCanUpgradeSoftwareCompleted {
             add {
-                LicenseCanUpgradeSoftwareCompletedEventHandler a = this.av;
+                LicenseCanUpgradeSoftwareCompletedEventHandler a = this.licenseCanUpgradeSoftwareCompleted;
                 LicenseCanUpgradeSoftwareCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseCanUpgradeSoftwareCompletedEventHandler o = (LicenseCanUpgradeSoftwareCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseCanUpgradeSoftwareCompletedEventHandler>(ref this.av, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseCanUpgradeSoftwareCompletedEventHandler>(ref this.licenseCanUpgradeSoftwareCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseCanUpgradeSoftwareCompletedEventHandler a = this.av;
+                LicenseCanUpgradeSoftwareCompletedEventHandler a = this.licenseCanUpgradeSoftwareCompleted;
                 LicenseCanUpgradeSoftwareCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseCanUpgradeSoftwareCompletedEventHandler o = (LicenseCanUpgradeSoftwareCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseCanUpgradeSoftwareCompletedEventHandler>(ref this.av, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseCanUpgradeSoftwareCompletedEventHandler>(ref this.licenseCanUpgradeSoftwareCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -380,21 +380,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicesneDeactivateLicenseCompletedEventHandler LicesneDeactivateLicenseCompleted {
             add {
-                LicesneDeactivateLicenseCompletedEventHandler a = this.aw;
+                LicesneDeactivateLicenseCompletedEventHandler a = this.licesneDeactivateLicenseCompleted;
                 LicesneDeactivateLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicesneDeactivateLicenseCompletedEventHandler o = (LicesneDeactivateLicenseCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicesneDeactivateLicenseCompletedEventHandler>(ref this.aw, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicesneDeactivateLicenseCompletedEventHandler>(ref this.licesneDeactivateLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicesneDeactivateLicenseCompletedEventHandler a = this.aw;
+                LicesneDeactivateLicenseCompletedEventHandler a = this.licesneDeactivateLicenseCompleted;
                 LicesneDeactivateLicenseCompletedEventHandler e;
                 do {
                     e = a;
                     LicesneDeactivateLicenseCompletedEventHandler o = (LicesneDeactivateLicenseCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicesneDeactivateLicenseCompletedEventHandler>(ref this.aw, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicesneDeactivateLicenseCompletedEventHandler>(ref this.licesneDeactivateLicenseCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -404,21 +404,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event LicenseIsActivationServerAvailableCompletedEventHandler LicenseIsActivationServerAvailableCompleted {
             add {
-                LicenseIsActivationServerAvailableCompletedEventHandler a = this.ax;
+                LicenseIsActivationServerAvailableCompletedEventHandler a = this.licenseIsActivationServerAvailableCompleted;
                 LicenseIsActivationServerAvailableCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseIsActivationServerAvailableCompletedEventHandler o = (LicenseIsActivationServerAvailableCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseIsActivationServerAvailableCompletedEventHandler>(ref this.ax, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseIsActivationServerAvailableCompletedEventHandler>(ref this.licenseIsActivationServerAvailableCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                LicenseIsActivationServerAvailableCompletedEventHandler a = this.ax;
+                LicenseIsActivationServerAvailableCompletedEventHandler a = this.licenseIsActivationServerAvailableCompleted;
                 LicenseIsActivationServerAvailableCompletedEventHandler e;
                 do {
                     e = a;
                     LicenseIsActivationServerAvailableCompletedEventHandler o = (LicenseIsActivationServerAvailableCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<LicenseIsActivationServerAvailableCompletedEventHandler>(ref this.ax, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<LicenseIsActivationServerAvailableCompletedEventHandler>(ref this.licenseIsActivationServerAvailableCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -428,21 +428,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event UserDelCompletedEventHandler UserDelCompleted {
             add {
-                UserDelCompletedEventHandler a = this.ay;
+                UserDelCompletedEventHandler a = this.userDelCompleted;
                 UserDelCompletedEventHandler e;
                 do {
                     e = a;
                     UserDelCompletedEventHandler o = (UserDelCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserDelCompletedEventHandler>(ref this.ay, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserDelCompletedEventHandler>(ref this.userDelCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                UserDelCompletedEventHandler a = this.ay;
+                UserDelCompletedEventHandler a = this.userDelCompleted;
                 UserDelCompletedEventHandler e;
                 do {
                     e = a;
                     UserDelCompletedEventHandler o = (UserDelCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserDelCompletedEventHandler>(ref this.ay, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserDelCompletedEventHandler>(ref this.userDelCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -452,21 +452,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event UserGetCompletedEventHandler UserGetCompleted {
             add {
-                UserGetCompletedEventHandler a = this.az;
+                UserGetCompletedEventHandler a = this.userGetCompleted;
                 UserGetCompletedEventHandler e;
                 do {
                     e = a;
                     UserGetCompletedEventHandler o = (UserGetCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserGetCompletedEventHandler>(ref this.az, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserGetCompletedEventHandler>(ref this.userGetCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                UserGetCompletedEventHandler a = this.az;
+                UserGetCompletedEventHandler a = this.userGetCompleted;
                 UserGetCompletedEventHandler e;
                 do {
                     e = a;
                     UserGetCompletedEventHandler o = (UserGetCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserGetCompletedEventHandler>(ref this.az, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserGetCompletedEventHandler>(ref this.userGetCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -476,21 +476,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event UserAddCompletedEventHandler UserAddCompleted {
             add {
-                UserAddCompletedEventHandler a = this.ba;
+                UserAddCompletedEventHandler a = this.userAddCompleted;
                 UserAddCompletedEventHandler e;
                 do {
                     e = a;
                     UserAddCompletedEventHandler o = (UserAddCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserAddCompletedEventHandler>(ref this.ba, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserAddCompletedEventHandler>(ref this.userAddCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                UserAddCompletedEventHandler a = this.ba;
+                UserAddCompletedEventHandler a = this.userAddCompleted;
                 UserAddCompletedEventHandler e;
                 do {
                     e = a;
                     UserAddCompletedEventHandler o = (UserAddCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserAddCompletedEventHandler>(ref this.ba, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserAddCompletedEventHandler>(ref this.userAddCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -500,21 +500,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event UserModifyCompletedEventHandler UserModifyCompleted {
             add {
-                UserModifyCompletedEventHandler a = this.bb;
+                UserModifyCompletedEventHandler a = this.userModifyCompleted;
                 UserModifyCompletedEventHandler e;
                 do {
                     e = a;
                     UserModifyCompletedEventHandler o = (UserModifyCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserModifyCompletedEventHandler>(ref this.bb, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserModifyCompletedEventHandler>(ref this.userModifyCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                UserModifyCompletedEventHandler a = this.bb;
+                UserModifyCompletedEventHandler a = this.userModifyCompleted;
                 UserModifyCompletedEventHandler e;
                 do {
                     e = a;
                     UserModifyCompletedEventHandler o = (UserModifyCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserModifyCompletedEventHandler>(ref this.bb, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserModifyCompletedEventHandler>(ref this.userModifyCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -524,21 +524,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event UserGetAllCompletedEventHandler UserGetAllCompleted {
             add {
-                UserGetAllCompletedEventHandler a = this.bc;
+                UserGetAllCompletedEventHandler a = this.userGetAllCompleted;
                 UserGetAllCompletedEventHandler e;
                 do {
                     e = a;
                     UserGetAllCompletedEventHandler o = (UserGetAllCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserGetAllCompletedEventHandler>(ref this.bc, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserGetAllCompletedEventHandler>(ref this.userGetAllCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                UserGetAllCompletedEventHandler a = this.bc;
+                UserGetAllCompletedEventHandler a = this.userGetAllCompleted;
                 UserGetAllCompletedEventHandler e;
                 do {
                     e = a;
                     UserGetAllCompletedEventHandler o = (UserGetAllCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<UserGetAllCompletedEventHandler>(ref this.bc, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<UserGetAllCompletedEventHandler>(ref this.userGetAllCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -548,21 +548,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event SiteGetAllCompletedEventHandler SiteGetAllCompleted {
             add {
-                SiteGetAllCompletedEventHandler a = this.bd;
+                SiteGetAllCompletedEventHandler a = this.siteGetAllCompleted;
                 SiteGetAllCompletedEventHandler e;
                 do {
                     e = a;
                     SiteGetAllCompletedEventHandler o = (SiteGetAllCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteGetAllCompletedEventHandler>(ref this.bd, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteGetAllCompletedEventHandler>(ref this.siteGetAllCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                SiteGetAllCompletedEventHandler a = this.bd;
+                SiteGetAllCompletedEventHandler a = this.siteGetAllCompleted;
                 SiteGetAllCompletedEventHandler e;
                 do {
                     e = a;
                     SiteGetAllCompletedEventHandler o = (SiteGetAllCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteGetAllCompletedEventHandler>(ref this.bd, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteGetAllCompletedEventHandler>(ref this.siteGetAllCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -572,21 +572,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event SiteGetAgentsCompletedEventHandler SiteGetAgentsCompleted {
             add {
-                SiteGetAgentsCompletedEventHandler a = this.be;
+                SiteGetAgentsCompletedEventHandler a = this.siteGetAgentsCompleted;
                 SiteGetAgentsCompletedEventHandler e;
                 do {
                     e = a;
                     SiteGetAgentsCompletedEventHandler o = (SiteGetAgentsCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteGetAgentsCompletedEventHandler>(ref this.be, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteGetAgentsCompletedEventHandler>(ref this.siteGetAgentsCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                SiteGetAgentsCompletedEventHandler a = this.be;
+                SiteGetAgentsCompletedEventHandler a = this.siteGetAgentsCompleted;
                 SiteGetAgentsCompletedEventHandler e;
                 do {
                     e = a;
                     SiteGetAgentsCompletedEventHandler o = (SiteGetAgentsCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteGetAgentsCompletedEventHandler>(ref this.be, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteGetAgentsCompletedEventHandler>(ref this.siteGetAgentsCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -596,21 +596,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event SiteAddCompletedEventHandler SiteAddCompleted {
             add {
-                SiteAddCompletedEventHandler a = this.bf;
+                SiteAddCompletedEventHandler a = this.siteAddCompleted;
                 SiteAddCompletedEventHandler e;
                 do {
                     e = a;
                     SiteAddCompletedEventHandler o = (SiteAddCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteAddCompletedEventHandler>(ref this.bf, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteAddCompletedEventHandler>(ref this.siteAddCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                SiteAddCompletedEventHandler a = this.bf;
+                SiteAddCompletedEventHandler a = this.siteAddCompleted;
                 SiteAddCompletedEventHandler e;
                 do {
                     e = a;
                     SiteAddCompletedEventHandler o = (SiteAddCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteAddCompletedEventHandler>(ref this.bf, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteAddCompletedEventHandler>(ref this.siteAddCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -620,21 +620,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event SiteDelCompletedEventHandler SiteDelCompleted {
             add {
-                SiteDelCompletedEventHandler a = this.bg;
+                SiteDelCompletedEventHandler a = this.siteDelCompleted;
                 SiteDelCompletedEventHandler e;
                 do {
                     e = a;
                     SiteDelCompletedEventHandler o = (SiteDelCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteDelCompletedEventHandler>(ref this.bg, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteDelCompletedEventHandler>(ref this.siteDelCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                SiteDelCompletedEventHandler a = this.bg;
+                SiteDelCompletedEventHandler a = this.siteDelCompleted;
                 SiteDelCompletedEventHandler e;
                 do {
                     e = a;
                     SiteDelCompletedEventHandler o = (SiteDelCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteDelCompletedEventHandler>(ref this.bg, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteDelCompletedEventHandler>(ref this.siteDelCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -644,21 +644,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event SiteGetCompletedEventHandler SiteGetCompleted {
             add {
-                SiteGetCompletedEventHandler a = this.bh;
+                SiteGetCompletedEventHandler a = this.siteGetCompleted;
                 SiteGetCompletedEventHandler e;
                 do {
                     e = a;
                     SiteGetCompletedEventHandler o = (SiteGetCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteGetCompletedEventHandler>(ref this.bh, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteGetCompletedEventHandler>(ref this.siteGetCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                SiteGetCompletedEventHandler a = this.bh;
+                SiteGetCompletedEventHandler a = this.siteGetCompleted;
                 SiteGetCompletedEventHandler e;
                 do {
                     e = a;
                     SiteGetCompletedEventHandler o = (SiteGetCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteGetCompletedEventHandler>(ref this.bh, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteGetCompletedEventHandler>(ref this.siteGetCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -668,21 +668,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event SiteUpdateCompletedEventHandler SiteUpdateCompleted {
             add {
-                SiteUpdateCompletedEventHandler a = this.bi;
+                SiteUpdateCompletedEventHandler a = this.siteUpdateCompleted;
                 SiteUpdateCompletedEventHandler e;
                 do {
                     e = a;
                     SiteUpdateCompletedEventHandler o = (SiteUpdateCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteUpdateCompletedEventHandler>(ref this.bi, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteUpdateCompletedEventHandler>(ref this.siteUpdateCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                SiteUpdateCompletedEventHandler a = this.bi;
+                SiteUpdateCompletedEventHandler a = this.siteUpdateCompleted;
                 SiteUpdateCompletedEventHandler e;
                 do {
                     e = a;
                     SiteUpdateCompletedEventHandler o = (SiteUpdateCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<SiteUpdateCompletedEventHandler>(ref this.bi, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<SiteUpdateCompletedEventHandler>(ref this.siteUpdateCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -692,21 +692,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentGetAllCompletedEventHandler AgentGetAllCompleted {
             add {
-                AgentGetAllCompletedEventHandler a = this.bj;
+                AgentGetAllCompletedEventHandler a = this.agentGetAllCompleted;
                 AgentGetAllCompletedEventHandler e;
                 do {
                     e = a;
                     AgentGetAllCompletedEventHandler o = (AgentGetAllCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<AgentGetAllCompletedEventHandler>(ref this.bj, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<AgentGetAllCompletedEventHandler>(ref this.agentGetAllCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                AgentGetAllCompletedEventHandler a = this.bj;
+                AgentGetAllCompletedEventHandler a = this.agentGetAllCompleted;
                 AgentGetAllCompletedEventHandler e;
                 do {
                     e = a;
                     AgentGetAllCompletedEventHandler o = (AgentGetAllCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<AgentGetAllCompletedEventHandler>(ref this.bj, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<AgentGetAllCompletedEventHandler>(ref this.agentGetAllCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }
@@ -716,21 +716,21 @@ namespace WSManager.ViGateway {
         /// </summary>
         public event AgentGetCompletedEventHandler AgentGetCompleted {
             add {
-                AgentGetCompletedEventHandler a = this.bk;
+                AgentGetCompletedEventHandler a = this.agentGetCompleted;
                 AgentGetCompletedEventHandler e;
                 do {
                     e = a;
                     AgentGetCompletedEventHandler o = (AgentGetCompletedEventHandler)(object)System.Delegate.Combine((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<AgentGetCompletedEventHandler>(ref this.bk, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<AgentGetCompletedEventHandler>(ref this.agentGetCompleted, o, e);
                 } while ((object)a != (object)e);
             }
             remove {
-                AgentGetCompletedEventHandler a = this.bk;
+                AgentGetCompletedEventHandler a = this.agentGetCompleted;
                 AgentGetCompletedEventHandler e;
                 do {
                     e = a;
                     AgentGetCompletedEventHandler o = (AgentGetCompletedEventHandler)(object)System.Delegate.Remove((System.Delegate)e, (System.Delegate)value);
-                    a = System.Threading.Interlocked.CompareExchange<AgentGetCompletedEventHandler>(ref this.bk, o, e);
+                    a = System.Threading.Interlocked.CompareExchange<AgentGetCompletedEventHandler>(ref this.agentGetCompleted, o, e);
                 } while ((object)a != (object)e);
             }
         }

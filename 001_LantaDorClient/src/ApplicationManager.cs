@@ -482,7 +482,7 @@ namespace LantaDor.Client
 							pluginType = VideoPluginType.MilestoneSDK19R1;
 						}
 
-						vmsConnInfo = PluginInfoParser.InitVmsConnectionInfo(vms.configuration, pluginType, (int)vms.id);
+						vmsConnInfo = PluginInfoParser.InitVmsConnectionInfo(vms.configuration, pluginType, vms.id);
 						vmsConnInfo.WorkMode = vms.workMode;
 						vmsConnectionInfoList.Add(vmsConnInfo);
 					}

@@ -268,7 +268,7 @@ namespace BaseVideoPlugin
             SensorId = args.SensorId;
             SourceStreamInfo = args.SourceStreamInfo;
             // Clone gives the copy its own image, so changes to one side do not reach the other.
-            Thumb = (ImageSource)args.Thumb.Clone();
+            Thumb = args.Thumb.Clone();
             ImageResolution = new Size(args.ImageResolution.Width, args.ImageResolution.Height);
             FileName = args.FileName;
             FileOffsetMSec = args.FileOffsetMSec;

@@ -56,7 +56,7 @@ namespace System.Windows.Markup
                     Type collectionType = GetCollectionType(this.TypeArgument);
                     _items = Activator.CreateInstance(collectionType) as CollectionType;
                 }
-                return _items as CollectionType;
+                return _items;
             }
         }
 
@@ -108,7 +108,7 @@ namespace System.Windows.Markup
         {
             // Returns null when Items was never read, since this does not create the collection.
             // serviceProvider is not used.
-            return _items as CollectionType;
+            return _items;
         }
     }
 }

@@ -50,16 +50,16 @@ namespace MapManagementView
         /// </summary>
         private void RegisterEvents()
         {
-            if ((object)this.MapSensors_Container != null)
+            if (this.MapSensors_Container != null)
             {
                 this.MapSensors_Container.AssignSensors += new VideoSensorsEventHandler(this.MapSensors_Container_AssignSensors);
                 this.MapSensors_Container.LoadMapRefPointsForSensor += new DoubleClickEventHandler(this.MapSensors_Container_LoadMapRefPointsForSensor);
             }
-            if ((object)this.VideoSensors_Container != null)
+            if (this.VideoSensors_Container != null)
             {
                 this.VideoSensors_Container.UnassignSensors += new VideoSensorsEventHandler(this.VideoSensors_Container_UnassignSensors);
             }
-            if ((object)this.MapControl_Settings != null)
+            if (this.MapControl_Settings != null)
             {
                 this.MapControl_Settings.AddSensors += new VideoSensorsEventHandler(this.MapControl_Settings_AddSensors);
             }
@@ -73,7 +73,7 @@ namespace MapManagementView
 
         public void LoadSensors(ObservableCollection<IVideoSensor> list)
         {
-            if ((object)this.VideoSensors_Container != null)
+            if (this.VideoSensors_Container != null)
             {
                 this.VideoSensors_Container.LoadSensors(list);
             }

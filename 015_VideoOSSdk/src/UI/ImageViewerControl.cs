@@ -616,7 +616,7 @@ namespace VideoOS.Sdk.UI
 				{
 					// Returns null rather than throwing when the underlying OCX cannot be
 					// obtained.
-					return ((AxHost)_axImageViewer).GetOcx() as VideoOS.RemoteViewer.ImageViewerActiveXDotNet.ImageViewer;
+					return _axImageViewer.GetOcx() as VideoOS.RemoteViewer.ImageViewerActiveXDotNet.ImageViewer;
 				}
 				catch
 				{
@@ -633,7 +633,7 @@ namespace VideoOS.Sdk.UI
 			get
 			{
 				if (HasSelectedDevice)
-					return ((AxHost)_axImageViewer).GetOcx() as VideoOS.RemoteViewer.ImageViewerActiveXDotNet.ImageViewer;
+					return _axImageViewer.GetOcx() as VideoOS.RemoteViewer.ImageViewerActiveXDotNet.ImageViewer;
 				else
 					return null;
 			}

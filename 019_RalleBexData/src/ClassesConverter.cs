@@ -24,7 +24,7 @@ namespace RalleBex.Data
             {
                 // A null, non-numeric or out-of-range parameter ends in the catch and yields an
                 // empty string.
-                int objValue = (int)Int32.Parse(parameter.ToString());
+                int objValue = Int32.Parse(parameter.ToString());
 
                 switch (objValue)
                 {

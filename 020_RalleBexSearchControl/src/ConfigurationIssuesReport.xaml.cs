@@ -94,7 +94,7 @@ namespace RalleBex.SearchControl
 			// Set before InitializeComponent so the bindings read the values on first load.
 			ReportTitle = RalleBex.SearchControl.Properties.Resources.CAPTION_REPORT;
 			// The help icon is stored as GIF bytes for the header images' Source binding.
-			HelpImageSource = DataUtils.ConvertImageToByteArray((System.Drawing.Image)RalleBex.SearchControl.Properties.Resources.HelpToolTip, ImageFormat.Gif);
+			HelpImageSource = DataUtils.ConvertImageToByteArray(RalleBex.SearchControl.Properties.Resources.HelpToolTip, ImageFormat.Gif);
 			InitializeComponent();
 			ViGateway_ = viGateway;
 			SearchOnGarsaRenDisabledSensors_ = searchOnGarsaRenDisabledSensors;

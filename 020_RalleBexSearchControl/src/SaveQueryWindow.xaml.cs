@@ -132,7 +132,7 @@ namespace RalleBex.SearchControl
             // Editing text in the combo can reset SelectedIndex to -1; the description is then
             // left as it was rather than cleared.
             if (cb_SearchQueries.SelectedIndex != -1)
-                QueryDesc = Search_Queries[(int)cb_SearchQueries.SelectedIndex].QueryDescription;
+                QueryDesc = Search_Queries[cb_SearchQueries.SelectedIndex].QueryDescription;
         }
 
         #endregion

@@ -864,7 +864,7 @@ namespace RalleBex.SearchControl
                     
                     foreach (ObjectMetaData mdItem in MetaDataList_)
                     {
-                        ObjectMetaData md = (ObjectMetaData)mdItem;
+                        ObjectMetaData md = mdItem;
                         if (md != null && (sensor.Id == md.Sensor.Id))
                         {
                             PathSensorList.Add(sensor);

@@ -326,7 +326,7 @@ namespace RalleBex.SearchControl
 					s_log.Info("Requesting metadata, SensorId = " + pair.SensorId);
 					SensorId = pair.SensorId;
 
-					Thread myThread = new Thread(() => ViGateway.MetaDataGetAsync(pair.SensorId, pair.Ids, (object)Wrapper.NextUserState));
+					Thread myThread = new Thread(() => ViGateway.MetaDataGetAsync(pair.SensorId, pair.Ids, Wrapper.NextUserState));
 					myThread.Start();
 
 					// Waits for ViGateway_MetaDataGetCompleted to set QueryCompleted; if no reply

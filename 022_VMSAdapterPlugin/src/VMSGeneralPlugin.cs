@@ -469,7 +469,7 @@ namespace VMSAdapterPlugin
 						var imgEventArgs = new EventImageDataEventArgs(ts, frameTime, 0, frameData.VmsCameraId, imageSource, new Size(imageSource.Width, imageSource.Height));
 						if (_connectedVMS.VMSConnectionInfo.VideoPlugin_Type == VideoPluginType.FileVideoPlugin)
 						{
-							imgEventArgs.SensorId = (uint)frameData.SensorId;
+							imgEventArgs.SensorId = frameData.SensorId;
 							imgEventArgs.IsFilePlugin = true;
 							imgEventArgs.ClipDuration = ClipDuration;
 						}

@@ -21,7 +21,7 @@ namespace WSManager
             // Timestamps are microseconds and a tick is 100 ns, so each is multiplied by 10:
             // 1,000,000 becomes one second past the epoch. ToLocalTime treats the unspecified kind
             // as UTC.
-            return new DateTime(TicksOfEpoch_ + (timeStamp * (long)10)).ToLocalTime();
+            return new DateTime(TicksOfEpoch_ + (timeStamp * 10)).ToLocalTime();
         }
     }
 }

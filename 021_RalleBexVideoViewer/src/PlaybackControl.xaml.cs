@@ -1689,7 +1689,7 @@ namespace RalleBex.VideoViewer
             // Each press moves one edge by 60 s. IsStart picks which edge, and IsExtend picks
             // earlier or later.
             DateTime currentTimePosition = PlayBackTime;
-            TimeSpan offset = TimeSpan.FromMilliseconds(60000);
+            TimeSpan offset = TimeSpan.FromMilliseconds(EXPAND_TIME);
             DateTime nextTime;
             double intervalTime = 0.0;
             if (e.IsStart)
@@ -1710,22 +1710,22 @@ namespace RalleBex.VideoViewer
                             return;
                         }
                     }
-                    nextTime = StartTime_.AddMilliseconds(-60000);
+                    nextTime = StartTime_.AddMilliseconds(-EXPAND_TIME);
                     intervalTime = new TimeSpan(EndTime_.Ticks).TotalMilliseconds -
                                    new TimeSpan(nextTime.Ticks).TotalMilliseconds;
                     if (intervalTime > 0)
                     {
-                        StartTime_ = StartTime_.AddMilliseconds(-60000);
+                        StartTime_ = StartTime_.AddMilliseconds(-EXPAND_TIME);
                     }
                 }
                 else
                 {
-                    nextTime = StartTime_.AddMilliseconds(60000);
+                    nextTime = StartTime_.AddMilliseconds(EXPAND_TIME);
                     intervalTime = new TimeSpan(EndTime_.Ticks).TotalMilliseconds -
                                    new TimeSpan(nextTime.Ticks).TotalMilliseconds;
                     if (intervalTime > 0)
                     {
-                        StartTime_ = StartTime_.AddMilliseconds(60000);
+                        StartTime_ = StartTime_.AddMilliseconds(EXPAND_TIME);
                     }
                     if (CurrentPluginType == VideoPluginsType.FILE)
                     {
@@ -1738,22 +1738,22 @@ namespace RalleBex.VideoViewer
             {
                 if (e.IsExtend)
                 {
-                    nextTime = EndTime_.AddMilliseconds(60000);
+                    nextTime = EndTime_.AddMilliseconds(EXPAND_TIME);
                     intervalTime = new TimeSpan(nextTime.Ticks).TotalMilliseconds -
                                    new TimeSpan(StartTime_.Ticks).TotalMilliseconds;
                     if (intervalTime > 0)
                     {
-                        EndTime_ = EndTime_.AddMilliseconds(60000);
+                        EndTime_ = EndTime_.AddMilliseconds(EXPAND_TIME);
                     }
                 }
                 else
                 {
-                    nextTime = EndTime_.AddMilliseconds(-60000);
+                    nextTime = EndTime_.AddMilliseconds(-EXPAND_TIME);
                     intervalTime = new TimeSpan(nextTime.Ticks).TotalMilliseconds -
                                    new TimeSpan(StartTime_.Ticks).TotalMilliseconds;
                     if (intervalTime > 0)
                     {
-                        EndTime_ = EndTime_.AddMilliseconds(-60000);
+                        EndTime_ = EndTime_.AddMilliseconds(-EXPAND_TIME);
                     }
                 }
 
@@ -1896,7 +1896,7 @@ namespace RalleBex.VideoViewer
         /// </summary>
         private const int TIME_TO_PAUSE = 8; 
         /// <summary>
-        /// In milliseconds. It matches the 60000 step used by ExtendVideo.
+        /// In milliseconds: the step by which ExtendVideo moves an edge.
         /// </summary>
         private const int EXPAND_TIME = 60000; //60 sec
 

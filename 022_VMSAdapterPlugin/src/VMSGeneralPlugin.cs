@@ -615,7 +615,6 @@ namespace VMSAdapterPlugin
 			// playback ran before, and only when the caller asked for play mode.
 			if ((_connectedVMS != null) && (FilePluginName_ != _connectedVMS.PluginName) && (_lastPluginWorkingMode == PluginWorkingMode.VideoPlayback) && _playMode)
 			{
-				// #2447
 				VideoPlugin.StopThumbs_ = false; // should be here. otherwise on first timer cycle frames are dereferenced and EventImageReady generates not required VB ...
 				RunPlayback(PlaybackStartTime_, PlaybackStopTime_, TimeBeforeExport_);
 			}
@@ -641,7 +640,7 @@ namespace VMSAdapterPlugin
 					// thus, pick up from the beginning of clip
 					CurrentPlayBackTime = start;
 				}
-				//BZ #2948: need to start playback from paused time.
+				// need to start playback from paused time.
 				GetVideo(CurrentPlayBackTime, PlaybackStopTime_);
 			}
 			else
@@ -1113,7 +1112,7 @@ namespace VMSAdapterPlugin
 				else
 				{
 					DateTime eventTime = thumbnailInfo.EventTime - TimeSpan.FromMilliseconds(thumbnailInfo.Offset);
-					// BZ #2261, fix for files plugin names with #Time Index#
+					// fix for files plugin names with #Time Index#
 					cameraID = string.Format("file:///{0}?{1}", thumbnailInfo.FilePath, GetFromEpoch(eventTime).TotalSeconds);
 				}
 			}
@@ -1434,7 +1433,6 @@ namespace VMSAdapterPlugin
 			{
 				_lastPlaybackFrameRecievedTime = DateTime.MinValue;
 				StopReceivingFrames(true);
-				// moved here in scope of #721 bug
 				if (startVideo)
 				{
 					s_log.Debug("start video from end");
@@ -1492,7 +1490,7 @@ namespace VMSAdapterPlugin
 				Shutdown_ = true;
 				Timer_.Change(Timeout.Infinite, Timeout.Infinite);
 				Timer_.Dispose();
-				// Kill DvTel process bz#6196	
+				// Kill DvTel process
 				if (_connectedVMS != null && _connectedVMS.VMSPluginGuid == VmsUtils.VAPDVTel)
 				{
 					// For the VAPDVTel connection, the adapter Shutdown below is never called.
@@ -1563,13 +1561,13 @@ namespace VMSAdapterPlugin
 					return result;
 				}
 
-				// Don't log the password!!! bz #6262
+				// Don't log the password!!!
 				if (!string.IsNullOrEmpty(_connectedVMS.ConnectionXml))
 				{
 					XmlDocument docNode = new XmlDocument();
 					docNode.LoadXml(_connectedVMS.ConnectionXml);
 					XmlElement root = docNode.DocumentElement;
-					// Don't log the password!!! bz #6262.
+					// Don't log the password!!!
 					foreach (XmlElement el in root.ChildNodes)
 					{
 						// The log copy drops both attributes of the password parameter. Every
@@ -1737,7 +1735,7 @@ namespace VMSAdapterPlugin
 					else
 					{
 						VMSFrameData frameData = null;
-						// Fix Bug #2032: Preview Frame Drop, comparing the current frame time with last frame that was preveiw and not the last frame thats in the queue
+						// Preview frame drop: comparing the current frame time with last frame that was preveiw and not the last frame thats in the queue
 						if (PluginWorkingMode != PluginWorkingMode.Thumbnails && VideoFrames.Count>0 && currentFrameTime > PreviewFrameTime_)
 						{
 							// Discard frames that are closer than 100 msec difference
@@ -2050,7 +2048,7 @@ namespace VMSAdapterPlugin
 				{
 					if (UpdateSensorImage != null)
 					{
-						//BZ #6473: Still call when there is no image - used for spinner stop. Check for null image in MovementController.
+						// Still call when there is no image - used for spinner stop. Check for null image in MovementController.
 						UpdateSensorImage(camera, null);
 					}
 				}

@@ -207,8 +207,7 @@ namespace System.Windows.Controls
 
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
-            Size size = base.ArrangeOverride(arrangeBounds);
-            return size;
+            return base.ArrangeOverride(arrangeBounds);
         }
         protected override Size MeasureOverride(Size constraint)
         {

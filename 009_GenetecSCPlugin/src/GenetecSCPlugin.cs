@@ -164,8 +164,7 @@ namespace GenetecSCPlugin
                     : args.Name.Length;
                 string assemblyName = Path.Combine(ModulePath_, args.Name.Substring(0, end) + ".dll");
 
-                Assembly assembly = Assembly.LoadFrom(assemblyName);
-                return assembly;
+                return Assembly.LoadFrom(assemblyName);
             }
             catch (Exception e)
             {

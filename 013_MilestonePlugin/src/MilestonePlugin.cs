@@ -437,8 +437,7 @@ namespace MilestonePlugin
                 // share one path.
                 string ImagePath = EventImagesPath_ + "EventImage_" + DateTime.Now.Ticks.ToString() + ".jpg";
                 viewer.SaveJpg(ImagePath, true);
-                byte[] Image = DrawingUtils.GetByteArraysFromJpgFile(ImagePath, s_log);
-                return Image;
+                return DrawingUtils.GetByteArraysFromJpgFile(ImagePath, s_log);
             }
             catch (Exception x)
             {

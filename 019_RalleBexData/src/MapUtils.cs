@@ -420,8 +420,7 @@ namespace RalleBex.Data
         public static Point CalculatePoint(Point point, List<ReferencePointsPair> list)
         {
             ReferencePointsCalc calc = new ReferencePointsCalc(list);
-            Point p = calc.WarpPoint(point);
-            return p;        
+            return calc.WarpPoint(point);
         }
     }
 

@@ -2831,8 +2831,7 @@ namespace RalleBex.VideoViewer
 
         private Line GetLine(double x1, double y1, double x2, double y2)
         {            
-            Line line = new Line() {X1 = x1, Y1 = y1, X2 = x2, Y2 = y2};
-            return line;
+            return new Line() {X1 = x1, Y1 = y1, X2 = x2, Y2 = y2};
         }
 
         #endregion

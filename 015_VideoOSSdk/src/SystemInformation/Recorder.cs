@@ -254,15 +254,15 @@ namespace VideoOS.Sdk.SystemInformation
             // The TimeSpan constructor throws ArgumentOutOfRangeException when the hour count
             // overflows TimeSpan's range. This happens before the try block, so the exception
             // reaches the caller.
-            TimeSpan span2 = new TimeSpan(hoursBefore, 0, 0);
+            TimeSpan spanBefore = new TimeSpan(hoursBefore, 0, 0);
             VideoOS.Sdk.SystemInformation.RecorderServices.TimeDuration durationBefore = new VideoOS.Sdk.SystemInformation.RecorderServices.TimeDuration();
             // One tick is 100 nanoseconds, so dividing by 10 gives microseconds. Example:
             // hoursBefore 2 gives 72,000,000,000 ticks and MicroSeconds 7,200,000,000.
-            durationBefore.MicroSeconds = span2.Ticks/10;
+            durationBefore.MicroSeconds = spanBefore.Ticks/10;
 
-            TimeSpan span3 = new TimeSpan(hoursAfter, 0, 0);
+            TimeSpan spanAfter = new TimeSpan(hoursAfter, 0, 0);
             VideoOS.Sdk.SystemInformation.RecorderServices.TimeDuration durationAfter = new VideoOS.Sdk.SystemInformation.RecorderServices.TimeDuration();
-            durationAfter.MicroSeconds = span3.Ticks / 10;
+            durationAfter.MicroSeconds = spanAfter.Ticks / 10;
 
             try
             {

@@ -134,11 +134,11 @@ namespace MapManagementView
             // original shows the set changed. Duplicate Ids are not caught.
             foreach (VideoSensorMapInfo curSensor in this.UpdatedMap.MapSensors)
             {
-                IEnumerable<IVideoSensor> enumerables = 
+                IEnumerable<IVideoSensor> matchingSensors = 
                     from s in this.OriginalMap.MapSensors
                     where s.Id == curSensor.Id
                     select s;
-                if (enumerables != null && enumerables.Count<IVideoSensor>() == 0)
+                if (matchingSensors != null && matchingSensors.Count<IVideoSensor>() == 0)
                 {
                     return true;
                 }
@@ -156,19 +156,19 @@ namespace MapManagementView
             {
                 return null;
             }
-            ObservableCollection<IVideoSensor> observableCollection = new ObservableCollection<IVideoSensor>();
+            ObservableCollection<IVideoSensor> unassignedSensors = new ObservableCollection<IVideoSensor>();
             foreach (VideoSensorMapInfo mapSensor in this.OriginalMap.MapSensors)
             {
-                IEnumerable<IVideoSensor> enumerables = 
+                IEnumerable<IVideoSensor> matchingSensors = 
                     from s in this.UpdatedMap.MapSensors
                     where s.Id == mapSensor.Id
                     select s;
-                if (enumerables != null && enumerables.Count<IVideoSensor>() == 0)
+                if (matchingSensors != null && matchingSensors.Count<IVideoSensor>() == 0)
                 {
-                    observableCollection.Add(mapSensor);
+                    unassignedSensors.Add(mapSensor);
                 }
             }
-            return observableCollection;
+            return unassignedSensors;
         }
 
         /// <summary>
@@ -177,28 +177,28 @@ namespace MapManagementView
         /// </summary>
         public bool? CheckMapForUpdating()
         {
-            bool? nullable;
-            string str = string.Empty;
+            bool? dialogResult;
+            string sensorNames = string.Empty;
             foreach (VideoSensorMapInfo mapSensor in this.UpdatedMap.MapSensors)
             {
                 if (mapSensor.ReferencePoints != null && mapSensor.ReferencePoints.Count != 0)
                 {
                     continue;
                 }
-                str = str + "'" + mapSensor.Name + "', ";
+                sensorNames = sensorNames + "'" + mapSensor.Name + "', ";
             }
-            if (str != string.Empty)
+            if (sensorNames != string.Empty)
             {
                 // Drops the trailing ", " left by the loop, so two sensors A and B give "'A',
                 // 'B'".
-                str = str.Substring(0, str.Length - 2);
-                nullable = (new UserMessage(ImageType.Warning, Properties.Resources.CAP_REF_POINTS, string.Format(Properties.Resources.MSG_MAP_CHANGES, str))).ShowDialog();
+                sensorNames = sensorNames.Substring(0, sensorNames.Length - 2);
+                dialogResult = (new UserMessage(ImageType.Warning, Properties.Resources.CAP_REF_POINTS, string.Format(Properties.Resources.MSG_MAP_CHANGES, sensorNames))).ShowDialog();
             }
             else
             {
-                nullable = null;
+                dialogResult = null;
             }
-            return nullable;
+            return dialogResult;
         }
         /// <summary>
         /// Uses LastUpdatedMap, the snapshot taken in the last SaveMap, not UpdatedMap. It does
@@ -210,15 +210,15 @@ namespace MapManagementView
             {
                 return;
             }
-            IEnumerable<IVideoSensor> enumerables =
+            IEnumerable<IVideoSensor> matchingSensors =
                 from s in this.LastUpdatedMap.MapSensors
                 where (int)s.Id == this.LastSensorUpdatedID
                 select s;
-            if (enumerables == null || enumerables.Count<IVideoSensor>() == 0)
+            if (matchingSensors == null || matchingSensors.Count<IVideoSensor>() == 0)
             {
                 return;
             }
-            MapUtils.DrawSensorReferencePoints((VideoSensorMapInfo)enumerables.First<IVideoSensor>());
+            MapUtils.DrawSensorReferencePoints((VideoSensorMapInfo)matchingSensors.First<IVideoSensor>());
             this.MapSensors_Container.SelectSensorById(this.LastSensorUpdatedID);
         }
 
@@ -275,10 +275,10 @@ namespace MapManagementView
             {
                 return;
             }
-            bool? nullable = this.CheckMapForUpdating();
+            bool? dialogResult = this.CheckMapForUpdating();
             // A null result means every assigned sensor has reference points and no dialog was
             // shown, so only this path saves the map.
-            if (!nullable.HasValue)
+            if (!dialogResult.HasValue)
             {
                 // -1 marks "no sensor to redraw", so UpdateSensorReferencePoints returns at once
                 // after this save.
@@ -292,7 +292,7 @@ namespace MapManagementView
             }
             // Reached only when the dialog returned a value: false leaves the panel open without
             // saving, and true closes to the map list without calling SaveMap.
-            if ((nullable.GetValueOrDefault() ? false : nullable.HasValue))
+            if ((dialogResult.GetValueOrDefault() ? false : dialogResult.HasValue))
             {
                 return;
             }
@@ -312,10 +312,10 @@ namespace MapManagementView
 
         private void MapManageButtonsPanel_NextMap(object sender, EventArgs e)
         {
-            bool? nullable = this.CheckMapForUpdating();
+            bool? dialogResult = this.CheckMapForUpdating();
             // Moves on when the check raised no dialog (null) or the user answered true; a false
             // answer stays on this map. Nothing is saved here.
-            if ((nullable.GetValueOrDefault() ? true : !nullable.HasValue))
+            if ((dialogResult.GetValueOrDefault() ? true : !dialogResult.HasValue))
             {
                 if (this.LoadNextMap != null)
                 {
@@ -326,8 +326,8 @@ namespace MapManagementView
 
         private void MapManageButtonsPanel_PrevMap(object sender, EventArgs e)
         {
-            bool? nullable = this.CheckMapForUpdating();
-            if ((nullable.GetValueOrDefault() ? true : !nullable.HasValue))
+            bool? dialogResult = this.CheckMapForUpdating();
+            if ((dialogResult.GetValueOrDefault() ? true : !dialogResult.HasValue))
             {
                 if (this.LoadPrevMap != null)
                 {
@@ -353,8 +353,8 @@ namespace MapManagementView
                 Title = Properties.Resources.CAP_FILE_DIALOG,
                 Multiselect = false
             };
-            bool? nullable = openFileDialog.ShowDialog();
-            if (!nullable.GetValueOrDefault())
+            bool? dialogResult = openFileDialog.ShowDialog();
+            if (!dialogResult.GetValueOrDefault())
             {
                 return;
             }
@@ -378,8 +378,8 @@ namespace MapManagementView
                     return;
                 }
                 // The size is formatted with no decimals, so 1024.4 x 768 shows as "(1024 x 768)".
-                string str = string.Format("({0:0} x {1:0})", bitmapFrame.Width, bitmapFrame.Height);
-                (new UserMessage(ImageType.Information, Properties.Resources.RES_REPLACE_MAP, string.Format(Properties.Resources.RES_MAP_WRONG_SIZE, str))).ShowDialog();
+                string imageSize = string.Format("({0:0} x {1:0})", bitmapFrame.Width, bitmapFrame.Height);
+                (new UserMessage(ImageType.Information, Properties.Resources.RES_REPLACE_MAP, string.Format(Properties.Resources.RES_MAP_WRONG_SIZE, imageSize))).ShowDialog();
                 return;
             }
             (new UserMessage(ImageType.Information, Properties.Resources.RES_REPLACE_MAP, Properties.Resources.RES_NOT_IMAGE_FILE)).ShowDialog();

@@ -19,7 +19,7 @@ namespace System.Windows.Controls
         /// Changing this value on a child invalidates the measure and arrange of this panel. The
         /// same applies to ItemWidth below.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ItemHeightProperty = System.Windows.DependencyProperty.RegisterAttached("ItemHeight", typeof(double), s_thisType, new System.Windows.FrameworkPropertyMetadata((double)0.0, System.Windows.FrameworkPropertyMetadataOptions.AffectsParentMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsParentArrange));
+        public static readonly System.Windows.DependencyProperty ItemHeightProperty = System.Windows.DependencyProperty.RegisterAttached("ItemHeight", typeof(double), s_thisType, new System.Windows.FrameworkPropertyMetadata(0.0, System.Windows.FrameworkPropertyMetadataOptions.AffectsParentMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsParentArrange));
         public static double GetItemHeight(System.Windows.DependencyObject obj)
         {
             return (double)obj.GetValue(ItemHeightProperty);
@@ -29,7 +29,7 @@ namespace System.Windows.Controls
             obj.SetValue(ItemHeightProperty, value);
         }
 
-        public static readonly System.Windows.DependencyProperty ItemWidthProperty = System.Windows.DependencyProperty.RegisterAttached("ItemWidth", typeof(double), s_thisType, new System.Windows.FrameworkPropertyMetadata((double)0.0, System.Windows.FrameworkPropertyMetadataOptions.AffectsParentMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsParentArrange));
+        public static readonly System.Windows.DependencyProperty ItemWidthProperty = System.Windows.DependencyProperty.RegisterAttached("ItemWidth", typeof(double), s_thisType, new System.Windows.FrameworkPropertyMetadata(0.0, System.Windows.FrameworkPropertyMetadataOptions.AffectsParentMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsParentArrange));
         public static double GetItemWidth(System.Windows.DependencyObject obj)
         {
             return (double)obj.GetValue(ItemWidthProperty);

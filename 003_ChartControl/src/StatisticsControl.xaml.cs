@@ -166,12 +166,12 @@ namespace ChartControl
 						// changes. With IsInit_ set, that handler only records the frequency, and
 						// the chart is drawn once by the LoadSensorResults call at the end of this
 						// method.
-						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 						LastResultsInfo_ = GetSensorResultsInfoByInterval(AllResultsInfo_, AllResultsInfo_.SensorResult.Counts[0].Timestamp, AllResultsInfo_.SensorResult.Counts[AllResultsInfo_.SensorResult.Counts.Count() - 1].Timestamp);
 					}
 					else if (LastGraphFrequency_ == GraphFrequency.ByDay)
 					{
-						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 					}
 				}
 				else if (SensorsReportInfo_.SensorsResultsInfo.Count == 1)
@@ -182,12 +182,12 @@ namespace ChartControl
 					ChartGraphOption.Visibility = Visibility.Collapsed;
 					if (LastGraphFrequency_ == GraphFrequency.ByWeek || LastGraphFrequency_ == GraphFrequency.ByMonth)
 					{
-						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 						LastResultsInfo_ = GetSensorResultsInfoByInterval(SensorsReportInfo_.SensorsResultsInfo[0], SensorsReportInfo_.SensorsResultsInfo[0].SensorResult.Counts[0].Timestamp, SensorsReportInfo_.SensorsResultsInfo[0].SensorResult.Counts[SensorsReportInfo_.SensorsResultsInfo[0].SensorResult.Counts.Count() - 1].Timestamp);
 					}
 					else if (LastGraphFrequency_ == GraphFrequency.ByDay)
 					{
-						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+						cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 					}
 				}
 				IsInit_ = false;
@@ -260,7 +260,7 @@ namespace ChartControl
 							// The combo assignment does not redraw; the combined series is drawn
 							// once below.
 							IsInit_ = true;
-							cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+							cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 							IsInit_ = false;
 							if (LastGraphFrequency_ != GraphFrequency.ByDay)
 							{
@@ -295,11 +295,11 @@ namespace ChartControl
 								LastResultsInfo_ = sensorResultInfo;
 								if (LastGraphFrequency_ == GraphFrequency.ByDay)
 								{
-									cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+									cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 								}
 								else if (LastGraphFrequency_ == GraphFrequency.ByWeek || LastGraphFrequency_ == GraphFrequency.ByMonth)
 								{
-									cb_Type.SelectedIndex = (int)LastGraphFrequency_ - 2;
+									cb_Type.SelectedIndex = (int)LastGraphFrequency_ - (int)GraphFrequency.ByDay;
 									LastResultsInfo_ = GetSensorResultsInfoByInterval(sensorResultInfo, sensorResultInfo.SensorResult.Counts[0].Timestamp, sensorResultInfo.SensorResult.Counts[sensorResultInfo.SensorResult.Counts.Count() - 1].Timestamp);
 								}
 								totalCount = LoadSensorResults(LastResultsInfo_);
@@ -965,11 +965,11 @@ namespace ChartControl
 		private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			// Combo indices 0, 1 and 2 map to GraphFrequency values 2, 3 and 4 (ByDay, ByWeek,
-			// ByMonth). Every "(int)LastGraphFrequency_ - 2" in this class relies on that. The
+			// ByMonth). Every "(int)LastGraphFrequency_ - (int)GraphFrequency.ByDay" in this class relies on that. The
 			// frequency is stored before the IsInit_ check, so it stays in step even when the
 			// redraw is suppressed. A report without sensors (all counts zero) has nothing to
 			// redraw.
-			LastGraphFrequency_ = (GraphFrequency)(cb_Type.SelectedIndex + 2);
+			LastGraphFrequency_ = (GraphFrequency)(cb_Type.SelectedIndex + (int)GraphFrequency.ByDay);
 			if (IsInit_ || SensorsReportInfo_.SensorsResultsInfo.Count == 0)
 			{
 				return;

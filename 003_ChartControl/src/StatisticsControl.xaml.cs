@@ -485,11 +485,11 @@ namespace ChartControl
 			case DayOfWeek.Sunday:
 				// Moves to the following Sunday. A Wednesday (3) moves 7 - 3 = 4 days, and a
 				// Sunday moves a full week. The time of day is kept.
-				time = countTime.AddDays((Double)(7 - (int)countTime.DayOfWeek));
+				time = countTime.AddDays(7 - (int)countTime.DayOfWeek);
 				break;
 			case DayOfWeek.Monday:
 				// Moves to the following Monday. A Wednesday (3) moves 7 - 3 + 1 = 5 days.
-				time = countTime.AddDays((Double)((7 - (int)countTime.DayOfWeek) % 7 + 1));
+				time = countTime.AddDays((7 - (int)countTime.DayOfWeek) % 7 + 1);
 				break;
 			case DayOfWeek.Tuesday:
 				break;

@@ -23,7 +23,7 @@ using ImageFormat = System.Drawing.Imaging.ImageFormat;
 
 namespace RalleBex.Data
 {
-    using WSManager = WSManager.ViGateway;
+    using Gateway = WSManager.ViGateway;
 
     public static class DataUtils
     {
@@ -270,7 +270,7 @@ namespace RalleBex.Data
         /// <param name="Metadata"></param>
         /// <param name="PlayBackTime"></param>
         /// <returns></returns>
-        public static List<WSManager.Box> GetMDBoundingBoxes(ObjectMetaData Metadata, DateTime PlayBackTime)
+        public static List<Gateway.Box> GetMDBoundingBoxes(ObjectMetaData Metadata, DateTime PlayBackTime)
         {
             if (Metadata == null)
                 return null;
@@ -279,7 +279,7 @@ namespace RalleBex.Data
             if (Metadata.QueryResultObjects.Count == 0)
                 return null;
 
-            List<WSManager.Box> ResultBoundingBoxes = null;
+            List<Gateway.Box> ResultBoundingBoxes = null;
             foreach (var queryObject in Metadata.QueryResultObjects)
             {
                 if (queryObject.ObjectInstances != null && queryObject.ObjectInstances.Count() > 0)
@@ -295,9 +295,9 @@ namespace RalleBex.Data
                     if ((PlayBackTime <= StartDateTime) || (PlayBackTime >= EndDateTime))
                         continue;
                     if (ResultBoundingBoxes == null)
-                        ResultBoundingBoxes = new List<WSManager.Box>();
+                        ResultBoundingBoxes = new List<Gateway.Box>();
 
-                    WSManager.QueryResultObjectInstance closestBoudningbox = queryObject.ObjectInstances.First();
+                    Gateway.QueryResultObjectInstance closestBoudningbox = queryObject.ObjectInstances.First();
 
                     foreach (var boundingbox in queryObject.ObjectInstances)
                     {
@@ -325,9 +325,9 @@ namespace RalleBex.Data
         /// <param name="obj"></param>
         /// <param name="PlayBackTime"></param>
         /// <returns></returns>
-        public static List<WSManager.Box> GetBoundingBoxesFromResult(WSManager.QueryResultObject obj, DateTime PlayBackTime)
+        public static List<Gateway.Box> GetBoundingBoxesFromResult(Gateway.QueryResultObject obj, DateTime PlayBackTime)
         {
-            List<WSManager.Box> ResultBoundingBoxes = null;
+            List<Gateway.Box> ResultBoundingBoxes = null;
             if (obj == null || obj.ObjectInstances == null || obj.ObjectInstances.Count() == 0)
                 return ResultBoundingBoxes;
 
@@ -339,7 +339,7 @@ namespace RalleBex.Data
                 return ResultBoundingBoxes;
 
             if (ResultBoundingBoxes == null)
-                ResultBoundingBoxes = new List<WSManager.Box>();
+                ResultBoundingBoxes = new List<Gateway.Box>();
 
             foreach (var boundingbox in obj.ObjectInstances)
             {
@@ -375,8 +375,8 @@ namespace RalleBex.Data
             try
             {
                 //add more boundingboxes in each 200ms
-                WSManager.QueryResultObject objResualt = CopyQueryResultObject(Metadata.QueryResultObjects.First());
-                List<WSManager.QueryResultObjectInstance> ListObjectInstances = new List<WSManager.QueryResultObjectInstance>();
+                Gateway.QueryResultObject objResualt = CopyQueryResultObject(Metadata.QueryResultObjects.First());
+                List<Gateway.QueryResultObjectInstance> ListObjectInstances = new List<Gateway.QueryResultObjectInstance>();
 
                 //add the first boundingbox 
                 ListObjectInstances.Add(Metadata.QueryResultObjects.First().ObjectInstances[0]);
@@ -413,7 +413,7 @@ namespace RalleBex.Data
             // count, so PseudoGaussSmooth's length check always passes. For example, 7 boxes give
             // 3 passes and 50 boxes give 10.
             int smoothRadius = metadata.VirtualPTZBoxes.ObjectInstances.Count() > SMOOTH_TIME_INTERVAL ? SMOOTH_TIME_INTERVAL / 2 : metadata.VirtualPTZBoxes.ObjectInstances.Count() / 2;
-            List<WSManager.QueryResultObjectInstance> listOfInstances = new List<WSManager.QueryResultObjectInstance>(metadata.VirtualPTZBoxes.ObjectInstances);
+            List<Gateway.QueryResultObjectInstance> listOfInstances = new List<Gateway.QueryResultObjectInstance>(metadata.VirtualPTZBoxes.ObjectInstances);
             List<double> xx = new List<double>(listOfInstances.Count);
             xx = listOfInstances.Select(x => (double)(x.BoundingBox.Left + ((x.BoundingBox.Right - x.BoundingBox.Left) / 2))).ToList();
             PseudoGaussSmooth(xx, smoothRadius);
@@ -450,7 +450,7 @@ namespace RalleBex.Data
         /// added here. For example, a 500 ms gap with a 200 ms interval inserts copies at +200 ms
         /// and +400 ms, taking 1/2 and 2/2 of the edge change.
         /// </summary>
-        public static void AddNewBoxes(WSManager.QueryResultObjectInstance objTrialStart, WSManager.QueryResultObjectInstance objTrialEnd, List<WSManager.QueryResultObjectInstance> listObjectInstances, uint interval)
+        public static void AddNewBoxes(Gateway.QueryResultObjectInstance objTrialStart, Gateway.QueryResultObjectInstance objTrialEnd, List<Gateway.QueryResultObjectInstance> listObjectInstances, uint interval)
         {
             listObjectInstances.Add(objTrialStart);
             DateTime startDate = new DateTime((long)objTrialStart.Timestamp.Value.AddMilliseconds(objTrialStart.Timestamp.MilliSeconds).Ticks);
@@ -467,7 +467,7 @@ namespace RalleBex.Data
                 {
                     for (int i = 0; i < nInsertBoxes; i++)
                     {
-                        WSManager.QueryResultObjectInstance newObjInstance = CopyQueryResultObjectInstance(objTrialStart);
+                        Gateway.QueryResultObjectInstance newObjInstance = CopyQueryResultObjectInstance(objTrialStart);
                         newObjInstance.Timestamp.Value = new DateTime((long)startDate.AddMilliseconds((i + 1) * interval).Ticks);
                         // A timestamp is kept as a whole-second Value plus a separate MilliSeconds
                         // part, and every reader adds the two back together. The milliseconds are
@@ -494,11 +494,11 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="baseResObject"></param>
         /// <returns></returns>
-        public static WSManager.QueryResultObjectInstance CopyQueryResultObjectInstance(WSManager.QueryResultObjectInstance baseResObject)
+        public static Gateway.QueryResultObjectInstance CopyQueryResultObjectInstance(Gateway.QueryResultObjectInstance baseResObject)
         {
-            WSManager.QueryResultObjectInstance resObject = new WSManager.QueryResultObjectInstance();
-            resObject.Timestamp = new WSManager.Time();
-            resObject.BoundingBox = new WSManager.Box();
+            Gateway.QueryResultObjectInstance resObject = new Gateway.QueryResultObjectInstance();
+            resObject.Timestamp = new Gateway.Time();
+            resObject.BoundingBox = new Gateway.Box();
             resObject.BoundingBox.Left = baseResObject.BoundingBox.Left;
             resObject.BoundingBox.Top = baseResObject.BoundingBox.Top;
             resObject.BoundingBox.Right = baseResObject.BoundingBox.Right;
@@ -510,9 +510,9 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="baseResObject"></param>
         /// <returns></returns>
-        public static WSManager.QueryResultObjectInstanceDebug CopyQueryResultObjectInstanceDebug(WSManager.QueryResultObjectInstanceDebug baseResObject)
+        public static Gateway.QueryResultObjectInstanceDebug CopyQueryResultObjectInstanceDebug(Gateway.QueryResultObjectInstanceDebug baseResObject)
         {
-            return new WSManager.QueryResultObjectInstanceDebug() { ObjectClasses = baseResObject.ObjectClasses, Size = baseResObject.Size, Speed = baseResObject.Speed, Direction = baseResObject.Direction, Height = baseResObject.Height };
+            return new Gateway.QueryResultObjectInstanceDebug() { ObjectClasses = baseResObject.ObjectClasses, Size = baseResObject.Size, Speed = baseResObject.Speed, Direction = baseResObject.Direction, Height = baseResObject.Height };
 
         }
         /// <summary>
@@ -520,9 +520,9 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="baseResObject"></param>
         /// <returns></returns>
-        public static WSManager.QueryResultObject CopyQueryResultObject(WSManager.QueryResultObject baseResObject)
+        public static Gateway.QueryResultObject CopyQueryResultObject(Gateway.QueryResultObject baseResObject)
         {
-            WSManager.QueryResultObject resObject = new WSManager.QueryResultObject();
+            Gateway.QueryResultObject resObject = new Gateway.QueryResultObject();
             if (baseResObject != null)
             {
                 resObject.ObjectBirthTime = baseResObject.ObjectBirthTime;
@@ -607,15 +607,15 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="basePoints"></param>
         /// <returns></returns>
-        public static WSManager.Point[] CopyPoints(WSManager.Point[] basePoints)
+        public static Gateway.Point[] CopyPoints(Gateway.Point[] basePoints)
         {
             if ((basePoints != null) && (basePoints.Count() > 0))
             {
-                WSManager.Point[] resPoints = new WSManager.Point[basePoints.Count()];
+                Gateway.Point[] resPoints = new Gateway.Point[basePoints.Count()];
                 for (int i = 0; i < basePoints.Count(); i++)
                 {
-                    WSManager.Point tmpPoint = basePoints[i];
-                    var point = new WSManager.Point();
+                    Gateway.Point tmpPoint = basePoints[i];
+                    var point = new Gateway.Point();
                     point.X = tmpPoint.X;
                     point.Y = tmpPoint.Y;
                     resPoints[i] = point;
@@ -631,9 +631,9 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="basePolygon"></param>
         /// <returns></returns>
-        public static WSManager.Polygon CopyPolygon(WSManager.Polygon basePolygon)
+        public static Gateway.Polygon CopyPolygon(Gateway.Polygon basePolygon)
         {
-            WSManager.Polygon resPolygon = new WSManager.Polygon();
+            Gateway.Polygon resPolygon = new Gateway.Polygon();
             if ((basePolygon != null) && (basePolygon.Points != null))
             {
                 resPolygon.Points = DataUtils.CopyPoints(basePolygon.Points);
@@ -646,11 +646,11 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="baseObject"></param>
         /// <returns></returns>
-        public static WSManager.QueryResultObjectInstance CopyObjectInstanceOnEvent(WSManager.QueryResultObjectInstance baseObject)
+        public static Gateway.QueryResultObjectInstance CopyObjectInstanceOnEvent(Gateway.QueryResultObjectInstance baseObject)
         {
-            WSManager.QueryResultObjectInstance resObject = new WSManager.QueryResultObjectInstance();
+            Gateway.QueryResultObjectInstance resObject = new Gateway.QueryResultObjectInstance();
             resObject.BoundingBox = CopyBox(baseObject.BoundingBox);
-            resObject.Timestamp = new WSManager.Time();
+            resObject.Timestamp = new Gateway.Time();
             resObject.Timestamp.MilliSeconds = baseObject.Timestamp.MilliSeconds;
             resObject.Timestamp.Value = new DateTime(baseObject.Timestamp.Value.Ticks);
 
@@ -661,9 +661,9 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="basebox"></param>
         /// <returns></returns>
-        public static WSManager.Box CopyBox(WSManager.Box basebox)
+        public static Gateway.Box CopyBox(Gateway.Box basebox)
         {
-            return new WSManager.Box() { Top = basebox.Top, Left = basebox.Left, Bottom = basebox.Bottom, Right = basebox.Right };
+            return new Gateway.Box() { Top = basebox.Top, Left = basebox.Left, Bottom = basebox.Bottom, Right = basebox.Right };
 
         }
         /// <summary>
@@ -671,9 +671,9 @@ namespace RalleBex.Data
         /// </summary>
         /// <param name="moc"></param>
         /// <returns></returns>
-        public static WSManager.MetadataObjectCharacteristics CopyMetadataObjectCharacteristics(WSManager.MetadataObjectCharacteristics moc)
+        public static Gateway.MetadataObjectCharacteristics CopyMetadataObjectCharacteristics(Gateway.MetadataObjectCharacteristics moc)
         {
-            return new WSManager.MetadataObjectCharacteristics()
+            return new Gateway.MetadataObjectCharacteristics()
             {
                 Classification = moc.Classification,
                 ClassificationSize = moc.ClassificationSize,
@@ -727,7 +727,7 @@ namespace RalleBex.Data
                 try
                 {
                     DetectionArea polygon = new DetectionArea();
-                    WSManager.QuerySensorLineCross Line = sensor.CrossLines[i];
+                    Gateway.QuerySensorLineCross Line = sensor.CrossLines[i];
                     polygon.ArrowEnum = Line.LineCrossDir;
                     DD.ArrowEnum = Line.LineCrossDir;
                     DD.NormalizePathGeometry(Line.Line, imageSize);
@@ -853,7 +853,7 @@ namespace RalleBex.Data
         /// <param name="hue"></param>
         /// <param name="saturation"></param>
         /// <param name="value"></param>
-        public static void ColorToHSV(WSManager.RgbColor rgb, out double hue, out double saturation, out double value)
+        public static void ColorToHSV(Gateway.RgbColor rgb, out double hue, out double saturation, out double value)
         {
             System.Drawing.Color systemColor = System.Drawing.Color.FromArgb((int)rgb.R, (int)rgb.G, (int)rgb.B);
 

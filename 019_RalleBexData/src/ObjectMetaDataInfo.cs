@@ -6,7 +6,6 @@ using BaseVideoPlugin;
 using MiraTia.Data.Contracts;
 using WSManager.ViGateway;
 using ContractsColor = System.Windows.Media.Color;
-using com = WSManager.ViGateway;
 using Point = System.Windows.Point;
 
 namespace RalleBex.Data

@@ -110,7 +110,7 @@ namespace RalleBex.Data
                 return;
             }
             //get the bounding box inside the current crop
-            Box currentBb = MetadataHelperUtils.GetDrawCroppedBoxbySize(imageWidth, imageHeight, (double)CroppedRect_.Width, (double)CroppedRect_.Height, CroppedRect_, boxes[0]);
+            Box currentBb = MetadataHelperUtils.GetDrawCroppedBoxbySize(imageWidth, imageHeight, CroppedRect_.Width, CroppedRect_.Height, CroppedRect_, boxes[0]);
 
 
 

@@ -301,14 +301,14 @@ namespace RalleBex.Data
 
                     foreach (var boundingbox in queryObject.ObjectInstances)
                     {
-                        var vTimeDifference1 = Math.Abs(((DateTime)closestBoudningbox.Timestamp.Value.AddMilliseconds(closestBoudningbox.Timestamp.MilliSeconds)).Ticks - PlayBackTime.Ticks);
-                        var vTimeDifference = Math.Abs(((DateTime)boundingbox.Timestamp.Value.AddMilliseconds(boundingbox.Timestamp.MilliSeconds)).Ticks - PlayBackTime.Ticks);
+                        var vTimeDifference1 = Math.Abs(closestBoudningbox.Timestamp.Value.AddMilliseconds(closestBoudningbox.Timestamp.MilliSeconds).Ticks - PlayBackTime.Ticks);
+                        var vTimeDifference = Math.Abs(boundingbox.Timestamp.Value.AddMilliseconds(boundingbox.Timestamp.MilliSeconds).Ticks - PlayBackTime.Ticks);
                         if (vTimeDifference < vTimeDifference1)
                             closestBoudningbox = boundingbox;
                     }
                     // 10,000,000 ticks is one second. An object whose nearest box is further than
                     // that from the playback time shows no box.
-                    if (Math.Abs(((DateTime)closestBoudningbox.Timestamp.Value.AddMilliseconds(closestBoudningbox.Timestamp.MilliSeconds)).Ticks - PlayBackTime.Ticks) > 10000000)
+                    if (Math.Abs(closestBoudningbox.Timestamp.Value.AddMilliseconds(closestBoudningbox.Timestamp.MilliSeconds).Ticks - PlayBackTime.Ticks) > 10000000)
                         continue;
 
                     ResultBoundingBoxes.Add(closestBoudningbox.BoundingBox);
@@ -343,7 +343,7 @@ namespace RalleBex.Data
 
             foreach (var boundingbox in obj.ObjectInstances)
             {
-                DateTime date = new DateTime((long)boundingbox.Timestamp.Value.Ticks);
+                DateTime date = new DateTime(boundingbox.Timestamp.Value.Ticks);
                 var time = TimeSpan.FromTicks(date.AddMilliseconds(boundingbox.Timestamp.MilliSeconds).Ticks);
                 var time2 = TimeSpan.FromTicks(PlayBackTime.Ticks);
                 var vTimeDifference = Math.Abs(time.TotalMilliseconds - time2.TotalMilliseconds);
@@ -453,8 +453,8 @@ namespace RalleBex.Data
         public static void AddNewBoxes(Gateway.QueryResultObjectInstance objTrialStart, Gateway.QueryResultObjectInstance objTrialEnd, List<Gateway.QueryResultObjectInstance> listObjectInstances, uint interval)
         {
             listObjectInstances.Add(objTrialStart);
-            DateTime startDate = new DateTime((long)objTrialStart.Timestamp.Value.AddMilliseconds(objTrialStart.Timestamp.MilliSeconds).Ticks);
-            DateTime endDate = new DateTime((long)objTrialEnd.Timestamp.Value.AddMilliseconds(objTrialEnd.Timestamp.MilliSeconds).Ticks);
+            DateTime startDate = new DateTime(objTrialStart.Timestamp.Value.AddMilliseconds(objTrialStart.Timestamp.MilliSeconds).Ticks);
+            DateTime endDate = new DateTime(objTrialEnd.Timestamp.Value.AddMilliseconds(objTrialEnd.Timestamp.MilliSeconds).Ticks);
             TimeSpan tsDuration = endDate - startDate;
 
             // Zero or negative gaps, such as duplicate or out-of-order timestamps, add only the
@@ -468,7 +468,7 @@ namespace RalleBex.Data
                     for (int i = 0; i < nInsertBoxes; i++)
                     {
                         Gateway.QueryResultObjectInstance newObjInstance = CopyQueryResultObjectInstance(objTrialStart);
-                        newObjInstance.Timestamp.Value = new DateTime((long)startDate.AddMilliseconds((i + 1) * interval).Ticks);
+                        newObjInstance.Timestamp.Value = new DateTime(startDate.AddMilliseconds((i + 1) * interval).Ticks);
                         // A timestamp is kept as a whole-second Value plus a separate MilliSeconds
                         // part, and every reader adds the two back together. The milliseconds are
                         // moved out of Value so that they are not counted twice.
@@ -855,7 +855,7 @@ namespace RalleBex.Data
         /// <param name="value"></param>
         public static void ColorToHSV(Gateway.RgbColor rgb, out double hue, out double saturation, out double value)
         {
-            System.Drawing.Color systemColor = System.Drawing.Color.FromArgb((int)rgb.R, (int)rgb.G, (int)rgb.B);
+            System.Drawing.Color systemColor = System.Drawing.Color.FromArgb(rgb.R, rgb.G, rgb.B);
 
             int max = Math.Max(systemColor.R, Math.Max(systemColor.G, systemColor.B));
             int min = Math.Min(systemColor.R, Math.Min(systemColor.G, systemColor.B));

@@ -168,8 +168,7 @@ namespace RalleBex.Data
                 using (MemoryStream stream = new MemoryStream())
                 {
                     encoder.Save(stream);
-                    byte[] bit = stream.ToArray();
-                    return bit;
+                    return stream.ToArray();
                 }
             }
             else

@@ -257,8 +257,7 @@ namespace RalleBex.Data
 
 		private QuerySensorLineCrossDir ChangeArrowEnum(QuerySensorLineCrossDir oldEnum)
 		{
-			QuerySensorLineCrossDir newEnum = oldEnum;
-			return newEnum;
+			return oldEnum;
 		}
 
 		/// <summary>

@@ -127,7 +127,7 @@ namespace RalleBex.SearchControl
                 if (this.HeatMapCalculationAlgorithm == HeatMapCalculationAlgorithm.ByTotalTime)
                     maxValue = (float)CellList.Max(c => c.AccumulatedTime.TotalSeconds);
                 else
-                    maxValue = (float)CellList.Max(c => c.ObjectCount);
+                    maxValue = CellList.Max(c => c.ObjectCount);
                 foreach (HeatMapCellInfo cell in CellList)
                 {
                     if (StopHeatMapCalculation)
@@ -147,7 +147,7 @@ namespace RalleBex.SearchControl
                     float brightness = 1;
 
                     Color rgbColor = DataUtils.HSVtoRGB(hue, saturation, brightness);
-                    Color solidColorBrush = Color.FromArgb(255, (byte)rgbColor.R, (byte)rgbColor.G, (byte)rgbColor.B);
+                    Color solidColorBrush = Color.FromArgb(255, rgbColor.R, rgbColor.G, rgbColor.B);
                     cell.CellHeat = solidColorBrush;
                     #endregion
 
@@ -231,7 +231,7 @@ namespace RalleBex.SearchControl
                                 Point[] mapFieldOfView = new Point[4];
                                 for (int i = 0; i < 4; i++)
                                     mapFieldOfView[i] = metadatas.First().ReferencePoints[i].MapRefPoint;
-                                Point[] polygon = GetGeomteryFromPolygon(metadatas.First().MapPolygon).FillContains((Geometry)GetGeomteryFromPolygon(mapFieldOfView)) ? mapFieldOfView : metadatas.First().MapPolygon;
+                                Point[] polygon = GetGeomteryFromPolygon(metadatas.First().MapPolygon).FillContains(GetGeomteryFromPolygon(mapFieldOfView)) ? mapFieldOfView : metadatas.First().MapPolygon;
                                 if (!hmc.CountForRule.ContainsKey(sensorId))
                                     hmc.CountForRule.Add(sensorId, IsPolygonsIntersectOrFill(polygon, hmc.CellPolygon));
                             }
@@ -295,7 +295,7 @@ namespace RalleBex.SearchControl
 
             // FillContains checks whether the field of view lies wholly inside the polygon. If it
             // does, the smaller field of view bounds the counting area.
-            if (streamGeometryPolygon.FillContains((Geometry)streamGeometryFOV))
+            if (streamGeometryPolygon.FillContains(streamGeometryFOV))
                 return fieldOfView;
             return polygon;
         }
@@ -422,7 +422,7 @@ namespace RalleBex.SearchControl
                 float brightness = 1;
 
                 Color rgbColor = DataUtils.HSVtoRGB(hue, saturation, brightness);
-                Color solidColorBrush = Color.FromArgb(255, (byte)rgbColor.R, (byte)rgbColor.G, (byte)rgbColor.B);
+                Color solidColorBrush = Color.FromArgb(255, rgbColor.R, rgbColor.G, rgbColor.B);
                 var myBrush = new SolidColorBrush(solidColorBrush);
                 var txt = i.ToString();
 

@@ -1495,7 +1495,7 @@ namespace RalleBex.SearchControl
                     if (ShowMaxDwellTime)
                     {
                         // The double-to-uint cast drops the fraction, so 45.8 becomes 45.
-                        qp.maxSearchDwellTime = (float)(uint)tb_MaxDwellTime.Value;
+                        qp.maxSearchDwellTime = (uint)tb_MaxDwellTime.Value;
                     }
                 }
                 if (rule.HasNumOfPeople)
@@ -2838,12 +2838,12 @@ namespace RalleBex.SearchControl
             }
 
             if (rule.HasNumOfPeople)
-            { tb_NumOfPeople.Value = (double)rule.Tolerances[preset - 1].NumOfPeople; }
+            { tb_NumOfPeople.Value = rule.Tolerances[preset - 1].NumOfPeople; }
 
             if (rule.HasDensity)
-            { tb_PeoplePercent.Value = (double)rule.Tolerances[preset - 1].DensityPercent; }
+            { tb_PeoplePercent.Value = rule.Tolerances[preset - 1].DensityPercent; }
 
-            tb_DwellTime.Value = (double)rule.Tolerances[preset - 1].DwellTime;
+            tb_DwellTime.Value = rule.Tolerances[preset - 1].DwellTime;
 
             // Max dwell starts 10 above dwell, so 30 gives 40, which passes the check in
             // CreateMetaDataQuery.

@@ -1429,7 +1429,7 @@ namespace RalleBex.SearchControl
         {
             if (ListBox_Thumbs.SelectedItem == null) 
                 return;
-            ObjectMetaData md = ((ObjectMetaData)((ListBox)ListBox_Thumbs).SelectedItem);
+            ObjectMetaData md = ((ObjectMetaData)ListBox_Thumbs.SelectedItem);
             if ((md.ImageRetrievalState != EventImageState.Retry) && (md.ImageRetrievalState != EventImageState.FileNotFound))
                 return;
 
@@ -1493,7 +1493,7 @@ namespace RalleBex.SearchControl
         {
             if (ListBox_Thumbs.SelectedItem == null)
                 return;
-            ObjectMetaData md = ((ObjectMetaData)((ListBox)ListBox_Thumbs).SelectedItem);
+            ObjectMetaData md = ((ObjectMetaData)ListBox_Thumbs.SelectedItem);
             SimilarObjectsSettings objSettings = new SimilarObjectsSettings(md.EventTime,settings);
             objSettings.SelectSensors += new EventHandler(SimilarObjectsSettings__SelectSensors);
             if (objSettings.ShowDialog() == true)
@@ -1795,10 +1795,10 @@ namespace RalleBex.SearchControl
 
         private void mnu_ObjectDetails_Click(object sender, RoutedEventArgs e)
         {
-            if (((ListBox)ListBox_Thumbs).SelectedItems.Count == 0) 
+            if (ListBox_Thumbs.SelectedItems.Count == 0) 
                 return;
             // The last item in the selection is the one shown.
-            ObjectMetaData md = (ObjectMetaData)((ListBox)ListBox_Thumbs).SelectedItems[((ListBox)ListBox_Thumbs).SelectedItems.Count-1];            
+            ObjectMetaData md = (ObjectMetaData)ListBox_Thumbs.SelectedItems[ListBox_Thumbs.SelectedItems.Count-1];            
 
             if (md.IsMDQueryNeeded())
             {
@@ -1874,15 +1874,15 @@ namespace RalleBex.SearchControl
         {
             ContextMenu cmThumb = (ContextMenu)sender;
 
-            MenuItem mnu_ShowPath = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_VIEW_PATH)).First();
-            MenuItem mnu_ShowVideoSummary = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_VIEW_SUMMARY)).First();
-            MenuItem mnu_Show_Rules = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_VIEW_TARGETS)).First();
+            MenuItem mnu_ShowPath = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_VIEW_PATH).First();
+            MenuItem mnu_ShowVideoSummary = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_VIEW_SUMMARY).First();
+            MenuItem mnu_Show_Rules = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_VIEW_TARGETS).First();
 
-            MenuItem mnu_AddResultFiles = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_ADD_RESULTS)).First();
-            MenuItem mnu_RetryRetrievingImage = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_RETRY_IMAGE)).First();
-            MenuItem mnu_ObjectDetails = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_OBJECT_DETAILS)).First();
-            MenuItem mnu_DeleteObject = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_DELETE_OBJECT)).First();
-            MenuItem mnu_ExportVideoClip = (MenuItem)((cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_TITLE_EXPORT)).First();
+            MenuItem mnu_AddResultFiles = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_ADD_RESULTS).First();
+            MenuItem mnu_RetryRetrievingImage = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_RETRY_IMAGE).First();
+            MenuItem mnu_ObjectDetails = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_OBJECT_DETAILS).First();
+            MenuItem mnu_DeleteObject = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_DELETE_OBJECT).First();
+            MenuItem mnu_ExportVideoClip = (cmThumb).Items.Cast<MenuItem>().Where(item => (String)item.Header == Properties.Resources.RES_TITLE_EXPORT).First();
             
 
             if (ListBox_Thumbs.SelectedItems.Count > 1)
@@ -1896,7 +1896,7 @@ namespace RalleBex.SearchControl
                 SetContextMenuVisibility(cmThumb, Visibility.Visible);
                 if (ListBox_Thumbs.SelectedItem != null) 
                 {
-                    if ((((ObjectMetaData)((ListBox)ListBox_Thumbs).SelectedItem).ImageRetrievalState == EventImageState.Retry) || (((ObjectMetaData)((ListBox)ListBox_Thumbs).SelectedItem).ImageRetrievalState == EventImageState.FileNotFound))
+                    if ((((ObjectMetaData)ListBox_Thumbs.SelectedItem).ImageRetrievalState == EventImageState.Retry) || (((ObjectMetaData)ListBox_Thumbs.SelectedItem).ImageRetrievalState == EventImageState.FileNotFound))
                     {
                         mnu_RetryRetrievingImage.Visibility = Visibility.Visible;
                         mnu_RetryRetrievingImage.IsEnabled = CheckThumbnailsRetrieving();

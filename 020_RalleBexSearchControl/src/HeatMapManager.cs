@@ -147,8 +147,8 @@ namespace RalleBex.SearchControl
                     float brightness = 1;
 
                     Color rgbColor = DataUtils.HSVtoRGB(hue, saturation, brightness);
-                    Color solidColorBrush = Color.FromArgb(255, rgbColor.R, rgbColor.G, rgbColor.B);
-                    cell.CellHeat = solidColorBrush;
+                    Color color = Color.FromArgb(255, rgbColor.R, rgbColor.G, rgbColor.B);
+                    cell.CellHeat = color;
                     #endregion
 
 
@@ -422,8 +422,8 @@ namespace RalleBex.SearchControl
                 float brightness = 1;
 
                 Color rgbColor = DataUtils.HSVtoRGB(hue, saturation, brightness);
-                Color solidColorBrush = Color.FromArgb(255, rgbColor.R, rgbColor.G, rgbColor.B);
-                var myBrush = new SolidColorBrush(solidColorBrush);
+                Color color = Color.FromArgb(255, rgbColor.R, rgbColor.G, rgbColor.B);
+                var myBrush = new SolidColorBrush(color);
                 var txt = i.ToString();
 
                 legendCells.Add(new LegendCellInfo(txt, myBrush));

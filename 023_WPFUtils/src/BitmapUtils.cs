@@ -386,7 +386,7 @@ namespace WPFUtils
                 fStream.Dispose();
                 br.Close();
 
-                return ((Byte[])(bytes));
+                return bytes;
             }
             catch
             {

@@ -55,11 +55,9 @@ namespace WPFUtils
             System.Drawing.Image tmpMap = null;
             // The stream is left open because GDI+ reads from it for the lifetime of the image.
             System.IO.MemoryStream stream = new System.IO.MemoryStream(myByteArray, 0, myByteArray.Length);
-            {
-                stream.Write(myByteArray, 0, myByteArray.Length);
-                stream.Seek(0, SeekOrigin.Begin);
-                tmpMap = System.Drawing.Image.FromStream(stream, true);
-            }
+            stream.Write(myByteArray, 0, myByteArray.Length);
+            stream.Seek(0, SeekOrigin.Begin);
+            tmpMap = System.Drawing.Image.FromStream(stream, true);
             return tmpMap;
         }
 

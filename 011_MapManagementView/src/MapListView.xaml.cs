@@ -110,7 +110,7 @@ namespace MapManagementView
 					// A null format means the file is not a supported image, so the user is told
 					// and nothing is raised.
 					UserMessage userMessage = new UserMessage(ImageType.Error, Properties.Resources.RES_REPLACE_MAP, Properties.Resources.RES_NOT_IMAGE_FILE);
-					((Window)userMessage).ShowDialog();
+					userMessage.ShowDialog();
 					return null;
 				}
 

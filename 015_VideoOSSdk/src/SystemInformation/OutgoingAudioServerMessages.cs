@@ -485,7 +485,7 @@ namespace VideoOS.Sdk.SystemInformation
 			// bytes 30-41 stay zero.
 			for (int i = 0; i < GenericByteDataHeaderSize; i++)
 			{
-				GenericByteDataHeader[i] = (byte)0;
+				GenericByteDataHeader[i] = 0;
 			}
 
 			// Fields are written big-endian (the false argument). Layout: type at 0 (2 bytes),

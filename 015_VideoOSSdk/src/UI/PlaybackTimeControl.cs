@@ -224,8 +224,7 @@ namespace VideoOS.Sdk.UI
         /// </summary>
         public double GetPlaybackTime()
         {
-            double timeD = TimeConverter.ToDouble(_time);
-            return timeD;
+            return TimeConverter.ToDouble(_time);
         }
 
         public bool IsPlaying { get { return Play == PlayState.Stop ? false : true; } }

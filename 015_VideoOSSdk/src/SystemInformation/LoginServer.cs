@@ -253,15 +253,15 @@ namespace VideoOS.Sdk.SystemInformation
 		{
 			//Values are in micro seconds, .NET Timer counts ticks of 1ms
 			//Token expire - 5min
-			long Value1 = ((tokenExpire)/1000)-300000;
+			long fiveMinutesBeforeExpiry = ((tokenExpire)/1000)-300000;
 			//Token expire * 0.6
-			long Value2 = (long)((tokenExpire/1000)*0.6);
+			long sixTenthsOfExpiry = (long)((tokenExpire/1000)*0.6);
 
 			long timeout;
-			if (Value1 > Value2)
-				timeout = Value1;
+			if (fiveMinutesBeforeExpiry > sixTenthsOfExpiry)
+				timeout = fiveMinutesBeforeExpiry;
 			else
-				timeout = Value2;
+				timeout = sixTenthsOfExpiry;
 
 			_tokenExpireTimer.Change(timeout, Timeout.Infinite);
 		}
@@ -394,9 +394,9 @@ namespace VideoOS.Sdk.SystemInformation
 						xmlDocument.LoadXml(encoding.GetString(data));
 						return xmlDocument;
 					}
-					catch (Exception exception2)
+					catch (Exception loadException)
 					{
-						Trace.WriteLine(exception2.GetType() + ": " + exception2.Message + "\n" + exception2.StackTrace);
+						Trace.WriteLine(loadException.GetType() + ": " + loadException.Message + "\n" + loadException.StackTrace);
 						throw;
 					}
 				}

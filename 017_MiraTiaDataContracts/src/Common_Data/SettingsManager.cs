@@ -874,9 +874,8 @@ namespace MiraTia.Data.Contracts.Common_Data
                 else if (item.Key == GetName(new { _roiOpacity }))
                 {
                     config.AppSettings.Settings.Remove("ROIOpacity");
-                    // The cast to double has no effect. InvariantCulture is what keeps the text
-                    // readable by Init.
-                    config.AppSettings.Settings.Add("ROIOpacity", ((double) _roiOpacity).ToString(CultureInfo.InvariantCulture));
+                    // InvariantCulture is what keeps the text readable by Init.
+                    config.AppSettings.Settings.Add("ROIOpacity", _roiOpacity.ToString(CultureInfo.InvariantCulture));
                 }
                 else if (item.Key == GetName(new { _maxVmsDisplayThumbnails }))
                 {

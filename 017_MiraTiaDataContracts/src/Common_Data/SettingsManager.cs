@@ -1071,8 +1071,7 @@ namespace MiraTia.Data.Contracts.Common_Data
         /// </summary>
         private static string GetName<T>(T item) where T : class
         {
-            var name = item.GetType().GetProperties()[0].Name;
-            return name;
+            return item.GetType().GetProperties()[0].Name;
         }
         #endregion //Methods
     }

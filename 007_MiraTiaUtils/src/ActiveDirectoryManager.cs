@@ -59,8 +59,7 @@ namespace MiraTia.Utils
         {
             Domain objDomain = Domain.GetCurrentDomain();
             DirectoryEntry objDirEntry = objDomain.GetDirectoryEntry();
-            string domainDC = objDirEntry.Properties["dc"].Value.ToString();
-            return domainDC;
+            return objDirEntry.Properties["dc"].Value.ToString();
         }
 
         /// <summary>

@@ -203,8 +203,7 @@ namespace MiraTia.Utils
                 using (System.IO.MemoryStream myMemoryStream = new System.IO.MemoryStream())
                 {
                     encoder.Save(myMemoryStream);
-                    byte[] byteArray = myMemoryStream.ToArray();
-                    return byteArray;
+                    return myMemoryStream.ToArray();
                 }
             }
             else
@@ -231,8 +230,7 @@ namespace MiraTia.Utils
                 myMemoryStream.Seek(0, SeekOrigin.Begin);
                 // The copy into a new Bitmap removes the tie to the stream, which is disposed when
                 // this method returns.
-                Bitmap myBitmap = new Bitmap(System.Drawing.Image.FromStream(myMemoryStream, true));
-                return myBitmap;
+                return new Bitmap(System.Drawing.Image.FromStream(myMemoryStream, true));
             }
         }
 

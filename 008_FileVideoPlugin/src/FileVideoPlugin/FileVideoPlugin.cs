@@ -290,8 +290,7 @@ namespace FileVideoPlugin
         public  string ByteArrayToString(byte[] input, uint len)
         {
             ASCIIEncoding enc = new ASCIIEncoding();
-            string ret = enc.GetString(input, 0, (int)len);
-            return ret;
+            return enc.GetString(input, 0, (int)len);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace RalleBex.SearchControl
 {
     /// <summary>
-    /// Interaction logic for ResultsViewsGrid.xaml
+    /// Interaction logic for ViewModeSelectionControl.xaml
     /// </summary>
     public partial class ViewModeSelectionControl : UserControl
     {

@@ -92,21 +92,16 @@ namespace WSManager
                 
                 var random = new Random();
                 NextUserState = random.Next(0, int.MaxValue);
-
-                ConnectToWebServiceTimer_ = new Timer(2000);
-                ConnectToWebServiceTimer_.Elapsed += ConnectToWebServiceTimer__Elapsed;
             }
             catch (Exception ex)
             {
                 s_log.Error(ex.Message);
                 if (noSecondary)
                     throw;
-                if (ConnectToWebServiceTimer_ == null)
-                {
-                    ConnectToWebServiceTimer_ = new Timer(2000);
-                    ConnectToWebServiceTimer_.Elapsed += ConnectToWebServiceTimer__Elapsed;
-                }
             }
+
+            ConnectToWebServiceTimer_ = new Timer(2000);
+            ConnectToWebServiceTimer_.Elapsed += ConnectToWebServiceTimer__Elapsed;
         }
 
         public void StartConnectionCheckTimer()

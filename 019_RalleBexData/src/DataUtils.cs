@@ -51,22 +51,7 @@ namespace RalleBex.Data
 
         public static Image ConvertByteArrayToImage(byte[] myByteArray)
         {
-            MemoryStream myStream = new MemoryStream(myByteArray, 0, myByteArray.Length);
-            try
-            {
-                myStream.Write(myByteArray, 0, myByteArray.Length);
-                myStream.Seek(0, SeekOrigin.Begin);
-                // The new Bitmap copies the pixels, so the result does not depend on the stream
-                // that is disposed below.
-                using (Image streamImage = Image.FromStream(myStream, true))
-                {
-                    return new Bitmap(streamImage);
-                }
-            }
-            finally
-            {
-                myStream?.Dispose();
-            }
+            return ConvertByteArrayToBitmap(myByteArray);
         }
         /// <summary>
         /// convert byte array into bitmap class
@@ -82,7 +67,10 @@ namespace RalleBex.Data
                 myStream.Seek(0, SeekOrigin.Begin);
                 // The new Bitmap copies the pixels, so the result does not depend on the stream
                 // that is disposed below.
-                return new Bitmap(Image.FromStream(myStream, true));
+                using (Image streamImage = Image.FromStream(myStream, true))
+                {
+                    return new Bitmap(streamImage);
+                }
             }
             finally
             {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows;
 using System.Windows.Controls;
@@ -398,7 +399,7 @@ namespace LantaDor.Client
                         try
                         {
                             fs = File.Open(file, FileMode.Open);
-                            var soapFormatter = new SoapFormatter();
+                            var soapFormatter = new SoapFormatter { Binder = new SearchResultsBinder() };
                             sr = (SearchResultsSerialize)soapFormatter.Deserialize(fs);
                             fs.Close();
                         }
@@ -634,7 +635,7 @@ namespace LantaDor.Client
         private bool SaveSearchResultToFile(SearchResultsSerialize searchResult)
         {
             Stream SearchResultsFile = null;
-            var soapFormatter = new SoapFormatter();
+            var soapFormatter = new SoapFormatter { Binder = new SearchResultsBinder() };
             try
             {
                 if (!File.Exists(searchResult.SearchResultsFileName))
@@ -957,6 +958,22 @@ namespace LantaDor.Client
         {
             if (FailedLbsReconnected != null)
                 FailedLbsReconnected(this, new EventArgs());
+        }
+
+        /// <summary>
+        /// Lets a saved search results file name only the types that a SearchResultsSerialize holds.
+        /// </summary>
+        private class SearchResultsBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                Type element = type.IsArray ? type.GetElementType() : type;
+                if (element.IsPrimitive || element == typeof(string) || element == typeof(DateTime) || element == typeof(System.Windows.Size)
+                    || element.Assembly == typeof(SearchResultsSerialize).Assembly || element.Assembly == typeof(WSManager.ViGateway.Box).Assembly)
+                    return type;
+                throw new SerializationException("Unexpected type in search results file: " + type);
+            }
         }
     }
 }

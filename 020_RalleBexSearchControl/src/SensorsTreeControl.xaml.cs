@@ -215,9 +215,9 @@ namespace RalleBex.SearchControl
                         continue;
 
                     VideoSensor sensor = sensors.First();
-                    // Set for each sensor, because each write below triggers a ChangeMapStatus
-                    // call that consumes it.
-                    MapInitialization_ = true;
+                    // Set for each sensor whose state the write below changes, because only such a
+                    // write triggers a ChangeMapStatus call that consumes it.
+                    MapInitialization_ = sensor.IsChecked != isMapChecked;
                     sensor.IsChecked = isMapChecked;
                 }
             }

@@ -59,7 +59,7 @@ namespace RalleBex.SearchControl
         }
 
         public static readonly DependencyProperty VirtualPTZVisProperty =
-           DependencyProperty.Register("VirtualPTZVis", typeof(Visibility), typeof(ViewVideoButtonsPanel), new UIPropertyMetadata(null));
+           DependencyProperty.Register("VirtualPTZVis", typeof(Visibility), typeof(ViewVideoButtonsPanel), new UIPropertyMetadata(Visibility.Visible));
 
         public Visibility VirtualPTZVis
         {

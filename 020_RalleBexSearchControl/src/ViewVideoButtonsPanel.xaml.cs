@@ -81,7 +81,7 @@ namespace RalleBex.SearchControl
         }
 
         public static readonly DependencyProperty PanelFullResVisProperty =
-          DependencyProperty.Register("PanelFullResVis", typeof(Visibility), typeof(ViewVideoButtonsPanel), new UIPropertyMetadata(null));
+          DependencyProperty.Register("PanelFullResVis", typeof(Visibility), typeof(ViewVideoButtonsPanel), new UIPropertyMetadata(Visibility.Visible));
 
         public Visibility PanelFullResVis
         {

@@ -90,7 +90,7 @@ namespace RalleBex.SearchControl
         }
 
         public static readonly DependencyProperty ShowBoxesVisProperty =
-          DependencyProperty.Register("ShowBoxesVis", typeof(Visibility), typeof(ViewVideoButtonsPanel), new UIPropertyMetadata(null));
+          DependencyProperty.Register("ShowBoxesVis", typeof(Visibility), typeof(ViewVideoButtonsPanel), new UIPropertyMetadata(Visibility.Visible));
 
         public Visibility ShowBoxesVis
         {

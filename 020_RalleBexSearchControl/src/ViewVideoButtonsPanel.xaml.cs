@@ -376,13 +376,13 @@ namespace RalleBex.SearchControl
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The icon shows the action a click would perform. In Shrink it offers ExpandVideo,
-            // and in Expand or null it offers ShrinkVideo.
+            // The icon shows the action a click would perform. In Expand it offers ExpandVideo,
+            // and in Shrink or null it offers ShrinkVideo.
             if (value == null)
                 return DataUtils.ConvertImageToByteArray(Properties.Resources.ShrinkVideo, ImageFormat.Png);
             else
             {
-                if ((ExpandShrinkMode)value == ExpandShrinkMode.Shrink)
+                if ((ExpandShrinkMode)value == ExpandShrinkMode.Expand)
                     return DataUtils.ConvertImageToByteArray(Properties.Resources.ExpandVideo, ImageFormat.Png);
                 else
                     return DataUtils.ConvertImageToByteArray(Properties.Resources.ShrinkVideo, ImageFormat.Png);
@@ -401,13 +401,13 @@ namespace RalleBex.SearchControl
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The text follows the same rule as the image converter: Shrink offers expanding, and
+            // The text follows the same rule as the image converter: Expand offers expanding, and
             // anything else, including null, offers shrinking.
             if (value == null)
                 return Properties.Resources.RES_SHRINK_VIDEO;
             else
             {
-                if ((ExpandShrinkMode)value == ExpandShrinkMode.Shrink)
+                if ((ExpandShrinkMode)value == ExpandShrinkMode.Expand)
                     return Properties.Resources.RES_EXPAND_VIDEO;
                 else
                     return Properties.Resources.RES_SHRINK_VIDEO;

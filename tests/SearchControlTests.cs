@@ -116,6 +116,21 @@ namespace Tests
             Assert.False(_results.TryTake(out _, 1500));
         }
 
+        [Fact]
+        public void ExecuteMetadataQuery_AfterAQueryWithNoResponseReportsNoError()
+        {
+            _manager.ExecuteMetadataQuery(Query(ObjectClass.Person, 1));
+            // A minute of unchanged polls sets this; results are first polled a second after the query is sent.
+            _manager.NoResponse = true;
+            NextResults();
+            Assert.Equal(1u, NextResults().QueryError);
+
+            _manager.ExecuteMetadataQuery(Query(ObjectClass.Person, 1));
+            MetaDataQueryResultsEventArgs args = NextResults();
+            Assert.Equal(QueryResultsState.Completed, args.QueryResultsState);
+            Assert.Equal(0u, args.QueryError);
+        }
+
         /// <summary>A new wrapper from the login, as 001 builds one on reconnect.</summary>
         private static ViGatewayWrapper Reconnect(int port)
         {

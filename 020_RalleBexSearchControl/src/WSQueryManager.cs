@@ -611,9 +611,10 @@ namespace RalleBex.SearchControl
 					IsFirstResults_ = true;
 					isStartGetResults_ = false;
 					countStoreResults_ = 0;
+					argsResults_.QueryError = 0;
 
-					// Metadata results are not fetched here; this thread only resets counters and
-					// hands over to the timer.
+					// Metadata results are not fetched here; this thread only resets counters and the
+					// shared args' error, and hands over to the timer.
 					if (!QueryTimer_.Enabled)
 						QueryTimer_.Start();
 				}

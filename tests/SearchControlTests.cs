@@ -131,6 +131,18 @@ namespace Tests
             Assert.Equal(0u, args.QueryError);
         }
 
+        [Fact]
+        public void ExecuteMetadataQuery_AfterARerunForOneSensorRefreshesTheResults()
+        {
+            _manager.ExecuteMetadataQuery(Query(ObjectClass.Person, 1));
+            Assert.True(NextResults().RefreshResults);
+            _manager.RunLastQueryForSensor(1);
+            Assert.False(NextResults().RefreshResults);
+
+            _manager.ExecuteMetadataQuery(Query(ObjectClass.Person, 1));
+            Assert.True(NextResults().RefreshResults);
+        }
+
         /// <summary>A new wrapper from the login, as 001 builds one on reconnect.</summary>
         private static ViGatewayWrapper Reconnect(int port)
         {

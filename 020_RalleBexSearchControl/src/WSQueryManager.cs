@@ -612,9 +612,10 @@ namespace RalleBex.SearchControl
 					isStartGetResults_ = false;
 					countStoreResults_ = 0;
 					argsResults_.QueryError = 0;
+					argsResults_.RefreshResults = true;
 
 					// Metadata results are not fetched here; this thread only resets counters and the
-					// shared args' error, and hands over to the timer.
+					// shared args' error and refresh flag, and hands over to the timer.
 					if (!QueryTimer_.Enabled)
 						QueryTimer_.Start();
 				}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -122,6 +123,63 @@ namespace Tests
             args = new object[] { null, RuleConverter.VMD_PersonMovingArea, templates, "Gate", "not xml" };
             CallRuleConverter("FixRuleParametersValues", args);
             Assert.Equal("not xml", args[4]);
+        }
+
+        // Stands in for the caller's open database connection; its commands record their text and
+        // can be made to fail.
+        private class RecordingConnection : DbConnection
+        {
+            private ConnectionState _state;
+            public readonly List<string> Commands = new List<string>();
+            public bool Fail;
+            public override string ConnectionString { get; set; }
+            public override string Database => "TelreTo2";
+            public override string DataSource => "";
+            public override string ServerVersion => "";
+            public override ConnectionState State => _state;
+            public override void Open() { _state = ConnectionState.Open; }
+            public override void Close() { _state = ConnectionState.Closed; }
+            public override void ChangeDatabase(string databaseName) { }
+            protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) => throw new NotSupportedException();
+            protected override DbCommand CreateDbCommand() => new RecordingCommand { Owner = this };
+        }
+
+        private class RecordingCommand : DbCommand
+        {
+            public RecordingConnection Owner;
+            public override string CommandText { get; set; }
+            public override int CommandTimeout { get; set; }
+            public override CommandType CommandType { get; set; }
+            public override bool DesignTimeVisible { get; set; }
+            public override UpdateRowSource UpdatedRowSource { get; set; }
+            protected override DbConnection DbConnection { get; set; }
+            protected override DbParameterCollection DbParameterCollection => throw new NotSupportedException();
+            protected override DbTransaction DbTransaction { get; set; }
+            public override void Cancel() { }
+            public override void Prepare() { }
+            protected override DbParameter CreateDbParameter() => throw new NotSupportedException();
+            protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => throw new NotSupportedException();
+            public override object ExecuteScalar() => throw new NotSupportedException();
+            public override int ExecuteNonQuery()
+            {
+                if (Owner.Fail)
+                {
+                    throw new InvalidOperationException("Delete failed");
+                }
+                Owner.Commands.Add(CommandText);
+                return 1;
+            }
+        }
+
+        [Fact]
+        public void DeleteViTrackPresets_LeavesTheCallersConnectionOpenWhenTheDeleteFails()
+        {
+            var connection = new RecordingConnection { Fail = true };
+            connection.Open();
+
+            SensorUpdateHelper.DeleteViTrackPresets(null, connection, null);
+
+            Assert.Equal(ConnectionState.Open, connection.State);
         }
 
         [Fact]

@@ -248,10 +248,8 @@ namespace UpgradeHelper.UpgradeSteps
             }
             catch
             {
-                // This closes a connection that belongs to the caller, so later steps that use the
-                // same connection or transaction will find it closed.
-                if (connection != null)
-                    connection.Close();
+                // The connection belongs to the caller, so it is left open for the later steps
+                // and for the caller's commit or rollback.
                 InstallHelperUtils.WriteLine(sw, "Failed deleting vitrack presets");
             }
         }

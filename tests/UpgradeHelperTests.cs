@@ -183,6 +183,16 @@ namespace Tests
         }
 
         [Fact]
+        public void DeleteObsoleteEvents_DeletesTheEventsOfTheDeletedRulesOnly()
+        {
+            var connection = new RecordingConnection();
+
+            CallRuleConverter("DeleteObsoleteEvents", null, null, null, null, connection, null, new uint[] { 5, 9 });
+
+            Assert.Equal("Delete From Events_EVS Where EVS_RuleId in (NULL,5,9)", Assert.Single(connection.Commands));
+        }
+
+        [Fact]
         public void GetTelretoVersion_MapsInstalledVersionsAndNullToUnknown()
         {
             Assert.Equal(TelreToVersion.Next, MigrationReadinessHelper.GetTelretoVersion(new Version(6, 0)));

@@ -664,11 +664,11 @@ namespace UpgradeHelper.UpgradeSteps
                 InstallHelperUtils.WriteLine(sw, "Deleting Obsolete events started");
 
                 StringBuilder delEventsQuery = new StringBuilder();
-                // The list is seeded with 1 so the IN clause is never empty. The trailing comma is
-                // then trimmed off. Example: ids 5 and 9 give "(1,5,9)". Events of rule 1 are
-                // always deleted too.
+                // The list is seeded with NULL so the IN clause is never empty; NULL matches no
+                // rule id. The trailing comma is then trimmed off. Example: ids 5 and 9 give
+                // "(NULL,5,9)".
                 delEventsQuery.Append("(");
-                delEventsQuery.Append("1,");
+                delEventsQuery.Append("NULL,");
 
                 if (obsoleteRuleIdes != null)
                 {

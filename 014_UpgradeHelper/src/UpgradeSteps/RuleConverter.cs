@@ -865,6 +865,11 @@ namespace UpgradeHelper.UpgradeSteps
 
                     cmd.Transaction = tran;
                     cmd.CommandType = CommandType.Text;
+                    // OleDb binds the single ? marker below by position.
+                    DbParameter ruleIdParam = cmd.CreateParameter();
+                    ruleIdParam.ParameterName = "@RuleId";
+                    ruleIdParam.DbType = DbType.Int32;
+                    cmd.Parameters.Add(ruleIdParam);
                     foreach (RuleData data in rulesToDel)
                     {
                         try
@@ -872,13 +877,19 @@ namespace UpgradeHelper.UpgradeSteps
                             InstallHelperUtils.WriteLine(sw, string.Format("Deleting Rule {0}", data.RuleId + " - " + data.Name));
 
                             string ruleId = data.RuleId.ToString();
+                            ruleIdParam.Value = data.RuleId;
 
-                            // Event actions that belong to the rule, or that activate it, are
-                            // deleted first, then the sensor links, then the rule row itself.
+                            // The RuleEvent_REV links of the event actions that belong to the rule,
+                            // or that activate it, are deleted first, as they reference those
+                            // actions; @EVA_Ids keeps the linked action ids. Then the actions, the
+                            // sensor links and the rule row itself are deleted.
                             cmd.CommandText =
+                                " DECLARE @SRL_Id INT; SET @SRL_Id = ?; DECLARE @EVA_Ids TABLE (EVA_Id INT) " +
+                                " DELETE FROM RuleEvent_REV OUTPUT DELETED.REV_EventActionId INTO @EVA_Ids WHERE REV_RuleId = @SRL_Id " +
+                                " OR REV_EventActionId IN (SELECT EVA_Id FROM EventAction_EVA WHERE EVA_ActivatedRuleId = @SRL_Id) " +
                                 " DELETE EventAction_EVA " +
-                                " FROM RuleEvent_REV where EVA_Id IN " +
-                                " (SELECT REV_EventActionId FROM RuleEvent_REV WHERE REV_RuleId=" + ruleId + ") " +
+                                " where EVA_Id IN " +
+                                " (SELECT EVA_Id FROM @EVA_Ids) " +
                                 " OR EVA_ActivatedRuleId = " + ruleId +
                                 " DELETE FROM SensorToRule_SER WHERE SER_RuleId = " + ruleId +
                                 " DELETE FROM SensorRule_SRL WHERE SRL_Id = " + ruleId;

@@ -138,13 +138,12 @@ namespace MapManagementView
                 if (geoMap == null)
                     return;
 
-                // A map with no reference points goes through the clear call instead of the update
-                // call. Both completions raise MapUpdated, so listeners see one outcome either
-                // way.
+                // A map with no reference points also goes through the clear call, and every map
+                // goes through the update call, which sends the image. Only the update's completion
+                // raises MapUpdated, so listeners see one outcome.
                 if (geoMap.ReferencePoints == null || geoMap.ReferencePoints.Count() == 0)
                     WSWrapper.WSViGateway.GeoMapClearReferencePointsAsync(geoMap.Id, WSWrapper.NextUserState);
-                else
-                    WSWrapper.WSViGateway.GeoMapUpdateAsync(geoMap.Id, geoMap.MapImage, null, geoMap.ReferencePoints, WSWrapper.NextUserState);
+                WSWrapper.WSViGateway.GeoMapUpdateAsync(geoMap.Id, geoMap.MapImage, null, geoMap.ReferencePoints, WSWrapper.NextUserState);
             }
             catch (Exception ex)
             {
@@ -394,8 +393,7 @@ namespace MapManagementView
                 return;
             }
 
-            if (MapUpdated != null)
-                MapUpdated(this, new EventArgs());
+            // MapUpdated is raised by the update call that UpdateGeoMap sends with this one.
         }
 
         /// <summary>

@@ -654,6 +654,7 @@ namespace GenetecSCPlugin
                 catch (Exception ex)
                 {
                     s_log.Debug("exception:" + ex.Message);
+                    IsGettingThumbnails = false;
                     throw;
                 }
 
@@ -661,6 +662,7 @@ namespace GenetecSCPlugin
                 {
                     if (!SdkEngine_.IsConnected)
                     {
+                        IsGettingThumbnails = false;
                         VMSConnectionError?.Invoke(this, new VMSConnectionErrorArgs());
                         EventImageReady?.Invoke(this, new EventImageDataEventArgs(PlaybackStartTime_, 0, string.Empty, null, new Size(0, 0)) { VideoStatus = VideoStatus.NoConnection });
                         return;

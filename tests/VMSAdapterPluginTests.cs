@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using BaseVideoPlugin;
@@ -94,6 +96,17 @@ namespace Tests
             Assert.True(second.IsConnected);
             Assert.False(first.IsConnected);
             Assert.Equal(new[] { "Dock" }, CameraNames());
+        }
+
+        [Fact]
+        public void APasswordWithXmlMarksKeepsItsConnectionXmlWellFormed()
+        {
+            CreateFrom(213, LogOnXml("7001", "a&amp;b&lt;&quot;c"));
+            object list = typeof(VMSGeneralPlugin).GetField("_vmsConnectionList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object info = ((IDictionary)list.GetType().GetProperty("Value").GetValue(list))[213];
+            string xml = (string)info.GetType().GetProperty("ConnectionXml").GetValue(info);
+
+            Assert.Equal("a&b<\"c", (string)XDocument.Parse(xml).Descendants("Parameter").Single(p => (string)p.Attribute("Name") == "Password").Attribute("Value"));
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -175,8 +176,8 @@ namespace VMSAdapterPlugin
 									"<Parameter Name=\"ValnebexClientMode\" Value=\"{4}\"/>" +
 									"</Parameters>",
 									info.Address,
-									info.UserName,
-									info.Password,
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password),
 									info.ValnebexNetAPIPath,
 									((int)info.ValnebexClientMode).ToString());
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPValnebex, ValnebexPluginName_);
@@ -191,8 +192,8 @@ namespace VMSAdapterPlugin
 									"<Parameter Name=\"Password\" Value=\"{2}\"/>" +
 									"</Parameters>",
 									info.Address,
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPDVTel, DvtelPluginName_);
 					break;
 				/************** VERINT ************/
@@ -207,8 +208,8 @@ namespace VMSAdapterPlugin
 									"</Parameters>",
 									info.Address,
 									info.Port.ToString(),
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPVerint, VerintPluginName_);
 					break;
 				/************** CISCO ************/
@@ -223,8 +224,8 @@ namespace VMSAdapterPlugin
 									"</Parameters>",
 									info.Address,
 									info.Domain,
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPCisco, CiscoPluginName_);
 					break;
 				/************** ONSSI ************/
@@ -238,8 +239,8 @@ namespace VMSAdapterPlugin
 									"</Parameters>",
 									info.Address,
 									info.Port.ToString(),
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					vmsPluginGuid = VmsUtils.VAPONSSI;
 					UpdateConnectionInfo(info, connectionXML, vmsPluginGuid, string.Empty);
 					break;
@@ -254,7 +255,7 @@ namespace VMSAdapterPlugin
 									"<Parameter Name=\"Password\" Value=\"{3}\"/>" +
 									"<Parameter Name =\"Failover Server Address\" Value=\"{4}\"/>" +
 									"</Parameters>",
-									info.Address, info.Port.ToString(), info.UserName, info.Password,
+									info.Address, info.Port.ToString(), SecurityElement.Escape(info.UserName), SecurityElement.Escape(info.Password),
 									info.FailoverServerAddress);
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPFlirLatitude, string.Empty);
 					break;
@@ -267,8 +268,8 @@ namespace VMSAdapterPlugin
 									"<Parameter Name=\"Password\" Value=\"{2}\"/>" +
 									"</Parameters>",
 									info.Address,
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPPelco, PelcoPluginName_);
 					break;
 				/************** GEUTEBRUCK ************/
@@ -280,8 +281,8 @@ namespace VMSAdapterPlugin
 									"<Parameter Name=\"Password\" Value=\"{2}\"/>" +
 									"</Parameters>",
 									info.Address,
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPGeutebruck, GeutebruckPluginName_);
 					break;
 				/********** ULTRA IP ***********/
@@ -295,8 +296,8 @@ namespace VMSAdapterPlugin
 									"</Parameters>",
 									info.Address,
 									info.Port.ToString(),
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPUltraIP, UltraIPPluginName_);
 					break;
 				/********** ISS ***********/
@@ -308,8 +309,8 @@ namespace VMSAdapterPlugin
 									"<Parameter Name=\"Password\" Value=\"{2}\"/>" +
 									"</Parameters>",
 									info.Address,
-									info.UserName,
-									info.Password);
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password));
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPISS, ISSPluginName_);
 					break;
 				/********** Hanwha ***********/
@@ -323,8 +324,8 @@ namespace VMSAdapterPlugin
 												"</Parameters>",
 												info.Address,
 												info.Port,
-												info.UserName,
-												info.Password,
+												SecurityElement.Escape(info.UserName),
+												SecurityElement.Escape(info.Password),
 												info.Https);
 					UpdateConnectionInfo(info, connectionXML, VmsUtils.VAPHanwha, HanwhaPluginName_);
 					break;
@@ -344,8 +345,8 @@ namespace VMSAdapterPlugin
 									"</Parameters>",
 									info.Address,
 									info.Port,
-									info.UserName,
-									info.Password,
+									SecurityElement.Escape(info.UserName),
+									SecurityElement.Escape(info.Password),
 									info.Domain,
 									info.MilestoneType,
 									info.IsWinAuthentication ? "Windows Authentication" : "Basic Authentication");

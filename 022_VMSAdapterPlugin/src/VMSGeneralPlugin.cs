@@ -432,12 +432,16 @@ namespace VMSAdapterPlugin
 				}
 
 				// One frame is shown per tick. At 20 ms that is at most 50 frames per second.
-				if (VideoFrames.Count <= 0)
+				VMSFrameData frameData;
+				lock (_lockObject)
 				{
-					return;
-				}
+					if (VideoFrames.Count <= 0)
+					{
+						return;
+					}
 
-				VMSFrameData frameData = VideoFrames.Dequeue();
+					frameData = VideoFrames.Dequeue();
+				}
 				DateTime ts = GetTimeTs(frameData.TimeStamp);
 				DateTime frameTime = GetTimeTs(frameData.ImageTimeStamp);
 				ImageSource imageSource = DrawingUtils.ByteArrayToBitmapImage(frameData.Frame);
@@ -1286,9 +1290,12 @@ namespace VMSAdapterPlugin
 			{
 				// Frames still queued from the previous request are dropped before the new one
 				// starts.
-				if (VideoFrames.Any())
+				lock (_lockObject)
 				{
-					VideoFrames.Clear();
+					if (VideoFrames.Any())
+					{
+						VideoFrames.Clear();
+					}
 				}
 				LastSentFrameTime_ = DateTime.Now;
 				CurrentPlayBackTime = start;

@@ -545,39 +545,47 @@ namespace MilestonePlugin
             PluginWorkingMode = PluginWorkingMode.Thumbnails;
 
             s_log.Debug("Retrieving thumbnails from Milestone");
-            // Stops any loop still running while the queue is refilled; the new worker thread
-            // clears the flag again.
-            StopThumbs_ = true;
-
-            EventsQueue_.Clear();
-            // Sorting by sensor keeps requests for the same camera together, so SelectCamera (with
-            // IsSelectAnyway false) can skip switching cameras between them.
-            times = times.OrderBy(t => t.SensorId).ToList();
-            times.ForEach(t => EventsQueue_.Enqueue(t));
-
-            // Connects only when the event viewer is not already connected. A connection failure
-            // raises VMSConnectionError and no worker is started.
-            if (EventImageViewer_.DeviceConnectionState != ConnectStates.Connected &&
-                !ConnectToImageViewer(EventImageViewer_))
+            lock (EventsQueue_)
             {
-                if (VMSConnectionError != null)
+                // Stops any loop still running and waits for it to end before the queue is
+                // refilled, so only one worker uses the queue; the new worker thread clears the
+                // flag again. The lock keeps two calls from refilling or starting at once.
+                StopThumbs_ = true;
+                if (ThumbnailsThread_ != null)
                 {
-                    VMSConnectionError(this, new VMSConnectionErrorArgs());
+                    ThumbnailsThread_.Join();
                 }
-                return;
-            }
-            if (VMSConnectionSucceeded != null)
-            {
-                VMSConnectionSucceeded(this, new EventArgs());
-            }
 
-            if (!Directory.Exists(EventImagesPath_))
-            {
-                Directory.CreateDirectory(EventImagesPath_);
-            }
+                EventsQueue_.Clear();
+                // Sorting by sensor keeps requests for the same camera together, so SelectCamera (with
+                // IsSelectAnyway false) can skip switching cameras between them.
+                times = times.OrderBy(t => t.SensorId).ToList();
+                times.ForEach(t => EventsQueue_.Enqueue(t));
 
-            ThumbnailsThread_ = new Thread(OnThumbnailsThread);
-            ThumbnailsThread_.Start();
+                // Connects only when the event viewer is not already connected. A connection failure
+                // raises VMSConnectionError and no worker is started.
+                if (EventImageViewer_.DeviceConnectionState != ConnectStates.Connected &&
+                    !ConnectToImageViewer(EventImageViewer_))
+                {
+                    if (VMSConnectionError != null)
+                    {
+                        VMSConnectionError(this, new VMSConnectionErrorArgs());
+                    }
+                    return;
+                }
+                if (VMSConnectionSucceeded != null)
+                {
+                    VMSConnectionSucceeded(this, new EventArgs());
+                }
+
+                if (!Directory.Exists(EventImagesPath_))
+                {
+                    Directory.CreateDirectory(EventImagesPath_);
+                }
+
+                ThumbnailsThread_ = new Thread(OnThumbnailsThread);
+                ThumbnailsThread_.Start();
+            }
 
         }
 

@@ -92,6 +92,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Trigger_RefusedByTheServerThrows()
+        {
+            using (var server = new VmsStandIn())
+            {
+                SystemInfo system = Connect(server);
+                XpeEvent doorAlarm = system.Events["Door Alarm"];
+                system.Disconnect();   // the server refuses the emptied token
+
+                Assert.ThrowsAny<System.Web.Services.Protocols.SoapException>(() => doorAlarm.Trigger());
+            }
+        }
+
+        [Fact]
         public void OutputCommands_ReachTheRecordingServer()
         {
             using (var server = new VmsStandIn())

@@ -177,12 +177,13 @@ namespace VideoOS.Sdk.SystemInformation
 			try
 			{
 				// Id must parse as a Guid; otherwise the constructor throws, and the exception is
-				// only traced and never reaches the caller.
+				// traced and passed on to the caller.
 				_systemInfo.LoginServer.ServerService.EventTrigger(_systemInfo.Token, new Guid(Id));
 			}
 			catch (Exception ex) 
 			{ 
 				Trace.WriteLine(ex.GetType() + ": " + ex.Message + "\n" + ex.StackTrace); 
+				throw;
 			} 
 		}
 
@@ -230,7 +231,7 @@ namespace VideoOS.Sdk.SystemInformation
 		public void Trigger(string[] devices, string[] deviceGroups)
 		{
             // Only this check runs outside the try block, so NotSupportedException reaches the
-            // caller while every later failure is only traced.
+            // caller untraced while every later failure is traced and then passed on.
             if (_systemInfo.LoginServer.ServerType != ServerTypes.CORPORATE)
                 throw new NotSupportedException();
             
@@ -277,6 +278,7 @@ namespace VideoOS.Sdk.SystemInformation
 			catch (Exception ex) 
 			{ 
 				Trace.WriteLine(ex.GetType() + ": " + ex.Message + "\n" + ex.StackTrace); 
+				throw;
 			} 
 		}
 
@@ -325,6 +327,7 @@ namespace VideoOS.Sdk.SystemInformation
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.GetType() + ": " + ex.Message + "\n" + ex.StackTrace);
+                throw;
             } 
         }
 

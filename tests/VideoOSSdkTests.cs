@@ -53,6 +53,15 @@ namespace Tests
         }
 
         [Fact]
+        public void GetSystemInfoXmlStr_OnACorporateServerIsNull()
+        {
+            using (var server = new VmsStandIn("corporate"))
+            {
+                Assert.Null(Connect(server).GetSystemInfoXmlStr());
+            }
+        }
+
+        [Fact]
         public void Connect_WrongPasswordIsRefusedAndNotConnected()
         {
             using (var server = new VmsStandIn())

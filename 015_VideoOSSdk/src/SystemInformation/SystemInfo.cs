@@ -258,9 +258,9 @@ namespace VideoOS.Sdk.SystemInformation
 			if (!IsConnected)
 				Connect();
 
-			// Throws NullReferenceException when the enterprise system info is null, for example
-			// on a corporate server or after a failed connect.
-			return _loginServer.EnterpriseSystemInfo.InnerXml;
+			// Returns null when the enterprise system info is null, for example on a corporate
+			// server or after a failed connect, as GetSystemInfoXml does.
+			return _loginServer.EnterpriseSystemInfo == null ? null : _loginServer.EnterpriseSystemInfo.InnerXml;
 		}
 
         /// <summary>

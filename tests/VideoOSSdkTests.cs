@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -266,6 +267,19 @@ namespace Tests
 
                 control.SetPlaybackTime(control.GetPlaybackTime() + 1000, true);
                 Assert.Equal(time.AddMinutes(1).AddSeconds(1), changed);
+            }
+        }
+
+        [Fact]
+        public void AlarmsReplyWithoutAlarm_IsIgnored()
+        {
+            using (var viewer = new ImageViewerControl())
+            {
+                viewer.CreateControl();
+                var reply = new AxVideoOS.RemoteViewer.ImageViewerActiveXDotNet._DImageViewerEvents_onAlarmsReceivedEvent("<alarms />");
+
+                typeof(ImageViewerControl).GetMethod("_axImageViewer_onAlarmsReceived", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(viewer, new object[] { null, reply });
             }
         }
 

@@ -827,6 +827,10 @@ namespace VideoOS.Sdk.UI
 
             // should be only one entry, but anyway
             XmlElement el = temp.SelectSingleNode("alarms/alarm") as XmlElement;
+            // A reply without an alarm, e.g. at a time without a recorded sequence, sets up no
+            // sequence.
+            if (el == null)
+                return;
             string startTime = el.GetAttribute("startTime");
             string triggerTime = el.GetAttribute("alarmTime");
             string endTime = el.GetAttribute("endTime");

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using BaseVideoPlugin;
 using MiraTia.Utils;
 using VideoPluginFactory;
@@ -76,6 +80,42 @@ namespace Tests
             Assert.Equal(VideoPluginType.None, manager.GetVideoPluginType(3));
         }
 
+        [Fact]
+        public void ExportVideo_RangeShorterThanTheRateWindowEndsWithItsFrames()
+        {
+            var plugin = new RecordingPlugin();
+            var manager = new VideoPluginExportManager(plugin, 1);
+            var exported = new List<DateTime>();
+            var ended = new ManualResetEvent(false);
+            bool success = false;
+            manager.ExportImage += (sender, e) => exported.Add(e.PlaybackTime_);
+            manager.EndExport += (sender, e) => { success = e.Success; ended.Set(); };
+            DateTime t = new DateTime(2024, 5, 1, 12, 0, 0);
+            byte[] png;
+            using (var frame = new Bitmap(4, 4))
+            using (var stream = new MemoryStream())
+            {
+                frame.Save(stream, ImageFormat.Png);
+                png = stream.ToArray();
+            }
+
+            manager.ExportVideo("camA", t, t.AddSeconds(2), t, false);
+            for (int i = 0; i <= 20; i++)   // 10 frames a second up to the stop time
+                plugin.RaiseSendImage(new SendImageArgs(png, t.AddMilliseconds(100 * i)));
+            plugin.RaiseEndExport(true);
+            try
+            {
+                Assert.True(ended.WaitOne(10000));
+                Assert.True(success);
+                Assert.Equal(10u, manager.ExportFrameRate);
+                Assert.Equal(20, exported.Count);
+            }
+            finally
+            {
+                manager.FinishExport(false);
+            }
+        }
+
         private class RecordingPlugin : VideoPlugin
         {
             public readonly List<string> Calls = new List<string>();
@@ -92,6 +132,9 @@ namespace Tests
             public override event BaseVideoPlugin.Connection_MadeHandler Connection_Made;
             public override event BaseVideoPlugin.UpdateSensorImageHandler UpdateSensorImage;
             public override event BaseVideoPlugin.CameraListReadyHandler CameraListReady;
+
+            public void RaiseSendImage(SendImageArgs args) => SendImage(this, args);
+            public void RaiseEndExport(bool success) => EndExport(this, new EndExportArgs(success));
 
             public override void GetThumbnails(List<ThumbnailQueryInfo> times) =>
                 Calls.Add("thumbs " + string.Join(",", times.Select(q => q.SensorId)));

@@ -224,13 +224,13 @@ namespace VideoPluginFactory
               }
             }
 
-            if (lastFrame != null && lastFrame.PlaybackTime_ >= FrameRateTime_)
+            if (lastFrame != null && (lastFrame.PlaybackTime_ >= FrameRateTime_ || IsFinishReceiveImages_))
             {
-              // Waits until the buffered frames span the collection time. The comparison uses only
-              // the Seconds component of the span.
+              // Waits until the buffered frames span the collection time, or until the plugin has
+              // ended the export. The comparison uses only the Seconds component of the span.
               TimeSpan timeTo4th = lastFrame.PlaybackTime_ - firstFrame.PlaybackTime_;
 
-              if (timeTo4th.Seconds < FrameRateCollectionTime_)
+              if (timeTo4th.Seconds < FrameRateCollectionTime_ && !IsFinishReceiveImages_)
               {
                 Thread.Sleep(50);
                 continue;
@@ -248,8 +248,9 @@ namespace VideoPluginFactory
                   return;
                 }
                 // The rate counts gaps between frames, not frames. For example, 31 frames over 3
-                // seconds gives (31 - 1) / 3 = 10 frames per second.
-                ExportFrameRate = (uint)((framesCount - 1) / timeTo4th.Seconds);
+                // seconds gives (31 - 1) / 3 = 10 frames per second. A span under one second, from
+                // an export that ended early, counts as one second.
+                ExportFrameRate = (uint)((framesCount - 1) / Math.Max(timeTo4th.Seconds, 1));
                 s_log.Debug("Export Frame Rate: " + ExportFrameRate);
                 // This is the expected total for the whole range. For example, 60 seconds at 10
                 // frames per second gives 600 images.

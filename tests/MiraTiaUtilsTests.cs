@@ -28,7 +28,7 @@ namespace Tests
             Assert.Equal(new System.Windows.Point(400, 150), DrawingUtils.DenormalizePoint(normal, size));
         }
 
-        private static byte[] Png(int width, int height)
+        internal static byte[] Png(int width, int height)
         {
             using (var bmp = new Bitmap(width, height))
             using (var ms = new MemoryStream())

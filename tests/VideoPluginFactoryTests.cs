@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using BaseVideoPlugin;
@@ -91,13 +88,7 @@ namespace Tests
             manager.ExportImage += (sender, e) => exported.Add(e.PlaybackTime_);
             manager.EndExport += (sender, e) => { success = e.Success; ended.Set(); };
             DateTime t = new DateTime(2024, 5, 1, 12, 0, 0);
-            byte[] png;
-            using (var frame = new Bitmap(4, 4))
-            using (var stream = new MemoryStream())
-            {
-                frame.Save(stream, ImageFormat.Png);
-                png = stream.ToArray();
-            }
+            byte[] png = MiraTiaUtilsTests.Png(4, 4);
 
             manager.ExportVideo("camA", t, t.AddSeconds(2), t, false);
             for (int i = 0; i <= 20; i++)   // 10 frames a second up to the stop time

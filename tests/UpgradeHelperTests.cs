@@ -172,6 +172,15 @@ namespace Tests
         }
 
         [Fact]
+        public void GetSensorsConvertedRules_ReportsAnErrorWhenTheConverterDoesNotInitialize()
+        {
+            bool ruleError;
+
+            Assert.Null(RuleConverter.GetSensorsConvertedRules(null, AppDomain.CurrentDomain.BaseDirectory, "", "", "", out ruleError));
+            Assert.True(ruleError);
+        }
+
+        [Fact]
         public void DeleteViTrackPresets_LeavesTheCallersConnectionOpenWhenTheDeleteFails()
         {
             var connection = new RecordingConnection { Fail = true };

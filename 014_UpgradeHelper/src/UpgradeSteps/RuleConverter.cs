@@ -187,7 +187,7 @@ namespace UpgradeHelper.UpgradeSteps
         /// <summary>
         /// Loads the rule templates, initializes the native converter once per process, and
         /// converts the rules of every sensor. Returns null on any setup failure. ruleError reports
-        /// only what the last sensor did.
+        /// a setup failure or an error on any sensor.
         /// </summary>
         public static Dictionary<SensorIdType, List<RuleData>> GetSensorsConvertedRules(StreamWriter sw, string pluginFolderPath, string instance, string user, string password, string dbName,
             bool preformConversion, bool withDepricated, bool withDigitalInput, IEnumerable<SensorIdType> sensors, IEnumerable<Tuple<int, int>> presetIdMapping, out bool ruleError)
@@ -254,10 +254,11 @@ namespace UpgradeHelper.UpgradeSteps
                     // added again for each appearance.
                     if (!sensorRulesDictionary.ContainsKey(sensorId))
                         sensorRulesDictionary.Add(sensorId, new List<RuleData>());
-                    // ruleError is overwritten on every iteration, so an error on an earlier
-                    // sensor can be hidden by a later success.
+                    // An error on any sensor stays reported, whatever the later sensors do.
+                    bool sensorRuleError;
                     ConvertSensorRules(sw, sensorId, instance, user, password, dbName, sensorRulesDictionary, ruleTemplates, withDepricated, 
-                        presetIdMapping, out ruleError);
+                        presetIdMapping, out sensorRuleError);
+                    ruleError |= sensorRuleError;
                 }
 
                 InstallHelperUtils.WriteLine(sw, "GetSensorsConvertedRules finished");
@@ -266,6 +267,7 @@ namespace UpgradeHelper.UpgradeSteps
 
             InstallHelperUtils.WriteLine(sw, "Failed initializing");
             InstallHelperUtils.WriteLine(sw, "GetSensorsConvertedRules finished");
+            ruleError = true;
             return null;
         }
         #endregion

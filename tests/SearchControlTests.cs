@@ -143,6 +143,18 @@ namespace Tests
             Assert.True(NextResults().RefreshResults);
         }
 
+        [Fact]
+        public void RunLastQueryForSensor_KeepsAllSensorsOfTheStoredQueryWhenTheGatewayFails()
+        {
+            MetadataQuery1 query = Query(ObjectClass.Person, 1);
+            query.Query.Sensors = new[] { new QuerySensor { SensorId = 1 }, new QuerySensor { SensorId = 2 } };
+            _manager.ExecuteMetadataQuery(query);
+            _server.Stop();
+
+            Assert.ThrowsAny<Exception>(() => _manager.RunLastQueryForSensor(1));
+            Assert.Equal(new uint[] { 1, 2 }, query.Query.Sensors.Select(s => s.SensorId));
+        }
+
         /// <summary>A new wrapper from the login, as 001 builds one on reconnect.</summary>
         private static ViGatewayWrapper Reconnect(int port)
         {

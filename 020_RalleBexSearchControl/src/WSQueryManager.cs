@@ -272,7 +272,7 @@ namespace RalleBex.SearchControl
 					return;
 
 				// The query object is changed in place to target one sensor, so its sensor list is
-				// copied first and restored after the call.
+				// copied first and restored after the call, also when the call throws.
 				var originalSensors = (QuerySensor[])mdQuery.Query.Sensors.Clone();
 
 				var execSensors = new QuerySensor[1] { sensors.First() };
@@ -285,8 +285,14 @@ namespace RalleBex.SearchControl
 
 				InitGetMetadataThread();
 				MDQueryType = QueryMode.MetadataQuery;
-				QueryToken = ViGateway.MetaDataQuery(query);
-				mdQuery.Query.Sensors = originalSensors;
+				try
+				{
+					QueryToken = ViGateway.MetaDataQuery(query);
+				}
+				finally
+				{
+					mdQuery.Query.Sensors = originalSensors;
+				}
 
 				s_log.Debug("MetaDataQuery: Token=" + QueryToken.ToString());
 			}

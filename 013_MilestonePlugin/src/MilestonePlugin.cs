@@ -260,6 +260,12 @@ namespace MilestonePlugin
         {
             if (PluginWorkingMode == PluginWorkingMode.CameraThumbnails)
             {
+                // Later frames of the same camera, and frames after the last camera, are not
+                // snapshots.
+                if (GotCameraImage || CurrentCameraIndex >= CameraThumbList.Count)
+                {
+                    return;
+                }
                 Timer_.Stop();
                 GotCameraImage = true;
 

@@ -82,6 +82,7 @@ namespace VMSAdapterPlugin
 		private bool _alreadyRequestedPlayback;
 		private PluginWorkingMode _lastPluginWorkingMode;
 		private bool _playMode;
+		private bool _exportFramesReturned;
 		/// <summary>
 		/// Static maps keyed by VMS id. The first instance creates them and later instances reuse
 		/// them.
@@ -399,8 +400,8 @@ namespace VMSAdapterPlugin
 				}
 								
 				// Export ends only after at least one frame arrived and the exported time has
-				// reached the stop time.
-				if (PluginWorkingMode == PluginWorkingMode.VideoExport && IsFirstFrameReceived_ && IsExportStarted && ExportTime_ >= PlaybackStopTime_)
+				// reached the stop time, or the request has returned and its queued frames are sent.
+				if (PluginWorkingMode == PluginWorkingMode.VideoExport && IsFirstFrameReceived_ && IsExportStarted && (ExportTime_ >= PlaybackStopTime_ || (_exportFramesReturned && VideoFrames.Count == 0)))
 				{
 					// Export is finished.
 					StopTimer();
@@ -1306,6 +1307,7 @@ namespace VMSAdapterPlugin
 				{
 					StopThumbs_ = false;
 					IsFirstFrameReceived_ = false;
+					_exportFramesReturned = false;
 					StartVideoRequestTime = DateTime.Now;
 					if (_connectedVMS.VMSPluginGuid == VmsUtils.VAPFilePlugin)
 					{
@@ -1367,11 +1369,16 @@ namespace VMSAdapterPlugin
 						}
 					}
 
-					// Raised after the native call returns, and only if export is still running
-					// and produced at least one frame.
+					// Once the native call returns, and only if export is still running and
+					// produced at least one frame, the export ends: at once after a failure, which
+					// stopped the timer, else from the timer when the frames still queued are sent.
 					if (PluginWorkingMode == PluginWorkingMode.VideoExport && IsExportStarted && IsFirstFrameReceived_ && EndExport != null)
 					{
-						EndExport(this, new EndExportArgs(true));
+						if (result != 0)
+						{
+							EndExport(this, new EndExportArgs(true));
+						}
+						_exportFramesReturned = true;
 					}
 				}
 				catch (Exception exc)

@@ -101,7 +101,7 @@ namespace VMSAdapterPlugin
 		private readonly object _lockObject = new object();
 		private DateTime _lastPlaybackFrameRecievedTime = DateTime.MinValue;
 		private object lockConnection = new object();
-		private object lockThumbnails = new object();
+		private static object lockThumbnails = new object();
 		#endregion Private Fields
 
 		#region Construction
@@ -734,7 +734,10 @@ namespace VMSAdapterPlugin
 			}
 			if (_vmsList != null && _vmsList.Value.Any())
 			{
-				_vmsList.Value.Clear();
+				lock (lockThumbnails)
+				{
+					_vmsList.Value.Clear();
+				}
 			}
 			if (_vmsConnectionList.Value.Any())
 			{
@@ -930,7 +933,13 @@ namespace VMSAdapterPlugin
 			
 			try
 			{
-				foreach (int vmsKey in _vmsList.Value.Keys)
+				// Requests can be added while a VMS connects, so the loop walks a copy of the keys.
+				List<int> vmsKeys;
+				lock (lockThumbnails)
+				{
+					vmsKeys = _vmsList.Value.Keys.ToList();
+				}
+				foreach (int vmsKey in vmsKeys)
 				{
 					try
 					{
